@@ -1,0 +1,10 @@
+// Stand-in for EZ GUI's IUIListObject: an item of a UIScrollList.
+using System;
+using UnityEngine;
+
+public interface IUIListObject
+{
+	GameObject gameObject { get; }
+	/// <summary>Position in its list.</summary>
+	int Index { get; set; }
+}

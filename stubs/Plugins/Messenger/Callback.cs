@@ -1,0 +1,4 @@
+// Stand-in for the Unify community wiki "Advanced C# Messenger" callback delegates.
+public delegate void Callback();
+public delegate void Callback<T>(T arg1);
+public delegate void Callback<T, U>(T arg1, U arg2);

@@ -1,0 +1,4 @@
+using Xunit;
+
+// The engine stand-in keeps one world per process: tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]

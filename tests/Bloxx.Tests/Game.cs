@@ -64,9 +64,10 @@ public static class Game
 		return PopupManager.Instance.GetComponentsInChildren<T>(true).FirstOrDefault();
 	}
 
-	/// <summary>Taps the button of the popup bound to the given handler, then lets the popup close.</summary>
+	/// <summary>Lets the popup open, taps its button bound to the given handler, then lets the popup close.</summary>
 	public static void TapPopupButton(Component i_Popup, string i_Method)
 	{
+		Player.Run(2);
 		UIButton vButton = i_Popup.GetComponentsInChildren<UIButton>(true).First(b => b.methodToInvoke == i_Method);
 		Assert.True(vButton.Tap());
 		Player.Run(3);

@@ -7,7 +7,7 @@ using UnityEngine;
 /*! \class LauncherScene
  *  \brief Creates every manager the scripts reach through Instance, then the splash that runs GameStart.
  */
-public static class LauncherScene
+public static partial class LauncherScene
 {
 	public const string Name = "ApplicationLauncher";
 
@@ -35,6 +35,7 @@ public static class LauncherScene
 		SceneBuilder.Manager<FlurryAppCircle>("FlurryAppCircle");
 		SceneBuilder.Manager<PushNotifManager>("PushNotifManager");
 		SceneBuilder.Manager<LoginManager>("LoginManager");
+		AddPlayManagers();
 
 		PopupManager vPopups = SceneBuilder.Manager<PopupManager>("PopupManager");
 		vPopups.gameObject.layer = LayerMask.NameToLayer("Popup");
@@ -44,4 +45,7 @@ public static class LauncherScene
 		SplashScreen vSplash = SceneBuilder.Create("Splash", null).AddComponent<SplashScreen>();
 		vSplash.m_NextAction = new GameStart();
 	}
+
+	// The managers of play (tuning, tutorials, loading), added in their own file.
+	static partial void AddPlayManagers();
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 /*! \class MenuScene
  *  \brief Creates the menu screens and the objects their scripts are wired to.
  */
-public static class MenuScene
+public static partial class MenuScene
 {
 	public const string Name = ApplicationManager.m_MenuSceneName;
 
@@ -28,7 +28,15 @@ public static class MenuScene
 		vPlayerInfo.m_PlayerCoins = SceneBuilder.Text("Coins", vPlayerInfo.transform);
 
 		BuildMainMenu(vRoot.transform);
+		BuildChallengeScreen(vRoot.transform);
+		BuildCoinShopScreen(vRoot.transform);
+		BuildColorBloxxScreen(vRoot.transform);
 	}
+
+	// The other screens of the menus, each built in its own file.
+	static partial void BuildChallengeScreen(Transform i_Root);
+	static partial void BuildCoinShopScreen(Transform i_Root);
+	static partial void BuildColorBloxxScreen(Transform i_Root);
 
 	private static void BuildMainMenu(Transform i_Root)
 	{

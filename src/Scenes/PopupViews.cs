@@ -11,7 +11,7 @@ using UnityEngine;
  * Each view is a root GameObject carrying the popup's script, with a child SpriteText for each text and a child
  * UIButton for each button, bound to the popup's handler. Plain placeholders on the "Popup" layer: no art.
  */
-public static class PopupViews
+public static partial class PopupViews
 {
 	/*! \fn public static void Register(PopupManager i_Manager)
 	 * \brief Builds the views and stores each in i_Manager.m_Popups at its ApplicationConfig.POPUP index.
@@ -23,7 +23,15 @@ public static class PopupViews
 		Store(i_Manager, ApplicationConfig.POPUP.ConfirmPopup, Player.BuildPrefab(BuildConfirmPopup));
 		Store(i_Manager, ApplicationConfig.POPUP.EditorBuyPopup, Player.BuildPrefab(BuildEditorBuyPopup));
 		Store(i_Manager, ApplicationConfig.POPUP.WaitPopup, Player.BuildPrefab(BuildWaitPopup));
+		RegisterPlayPopups(i_Manager);
+		RegisterResultPopups(i_Manager);
+		RegisterOtherPopups(i_Manager);
 	}
+
+	// The views of the other popups, each group built in its own file.
+	static partial void RegisterPlayPopups(PopupManager i_Manager);
+	static partial void RegisterResultPopups(PopupManager i_Manager);
+	static partial void RegisterOtherPopups(PopupManager i_Manager);
 
 	#region Views
 	private static GameObject BuildMessagePopup()

@@ -83,7 +83,7 @@ namespace GameServer
 	/// Parameters the game adds to requests: "session_id" (every request once logged in) and "device_id" (the
 	/// secured ones: login, registration, password reset, session check).
 	/// </summary>
-	public sealed class Actions
+	public sealed partial class Actions
 	{
 		readonly GameState m_State;
 		readonly Dictionary<string, Func<Params, object>> m_Handlers;
@@ -104,7 +104,19 @@ namespace GameServer
 				{ "pushnotiftoken", PushNotifToken },
 				{ "sendscoreoffline", SendScoreOffline },
 			};
+			AddFriendActions(m_Handlers);
+			AddPlayActions(m_Handlers);
+			AddChallengeActions(m_Handlers);
+			AddShopActions(m_Handlers);
+			AddEditorActions(m_Handlers);
 		}
+
+		// Each part of the game's server adds its actions in its own file.
+		partial void AddFriendActions(Dictionary<string, Func<Params, object>> i_Handlers);
+		partial void AddPlayActions(Dictionary<string, Func<Params, object>> i_Handlers);
+		partial void AddChallengeActions(Dictionary<string, Func<Params, object>> i_Handlers);
+		partial void AddShopActions(Dictionary<string, Func<Params, object>> i_Handlers);
+		partial void AddEditorActions(Dictionary<string, Func<Params, object>> i_Handlers);
 
 		public IEnumerable<string> Names { get { return m_Handlers.Keys; } }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace GameServer
 {
-	public static class ErrorIds
+	public static partial class ErrorIds
 	{
 		public const int BadRequest = 1;
 		public const int UnknownAction = 2;

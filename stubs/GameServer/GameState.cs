@@ -65,7 +65,7 @@ namespace GameServer
 	/// Everything the server knows. The request loop and the host-side methods below lock <see cref="Sync"/>;
 	/// a host reading or changing the collections directly while requests run should lock it too.
 	/// </summary>
-	public sealed class GameState
+	public sealed partial class GameState
 	{
 		public readonly object Sync = new object();
 

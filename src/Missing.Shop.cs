@@ -1,4 +1,4 @@
-// Temporary (Server): the game's own types that later issues write for real. Every body throws.
+// Temporary (Shop): the game's own members that a later issue writes for real. Every body throws.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,17 +6,34 @@ using System.Collections.ObjectModel;
 using System.IO;
 using UnityEngine;
 
+public class CoinShopPanel : MonoBehaviour
+{
+	public UIButton m_BtnGoAction;
+	public int m_Price;
+	public SpriteText m_Tilte;
+	public void BuyOut() { throw new NotImplementedException(); }
+	public void SetInfos(string iconName, string title, string description, int price, float discount, string extra, int type) { throw new NotImplementedException(); }
+}
+
+public partial class MyGameManager
+{
+	public List<MyGameManager.PackageConfig> PackagesList { get { throw new NotImplementedException(); } }
+	public void FetchPackLevelList(Callback callback) { throw new NotImplementedException(); }
+	public int GetIndexPackage(uint packId) { throw new NotImplementedException(); }
+	public partial class PackageConfig
+	{
+		public PackageConfig(uint packId, string name) { throw new NotImplementedException(); }
+	}
+}
+
 public partial class ShopManager
 {
 	public ShopManager.TypeShopRegular m_CurrentShopRegular;
 	public List<ShopManager.ShopItem> m_ItemList;
-	public int[] m_SavingChallengeRewards;
 	public void BuyColorPack(string packId) { throw new NotImplementedException(); }
 	public void BuySomethingWithTimePad(ShopManager.PurchaseRequestItem item, Callback onDone) { throw new NotImplementedException(); }
 	public void BuySomethingWithTimePad(string category, string subType, string subId, string colorId, string price, string receipt, Callback onDone) { throw new NotImplementedException(); }
 	public void FetchShopList() { throw new NotImplementedException(); }
-	public int GetLevelPrice(int difficulty) { throw new NotImplementedException(); }
-	public uint GetSavingChallengePrice(int tier) { throw new NotImplementedException(); }
 	public enum Category
 	{
 		powerups, levelpacks, colors, coins
@@ -57,11 +74,4 @@ public partial class ShopManager
 	{
 		Power, Level, Bloxx, None
 	}
-}
-
-public partial class LeaderboardManager
-{
-	public static bool m_DailyChallengeLeaderboard;
-	public void FailDailyChallenge(uint dailyLevelId, float timePlayed, bool flag) { throw new NotImplementedException(); }
-	public void PostScore(uint levelId, uint score, int rank, float timePlayed, int coins, uint challengeId, uint dailyLevelId, Callback<uint> onRank, Callback onDone) { throw new NotImplementedException(); }
 }

@@ -1,29 +1,10 @@
-// Temporary: the game's own types that later issues write for real. Every body throws.
+// Temporary (Play): the game's own members that a later issue writes for real. Every body throws.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using UnityEngine;
-
-public static class BloxxColorSpace
-{
-	public const int NB_BASE_HUES = 0;
-	public const int NB_BASE_LIGHTNESSES = 0;
-	public const int NB_BASE_SATURATIONS = 0;
-	public static ColorSpaceShape COLOR_SPACE_SHAPE { get { throw new NotImplementedException(); } }
-	public static float SubGrayscaleLightnessStep { get { throw new NotImplementedException(); } }
-	public static float SubLightnessStep { get { throw new NotImplementedException(); } }
-	public static Color[] GetBaseColors() { throw new NotImplementedException(); }
-	public static Vector3[] GetBaseColorsPositions() { throw new NotImplementedException(); }
-}
-
-public class ButtonTexturePanel : MonoBehaviour
-{
-	public UIRadioBtn m_BtnTexture;
-	public EditorBlock m_TextureBlock;
-	public void SetInfos(Color color, string material) { throw new NotImplementedException(); }
-}
 
 public class Camera_Gameplay : MonoBehaviour
 {
@@ -47,32 +28,6 @@ public class Camera_Gameplay : MonoBehaviour
 	public void StartPuzzle(int maxLap) { throw new NotImplementedException(); }
 	public void StraffMove(float distance, Callback onDone = null) { throw new NotImplementedException(); }
 	public void UpdateDistance(Vector2 fingerPos1, Vector2 fingerPos2, float delta) { throw new NotImplementedException(); }
-}
-
-public class ChallengePanel : MonoBehaviour
-{
-	public UIButton m_BtnChallengeAction;
-	public string m_facebookID;
-	public string m_IdFreinds;
-	public GameObject m_LineBot;
-	public StyleSheet m_SSBackground;
-	public void ChallengeSend(bool complete) { throw new NotImplementedException(); }
-	public void SetInfos(string nickname, string bestScore, string timeLeft, string friendId) { throw new NotImplementedException(); }
-	public void SetInfosFacebook(string nickname, string facebookId) { throw new NotImplementedException(); }
-}
-
-public class CoinShopPanel : MonoBehaviour
-{
-	public UIButton m_BtnGoAction;
-	public int m_Price;
-	public SpriteText m_Tilte;
-	public void BuyOut() { throw new NotImplementedException(); }
-	public void SetInfos(string iconName, string title, string description, int price, float discount, string extra, int type) { throw new NotImplementedException(); }
-}
-
-public enum ColorSpaceShape
-{
-	Orthogonal, DoubleHexagonalPyramid
 }
 
 public class ComboManager : MonoBehaviour
@@ -104,47 +59,10 @@ public class ControllerMesh : MonoBehaviour
 	public void SetLayer(int layer) { throw new NotImplementedException(); }
 }
 
-public class DebugScreen
-{
-	public static void Log(string message) { throw new NotImplementedException(); }
-}
-
-public class EditorBlock : MonoBehaviour
-{
-	public Color BaseColor { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-	public bool Bigger { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-	public TBlockColor BlockDisplayColor { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-	public string BlockMaterial { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-	public TBlockUsage Usage { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-}
-
 public class HUDGameScreen : UIScreen
 {
 	public void Tapped() { throw new NotImplementedException(); }
 	public void UnTapped() { throw new NotImplementedException(); }
-}
-
-public class LevelEditorScreen : UIScreen
-{
-	public void DoQuittingTheScene() { throw new NotImplementedException(); }
-	public void ModifyStylesPalette(ReadOnlyCollection<GameObject> palette) { throw new NotImplementedException(); }
-}
-
-public class LevelInfo
-{
-	public static Color BackgroundColor;
-	public static List<Color> Colors;
-	public static int Difficulty;
-	public static uint LevelId;
-	public static string LevelName;
-	public static bool NAV_LevelPlayed;
-	public static int QtyColors;
-	public static uint Score;
-	public static List<int> Tags;
-	public enum Category
-	{
-		
-	}
 }
 
 public class LoaderManager : MonoBehaviour
@@ -172,34 +90,6 @@ public class MoverScript : MonoBehaviour
 	public void DoElasticMove(Vector3 target, float time, Callback onDone = null) { throw new NotImplementedException(); }
 	public void DoLinearMove(Vector3 target, Quaternion rotation, float time, Callback onDone = null) { throw new NotImplementedException(); }
 	public void DoShake(Vector3 amount, float time, Callback onDone = null) { throw new NotImplementedException(); }
-}
-
-public partial class MyGameManager
-{
-	public MyGameManager.LevelConfig CurrentLevel { get { throw new NotImplementedException(); } }
-	public List<MyGameManager.LevelConfig> LevelsCreated { get { throw new NotImplementedException(); } }
-	public List<MyGameManager.LevelConfig> LevelsDiscovery { get { throw new NotImplementedException(); } }
-	public List<MyGameManager.PackageConfig> PackagesList { get { throw new NotImplementedException(); } }
-	public void AddCurrentLevelDiscovery(uint score) { throw new NotImplementedException(); }
-	public void FetchDailyChallenge(Callback callback, int remainingAttempts) { throw new NotImplementedException(); }
-	public void FetchLevelPlayList(ulong playlist, Callback onSuccess, Callback onError, Callback onOffline) { throw new NotImplementedException(); }
-	public void FetchPackLevelList(Callback callback) { throw new NotImplementedException(); }
-	public int GetIndexLevel(uint levelId, List<MyGameManager.LevelConfig> list) { throw new NotImplementedException(); }
-	public int GetIndexNameLevel(string levelName, List<MyGameManager.LevelConfig> list) { throw new NotImplementedException(); }
-	public int GetIndexPackage(uint packId) { throw new NotImplementedException(); }
-	public MyGameManager.LevelConfig GetLevel(uint levelId, List<MyGameManager.LevelConfig> list) { throw new NotImplementedException(); }
-	public void NextPlayLevel() { throw new NotImplementedException(); }
-	public void NextRandomLevel() { throw new NotImplementedException(); }
-	public void PrepareFlurryEvent() { throw new NotImplementedException(); }
-	public void ReplayLevel() { throw new NotImplementedException(); }
-	public void SaveFromPlaylist(bool flag, Callback<bool> callback) { throw new NotImplementedException(); }
-	public void SaveGameCreated() { throw new NotImplementedException(); }
-	public void SaveGameDiscovery() { throw new NotImplementedException(); }
-	public void SaveLevelFromChallenge(Callback<bool> callback) { throw new NotImplementedException(); }
-	public partial class PackageConfig
-	{
-		public PackageConfig(uint packId, string name) { throw new NotImplementedException(); }
-	}
 }
 
 public class PowerUpController : MonoBehaviour
@@ -242,16 +132,6 @@ public class RefManager : MonoBehaviour
 	public static RefManager Instance { get { throw new NotImplementedException(); } }
 }
 
-public enum TBlockColor
-{
-	BaseColor
-}
-
-public enum TBlockUsage
-{
-	PlacedOnCanvas
-}
-
 public class TextUP : MonoBehaviour
 {
 	public void DestroyThat() { throw new NotImplementedException(); }
@@ -289,3 +169,14 @@ public class Tweaker : MonoBehaviour
 	public static Tweaker Instance { get { throw new NotImplementedException(); } }
 }
 
+public partial class MyGameManager
+{
+	public MyGameManager.LevelConfig CurrentLevel { get { throw new NotImplementedException(); } }
+	public void NextPlayLevel() { throw new NotImplementedException(); }
+	public void NextRandomLevel() { throw new NotImplementedException(); }
+}
+
+public partial class ShopManager
+{
+	public int GetLevelPrice(int difficulty) { throw new NotImplementedException(); }
+}

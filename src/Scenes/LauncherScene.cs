@@ -34,6 +34,7 @@ public static partial class LauncherScene
 		SceneBuilder.Manager<FlurryManager>("FlurryManager");
 		SceneBuilder.Manager<FlurryAppCircle>("FlurryAppCircle");
 		SceneBuilder.Manager<PushNotifManager>("PushNotifManager");
+		SceneBuilder.Manager<HelpManager>("HelpManager");
 		SceneBuilder.Manager<LoginManager>("LoginManager");
 		AddPlayManagers();
 

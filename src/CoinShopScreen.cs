@@ -182,7 +182,19 @@ public class CoinShopScreen : UIScreen
 		{
 			ShopManager.ShopItem currentObj = ShopManager.Instance.m_ItemList[i];
 			
-			
+			if (currentObj.m_CategoryID == ShopManager.Category.colors)
+			{
+				GameObject currentBloxxShopPanel = Instantiate(m_RefPanel) as GameObject;
+				currentBloxxShopPanel.transform.FindChild("Background").gameObject.GetComponent<StyleSheet>().SetCameraRecursivly(mCamera);
+				CoinShopPanel CurrentBloxxShopPanelSc = currentBloxxShopPanel.GetComponent<CoinShopPanel>();
+				UIManager.AddAction<CoinShopScreen>(CurrentBloxxShopPanelSc.m_BtnGoAction, this.gameObject, "BuyColorPack", POINTER_INFO.INPUT_EVENT.TAP, currentObj.m_ItemID);
+				CurrentBloxxShopPanelSc.SetInfos( currentObj.m_CategoryID.ToString()+"_"+currentObj.m_ItemID ,currentObj.m_ItemName,currentObj.m_Description,currentObj.m_Price, currentObj.CurrentSalePercent(), string.Empty, 1);
+				if (InventoryManager.Instance.m_PlayerColorPack.ContainsKey(currentObj.m_ItemID))
+				{
+					CurrentBloxxShopPanelSc.BuyOut();
+				}
+				m_TabScrollList[2].AddItem(currentBloxxShopPanel);
+			}
 		}
 		
 		m_TabScrollList[2].ScrollToItem(0,0.0f);
@@ -316,6 +328,8 @@ public class CoinShopScreen : UIScreen
 
   private void DoTransaction ()
   {
+	PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.WaitPopup);
+	ShopManager.Instance.BuySomethingWithTimePad(m_buyCategory.ToString(), m_buyType, m_buyString, m_buyColor, m_price.ToString(), string.Empty, null, TransactionValidatedByServer);
   }
 	
 	

@@ -54,6 +54,16 @@ public class UIScrollList : MonoBehaviour
 		get { return State.m_Snapped; }
 	}
 
+	/// <summary>A list that is shown shows its items.</summary>
+	void OnEnable()
+	{
+		foreach (IUIListObject vItem in State.m_Items)
+		{
+			if (AutoSpriteControlBase.Alive(vItem.gameObject))
+				vItem.gameObject.SetActiveRecursively(true);
+		}
+	}
+
 	void Start()
 	{
 		if (sceneItems == null)

@@ -96,7 +96,7 @@ public class ApplicationManager : MonoBehaviour
 		m_Screens[i_Screen.m_ScreenId] = i_Screen;
 		if (i_Screen.m_ScreenId == m_CurrentScreen && m_ShownScreen == null)
 		{
-			StartCoroutine(ShowScreenAsync(i_Screen));
+			StartCoroutine(SwitchScreenAsync(null, i_Screen));
 		}
 	}
 
@@ -116,30 +116,36 @@ public class ApplicationManager : MonoBehaviour
 	private void ChangeScreen(ApplicationConfig.SCREEN i_Screen)
 	{
 		Debug.Log("Screen: " + i_Screen);
-		if (m_ShownScreen != null)
-		{
-			m_ShownScreen.HideScreen();
-			m_ShownScreen = null;
-		}
+		UIScreen vLeft = m_ShownScreen;
 		m_CurrentScreen = i_Screen;
 		UIScreen vScreen;
 		if (m_Screens.TryGetValue(i_Screen, out vScreen) && vScreen != null)
 		{
-			StartCoroutine(ShowScreenAsync(vScreen));
+			StartCoroutine(SwitchScreenAsync(vLeft, vScreen));
+			return;
 		}
-		else if (Application.loadedLevelName != m_MenuSceneName)
+		m_ShownScreen = null;
+		if (vLeft != null)
+		{
+			StartCoroutine(SwitchScreenAsync(vLeft, null));
+		}
+		if (Application.loadedLevelName != m_MenuSceneName)
 		{
 			Application.LoadLevel(m_MenuSceneName);
 		}
 	}
 
-	/*! \brief Shows a screen at the next frame, once its scene has loaded: it is enabled and starts, then ShowScreen,
-	 * then UnlockScreen at the frame after. */
-	private IEnumerator ShowScreenAsync(UIScreen i_Screen)
+	/*! \brief Leaves a screen and shows another: the screen left is hidden at the next frame, once its transition
+	 * out is over; then the new one is enabled and starts, then ShowScreen, then UnlockScreen at the frame after. */
+	private IEnumerator SwitchScreenAsync(UIScreen i_Left, UIScreen i_Screen)
 	{
 		m_ShownScreen = i_Screen;
 		yield return null;
-		if (m_ShownScreen != i_Screen)
+		if (i_Left != null)
+		{
+			i_Left.HideScreen();
+		}
+		if (i_Screen == null || m_ShownScreen != i_Screen)
 		{
 			yield break;
 		}

@@ -92,6 +92,7 @@ public class ColorBloxxScreen : UIScreen
     private void InitUnlockedLists()
     {
         m_UnlockedMaterials = BlockMeshesManager.Instance.Materials;
+        m_UnlockedBaseColors = ShopManager.Instance.EditorColors;
     }
 
     /// <summary>
@@ -908,10 +909,17 @@ public class ColorBloxxScreen : UIScreen
 
     void SuggestColorPurchase(Color aColor)
     {
+        if (ShopManager.Instance.HasCoinsFor(ShopManager.EDITOR_COLOR_PRICE)) ShowBuyColorPopup(aColor, ShopManager.EDITOR_COLOR_PRICE);
+        else ShowGoToPremiumShopPopup(ShopManager.EDITOR_COLOR_PRICE);
     }
 
     void SuggestMaterialPurchase(string aMaterialName)
     {
+        // Tap and release both land here; the popup of the first disables the controls, so it is the only one.
+        if (!m_TapRecognizer.enabled) return;
+        uint vCost = ShopManager.EDITOR_MATERIAL_PRICES[aMaterialName];
+        if (ShopManager.Instance.HasCoinsFor(vCost)) ShowBuyMaterialPopup(aMaterialName, aMaterialName, vCost);
+        else ShowGoToPremiumShopPopup(vCost);
     }
 
     private void ShowBuyColorPopup(Color aColor, uint aCost)
@@ -934,6 +942,7 @@ public class ColorBloxxScreen : UIScreen
 
     private void Callback_Yes_ShowBuyColorPopup()
     {
+        ShopManager.Instance.BuyEditorColor(m_ColorToBeBought, m_CoinsSpent, Callback_BuyColor);
     }
 
     private void Callback_No_ShowBuyColorPopup()
@@ -994,6 +1003,7 @@ public class ColorBloxxScreen : UIScreen
 
     private void Callback_Yes_ShowBuyMaterialPopup()
     {
+        ShopManager.Instance.BuyEditorMaterial(m_MaterialToBeBought, m_CoinsSpent, Callback_BuyMaterial);
     }
 
     private void Callback_No_ShowBuyMaterialPopup()

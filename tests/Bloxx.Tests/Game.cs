@@ -48,6 +48,8 @@ public static class Game
 	public static MainMenuScreen RunToMainMenu()
 	{
 		MainMenuScreen vMenu = null;
+		// A screen being left is hidden at the next frame.
+		Player.Run(1);
 		RunUntil(() =>
 		{
 			vMenu = UnityEngine.Object.FindObjectOfType(typeof(MainMenuScreen)) as MainMenuScreen;

@@ -489,6 +489,11 @@ public class BasePuzzle : MonoBehaviour {
         m_AudioManager.PlayMusic(FabricManagerExt.SoundEvent.MusicGame, false);
     }
 
+    // Invoked by StartGame once the blocks have flown out to the cylinder.
+    private void PlayOutSfx() {
+        m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BloxAttach);
+    }
+
     private void ExplodeBlocks() {
         int brickCount = m_BloxxList.Count;
         for (int i = 0; i < brickCount; i++) {

@@ -281,8 +281,6 @@ public class BasePuzzle : MonoBehaviour {
         InitStatesMachines();
         SetTrail(TrailType.Basic);
 
-        PuzzleIntro();
-
         m_refManager.m_TurnCountText.transform.localPosition = new Vector3(0.5f, Height, 0);
         // Turns the surprise probabilities into running totals so one roll in 0..100 can be
         // matched by the first total above it. For example {20, 30, 50} becomes {20, 50, 100}.
@@ -295,6 +293,10 @@ public class BasePuzzle : MonoBehaviour {
         m_MaxLinkSeq = m_LinkSeq.Length - 1;
 
         m_AudioManager.SwitchAudioListener((AudioListener)m_refManager.m_Camera.gameObject.GetComponent("AudioListener"));
+
+        // Last, since a guest whose tutorials are done leaves the introduction at once, and resolving the
+        // surprise power-ups then needs the running totals above.
+        PuzzleIntro();
 	}
 
     void Update() {

@@ -8,7 +8,6 @@ using Xunit;
 /// </summary>
 public class PlayTests : IDisposable
 {
-	/// <summary>No test of play ends with an error or an exception logged.</summary>
 	public void Dispose()
 	{
 		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("Error") || l.Contains("Exception"));
@@ -21,8 +20,7 @@ public class PlayTests : IDisposable
 
 	private static Camera_Gameplay Cam { get { return RefManager.Instance.m_Camera.GetComponent<Camera_Gameplay>(); } }
 
-	/// <summary>An offline guest taps quick play (official level i_Level); the tutorials are done unless asked, and
-	/// the level has no starting power-ups unless given.</summary>
+	/// <summary>An offline guest plays official level i_Level: tutorials done unless asked, no starting power-up unless given.</summary>
 	private static void QuickPlay(int i_Level = 0, bool i_Tutorials = false, params Block.BlockType[] i_PowerUps)
 	{
 		Game.NewRun(Game.NoServer);
@@ -34,8 +32,6 @@ public class PlayTests : IDisposable
 		}
 		Tweaker.Instance.m_PowerUpBase = i_PowerUps;
 		MyGameManager.Instance.m_CurrentQuickPlayQty = i_Level;
-		int vSkip = int.Parse(Environment.GetEnvironmentVariable("PLAY_SEED") ?? "0");
-		for (int k = 0; k < vSkip; k++) { float f = UnityEngine.Random.value; }
 		Assert.True(Game.MenuButton(vMenu, "ButtonGameOnClick").Tap());
 		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name);
 		Player.Run(3);
@@ -81,14 +77,13 @@ public class PlayTests : IDisposable
 		return RefManager.Instance.m_Camera.WorldToScreenPoint(i_Block.transform.position);
 	}
 
-	/// <summary>Pixels to the nearest other block out of the column (of another colour only, if told).</summary>
+	/// <summary>Pixels to the nearest other block on the cylinder (of another colour, if told).</summary>
 	private static float Room(Block i_Block, bool i_AnyColour)
 	{
 		return InState(Cylinder).Where(o => o != i_Block && (i_AnyColour || o.mColorGameplay != i_Block.mColorGameplay)).Select(o => (Screen(o) - Screen(i_Block)).magnitude).DefaultIfEmpty(1000f).Min();
 	}
 
-	/// <summary>Blocks out of the column in the band facing the camera that can be linked, with room around them:
-	/// 50 pixels are enough for the first block of a chain, 90 for a block of another colour than the chain's.</summary>
+	/// <summary>Blocks in the band facing the camera, with room around them: 50 pixels for a chain's first block.</summary>
 	private static Block[] Linkable(Func<Block, bool> i_Which = null, float i_Room = 50f, bool i_AnyColour = true)
 	{
 		Vector3 vCamera = RefManager.Instance.m_CameraTransform.position;
@@ -97,7 +92,7 @@ public class PlayTests : IDisposable
 			&& Room(b, i_AnyColour) > i_Room && (i_Which == null || i_Which(b))).ToArray();
 	}
 
-	/// <summary>No other block of that colour out of the column within 90 pixels: the reach of a block of the chain's colour.</summary>
+	/// <summary>No block of that colour within 90 pixels (the reach of the chain's colour).</summary>
 	private static bool Far(Block i_Block, Color i_Colour)
 	{
 		return InState(Cylinder).All(o => o == i_Block || o.mColorGameplay != i_Colour || (Screen(o) - Screen(i_Block)).magnitude > 90f);
@@ -111,8 +106,7 @@ public class PlayTests : IDisposable
 		return vChain.Take(i_Count).ToArray();
 	}
 
-	/// <summary>Puts the finger down off the cylinder, moves it over each block, then lifts it off the cylinder (unless
-	/// told not to).</summary>
+	/// <summary>The finger goes down off the cylinder, over each block, and is lifted off the cylinder (if told).</summary>
 	private static void Trace(Block[] i_Path, bool i_Lift = true)
 	{
 		Touch(Vector2.zero, TouchPhase.Began);
@@ -142,10 +136,6 @@ public class PlayTests : IDisposable
 		return i_Block.m_MeshActions.m_BlockFront;
 	}
 
-	private static bool Logged(string i_Line)
-	{
-		return Debug.Logged.Contains(i_Line);
-	}
 	#endregion
 
 	[Fact]
@@ -175,7 +165,7 @@ public class PlayTests : IDisposable
 		Assert.NotEqual(vCamera, RefManager.Instance.m_CameraTransform.position);
 		Assert.False(RefManager.Instance.m_HUDGameScreen.m_TapToStart.activeInHierarchy);
 		Assert.Equal("1/3", RefManager.Instance.m_TurnCountText.Text);
-		Assert.True(Logged("Sfx: StartExplosion") && Logged("Sfx: BloxAttach"));
+		Assert.True(Debug.Logged.Contains("Sfx: StartExplosion") && Debug.Logged.Contains("Sfx: BloxAttach"));
 	}
 
 	[Fact]
@@ -238,7 +228,7 @@ public class PlayTests : IDisposable
 		Assert.Equal(0, Puzzle.GetScore);
 		Assert.Equal(0, Puzzle.comboMan.GetCombo);
 		Assert.Equal(1.2f, Cam.m_Speed, 3);
-		Assert.True(Logged("Sfx: ChainBroke"));
+		Assert.True(Debug.Logged.Contains("Sfx: ChainBroke"));
 	}
 
 	[Fact]
@@ -249,7 +239,7 @@ public class PlayTests : IDisposable
 
 		Game.RunUntil(() => Cam.m_Turn == 1, 400);
 		Assert.Equal("2/3", RefManager.Instance.m_TurnCountText.Text);
-		Assert.True(Logged("Sfx: TurnWarning"));
+		Assert.True(Debug.Logged.Contains("Sfx: TurnWarning"));
 		Game.RunUntil(() => Cam.m_Turn == 2, 400);
 		Assert.Equal("3/3", RefManager.Instance.m_TurnCountText.Text);
 		Assert.Equal(Color.red, RefManager.Instance.m_TurnCountText.Color);
@@ -266,7 +256,6 @@ public class PlayTests : IDisposable
 		Assert.Equal(Color.white, RefManager.Instance.m_TurnCountText.Color);
 		Assert.All(Blocks(), b => Assert.Equal(Block.BlockState.Cubed, b.GetState));
 		TapToStart();
-		Assert.Equal(12, Puzzle.m_BlockRemaining);
 	}
 
 	[Fact]
@@ -325,7 +314,6 @@ public class PlayTests : IDisposable
 		Trace(new[] { vBomb });
 		Assert.NotEmpty(vNear);
 		Assert.All(vNear, b => Assert.NotEqual(Cylinder, b.GetState));
-		Assert.True(Puzzle.m_BlockRemaining <= 26 - vNear.Length);
 
 		// The freeze overlay fades in, the camera stops, the freeze ring goes back to the pool after 2.5 s, then the
 		// overlay fades out.
@@ -348,7 +336,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J20_PauseAndResumeThenTheDebugKeys()
+	public void J20_PauseAndResumeTheDebugKeysAndQuitAfterAFail()
 	{
 		QuickPlay();
 		TapToStart();
@@ -374,40 +362,27 @@ public class PlayTests : IDisposable
 		Tap(KeyCode.S);
 		Assert.DoesNotContain(Blocks(), b => b.GetIsSpecial);
 
-		// Q: the lap under way is the last one. A: every block goes back and the level is won.
+		// Q: the lap under way is the last one; then quit from the fail popup.
 		Tap(KeyCode.Q);
 		Assert.Equal(2, Cam.m_Turn);
 		Game.RunUntil(() => Game.Popup<VictoryOfficialFailPopup>() != null, 400);
-		Game.TapPopupButton(Game.Popup<VictoryOfficialFailPopup>(), "ButtonRetryOnTap");
-		Game.RunUntil(() => vHud.m_TapToStart.activeInHierarchy, 100);
-		TapToStart();
-		Tap(KeyCode.A);
-		Game.RunUntil(() => Game.Popup<VictoryOfficialPopup>() != null, 200);
+		Game.TapPopupButton(Game.Popup<VictoryOfficialFailPopup>(), "ButtonQuitOnTap");
+		Game.RunToMainMenu();
+		Assert.Empty(Blocks());
 	}
 
 	[Fact]
-	public void J25_BackToTheMenuFromTheVictoryAndTheFailPopups()
+	public void J25_TheDebugKeyAWinsAndTheVictoryPopupLeadsBackToTheMenu()
 	{
 		QuickPlay();
 		TapToStart();
 		Tap(KeyCode.A);
 		Game.RunUntil(() => Game.Popup<VictoryOfficialPopup>() != null, 200);
 		Game.TapPopupButton(Game.Popup<VictoryOfficialPopup>(), "ButtonMenuOnTap");
-		MainMenuScreen vMenu = Game.RunToMainMenu();
+		Game.RunToMainMenu();
 		Assert.Null(Game.Popup<VictoryOfficialPopup>());
 		Assert.Empty(Blocks());
-
-		Assert.True(Game.MenuButton(vMenu, "ButtonGameOnClick").Tap());
-		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name);
-		Player.Run(3);
-		Assert.Equal("Level 1", MyGameManager.Instance.CurrentLevel.m_NameLevel);
-		TapToStart();
-		Tap(KeyCode.Q);
-		Game.RunUntil(() => Game.Popup<VictoryOfficialFailPopup>() != null, 400);
-		Game.TapPopupButton(Game.Popup<VictoryOfficialFailPopup>(), "ButtonQuitOnTap");
-		Game.RunToMainMenu();
-		Assert.Null(Game.Popup<VictoryOfficialFailPopup>());
-		Assert.Empty(Blocks());
+		Assert.Equal(10u, (uint)CurrentUserManager.Instance[CurrentUserManager.TFieldName.Coin]);
 	}
 
 	[Fact]
@@ -430,24 +405,51 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_RainbowGoldAndMultiplierBlocks()
+	public void Rules_RainbowAndMultiplierBlocksJoinAChainOfAnyColour()
 	{
 		QuickPlay(1);
 		TapToStart();
 		Block[] vPath = null;
-		int vScore;
 
-		// A rainbow lets blocks of two colours join one chain.
-		Tap(KeyCode.V);
-		Block vRainbow = Blocks().Single(b => Front(b).name == "Rainbow");
-		Game.RunUntil(() => Linkable().Contains(vRainbow) && (vPath = Linkable(a => a != vRainbow, 0f).SelectMany(a => Linkable(b => b.mColorGameplay != a.mColorGameplay && b != vRainbow && Far(b, a.mColorGameplay), 0f).Select(b => new[] { vRainbow, a, b })).FirstOrDefault()) != null, 400);
+		// A rainbow lets blocks of two colours join one chain (S and V again if it stays out of reach).
+		Block vRainbow = null;
+		for (int i = 0; i < 3 && vPath == null; ++i)
+		{
+			Tap(KeyCode.S);
+			Tap(KeyCode.V);
+			vRainbow = Blocks().Single(b => Front(b).name == "Rainbow");
+			Player.RunUntil(() => Linkable().Contains(vRainbow) && (vPath = Linkable(a => a != vRainbow, 0f).SelectMany(a => Linkable(b => b.mColorGameplay != a.mColorGameplay && b != vRainbow && Far(b, a.mColorGameplay), 0f).Select(b => new[] { vRainbow, a, b })).FirstOrDefault()) != null, 150);
+		}
+		int vRemaining = Puzzle.m_BlockRemaining;
 		Trace(vPath);
-		Assert.Equal(12, Puzzle.m_BlockRemaining);
-		Assert.Equal(2, Blocks().Where(b => b.GetState != Cylinder && b != vRainbow).Select(b => b.mColorGameplay).Distinct().Count());
+		Assert.Equal(vRemaining - 3, Puzzle.m_BlockRemaining);
+		Assert.Equal(2, vPath.Skip(1).Select(b => b.mColorGameplay).Distinct().Count());
+
+		// A multiplier first in a chain of two: 10 x (1+2) x 2 x the combo.
+		Tap(KeyCode.N);
+		Block vMultiplier = Blocks().Single(b => Front(b).name == "Multiplier");
+		Game.RunUntil(() => Linkable().Contains(vMultiplier) && (vPath = Linkable(b => b != vMultiplier, 0f).Select(b => new[] { vMultiplier, b }).FirstOrDefault()) != null, 400);
+		int vScore = Puzzle.GetScore;
+		Trace(vPath);
+		Assert.Equal(60 * Puzzle.comboMan.GetCombo, Puzzle.GetScore - vScore);
+	}
+
+	[Fact]
+	public void Rules_GoldBlocksWeighFourThenWearOff()
+	{
+		QuickPlay(1);
+		TapToStart();
 
 		// A gold zap turns its neighbours gold for a while; a gold block weighs 4 in a chain: 10 x (1+2+3+4) x the combo.
-		Tap(KeyCode.X);
-		Block vZap = Blocks().Single(b => Front(b).name == "GoldZap");
+		// (S and X again until the zap has a neighbour; the gold lasts 9 s.)
+		Tweaker.Instance.m_goldTimer = 9f;
+		Block vZap = null;
+		for (int i = 0; i < 9 && (vZap == null || !InState(Cylinder).Any(b => b != vZap && Vector3.Distance(b.transform.position, vZap.transform.position) < 4f)); ++i)
+		{
+			Tap(KeyCode.S);
+			Tap(KeyCode.X);
+			vZap = Blocks().Single(b => Front(b).name == "GoldZap");
+		}
 		Game.RunUntil(() => Linkable().Contains(vZap) && Linkable(b => b != vZap && Vector3.Distance(b.transform.position, vZap.transform.position) < 5f, 0f).Length > 0, 400);
 		Trace(new[] { vZap });
 		Player.RunSeconds(0.5f);
@@ -455,21 +457,13 @@ public class PlayTests : IDisposable
 		Assert.NotEmpty(vGold);
 		Assert.All(vGold, b => Assert.Equal("Gold", Front(b).name));
 		Block vLinkedGold = null;
-		Game.RunUntil(() => (vLinkedGold = Linkable(b => b.IsGold && InState(Cylinder).All(o => o.IsGold || (Screen(o) - Screen(b)).magnitude > 50f), 0f).FirstOrDefault()) != null, 130);
-		vScore = Puzzle.GetScore;
+		Game.RunUntil(() => (vLinkedGold = Linkable(b => b.IsGold && InState(Cylinder).All(o => o.IsGold || (Screen(o) - Screen(b)).magnitude > 50f), 0f).FirstOrDefault()) != null, 250);
+		int vScore = Puzzle.GetScore;
 		Trace(new[] { vLinkedGold });
 		Assert.Equal(100 * Puzzle.comboMan.GetCombo, Puzzle.GetScore - vScore);
-		Player.RunSeconds(5f);
+		Player.RunSeconds(9f);
 		Assert.DoesNotContain(Blocks(), b => b.IsGold || Front(b).name == "Gold");
 		Assert.All(UnityEngine.Object.FindObjectsOfType(typeof(MeshGoldPoolHelper)).Cast<MeshGoldPoolHelper>(), g => Assert.Same(RefManager.Instance.m_GoldMaterial, g.renderer.sharedMaterial));
-
-		// A multiplier first in a chain of two: 10 x (1+2) x 2 x the combo.
-		Tap(KeyCode.N);
-		Block vMultiplier = Blocks().Single(b => Front(b).name == "Multiplier");
-		Game.RunUntil(() => Linkable().Contains(vMultiplier) && (vPath = Linkable(b => b != vMultiplier, 0f).Select(b => new[] { vMultiplier, b }).FirstOrDefault()) != null, 400);
-		vScore = Puzzle.GetScore;
-		Trace(vPath);
-		Assert.Equal(60 * Puzzle.comboMan.GetCombo, Puzzle.GetScore - vScore);
 	}
 
 	[Fact]

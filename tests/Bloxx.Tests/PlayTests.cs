@@ -194,6 +194,17 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
+	public void Rules_AGuestsStartingSurprisesBecomePowerUps()
+	{
+		// The tutorials are done, so the introduction ends at once: the surprises are resolved all the same.
+		QuickPlay(0, false, Block.BlockType.SurprisePower, Block.BlockType.SurprisePower);
+		TapToStart();
+
+		Assert.Equal(2, Blocks().Count(b => b.GetIsSpecial));
+		Assert.DoesNotContain(Tweaker.Instance.m_PowerUpBase, t => t == Block.BlockType.SurprisePower);
+	}
+
+	[Fact]
 	public void J15_AChainOfOneColourLinksAndScores()
 	{
 		QuickPlay();

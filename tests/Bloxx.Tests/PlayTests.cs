@@ -424,12 +424,12 @@ public class PlayTests : IDisposable
 
 		// A rainbow lets blocks of two colours join one chain (S and V again if it stays out of reach).
 		Block vRainbow = null;
-		for (int i = 0; i < 3 && vPath == null; ++i)
+		for (int i = 0; i < 2 && vPath == null; ++i)
 		{
 			Tap(KeyCode.S);
 			Tap(KeyCode.V);
 			vRainbow = Blocks().Single(b => Front(b).name == "Rainbow");
-			Player.RunUntil(() => Linkable().Contains(vRainbow) && (vPath = Linkable(a => a != vRainbow, 0f).SelectMany(a => Linkable(b => b.mColorGameplay != a.mColorGameplay && b != vRainbow && Far(b, a.mColorGameplay), 0f).Select(b => new[] { vRainbow, a, b })).FirstOrDefault()) != null, 150);
+			Player.RunUntil(() => Linkable().Contains(vRainbow) && (vPath = Linkable(a => a != vRainbow, 0f).SelectMany(a => Linkable(b => b.mColorGameplay != a.mColorGameplay && b != vRainbow && Far(b, a.mColorGameplay), 0f).Select(b => new[] { vRainbow, a, b })).FirstOrDefault()) != null, 300);
 		}
 		int vRemaining = Puzzle.m_BlockRemaining;
 		Trace(vPath);

@@ -284,7 +284,6 @@ public class BasePuzzle : MonoBehaviour {
         m_refManager.m_TurnCountText.transform.localPosition = new Vector3(0.5f, Height, 0);
         // Turns the surprise probabilities into running totals so one roll in 0..100 can be
         // matched by the first total above it. For example {20, 30, 50} becomes {20, 50, 100}.
-        // This rewrites the shared Tweaker array in place each time Start runs.
         for (int a = 1; a < Tweaker.Instance.m_SurpriseProbability.Length; a++)
             Tweaker.Instance.m_SurpriseProbability[a] += Tweaker.Instance.m_SurpriseProbability[a - 1];
 

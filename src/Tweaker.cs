@@ -5,7 +5,7 @@
 using UnityEngine;
 
 /*! \class Tweaker
- *  \brief The gameplay tuning values, kept for the whole run.
+ *  \brief The gameplay tuning values: a level's game scene starts from them.
  */
 public class Tweaker : MonoBehaviour
 {

@@ -16,6 +16,8 @@ public static class GameScene
 	public static void Build()
 	{
 		SceneBuilder.Create("UIManager", null).AddComponent<UIManager>();
+		// The tuning starts from its values with each level.
+		SceneBuilder.Create("Tweaker", null).AddComponent<Tweaker>();
 
 		// First, so that HiddenRoot hides the templates before any of them wakes.
 		GameObject vTemplates = SceneBuilder.Create("PoolTemplates", null);
@@ -62,10 +64,15 @@ public static class GameScene
 		vScore.AddComponent<PunchScript>();
 		vScore.AddComponent<TextUP>();
 		vTemplates.Add(vScore);
-		foreach (string vName in new string[] { "FX_Flare", "FX_Reflect", "FX_Selected" })
+		// The sprite effects play their animation once (flare, reflect, selected: seconds) and switch off.
+		string[] vSprites = { "FX_Flare", "FX_Reflect", "FX_Selected" };
+		float[] vLengths = { 1f, 0.8f, 0.5f };
+		for (int i = 0; i < vSprites.Length; ++i)
 		{
-			GameObject vSprite = SceneBuilder.Create(vName, i_Templates);
-			vSprite.AddComponent<PackedSprite>();
+			GameObject vSprite = SceneBuilder.Create(vSprites[i], i_Templates);
+			PackedSprite vPacked = vSprite.AddComponent<PackedSprite>();
+			vPacked.animLength = vLengths[i];
+			vPacked.onAnimEnd = PackedSprite.AnimEndAction.Deactivate;
 			vSprite.AddComponent<PackedSpritePoolHelper>();
 			vTemplates.Add(vSprite);
 		}

@@ -1,6 +1,6 @@
 /*
  * \file LauncherScene.Play.cs
- * \brief The managers of play in the launcher scene: tuning, tutorials and the assets loaded once.
+ * \brief The managers of play in the launcher scene: the puzzle sizes, tutorials and the assets loaded once.
  */
 using UnityEngine;
 
@@ -8,7 +8,7 @@ public static partial class LauncherScene
 {
 	static partial void AddPlayManagers()
 	{
-		Tweaker vTweaker = SceneBuilder.Manager<Tweaker>("Tweaker");
+		Tweaker vTweaker = SceneBuilder.Create("Tweaker", null).AddComponent<Tweaker>();
 		MyGameManager vGame = GameObject.Find("MyGameManager").GetComponent<MyGameManager>();
 		vGame.m_PuzzleRadius = vTweaker.m_PuzzleRadius;
 		vGame.m_PuzzleHeight = vTweaker.m_PuzzleHeight;

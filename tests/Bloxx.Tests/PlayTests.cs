@@ -30,10 +30,10 @@ public class PlayTests : IDisposable
 		{
 			PlayerPrefs.SetInt("Tutorial" + vStep, i_Tutorials ? 0 : 1);
 		}
-		Tweaker.Instance.m_PowerUpBase = i_PowerUps;
 		MyGameManager.Instance.m_CurrentQuickPlayQty = i_Level;
 		Assert.True(Game.MenuButton(vMenu, "ButtonGameOnClick").Tap());
 		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name);
+		Tweaker.Instance.m_PowerUpBase = i_PowerUps;
 		Player.Run(3);
 	}
 
@@ -77,25 +77,30 @@ public class PlayTests : IDisposable
 		return RefManager.Instance.m_Camera.WorldToScreenPoint(i_Block.transform.position);
 	}
 
-	/// <summary>Pixels to the nearest other block on the cylinder (of another colour, if told).</summary>
+	/// <summary>Blocks on the cylinder past half its radius toward the camera (the ones the puzzle can link), and i_Margin more.</summary>
+	private static Block[] Facing(float i_Margin = 0f)
+	{
+		Vector3 vCamera = RefManager.Instance.m_CameraTransform.position;
+		vCamera.y = 0f;
+		return InState(Cylinder).Where(b => Vector3.Dot(b.transform.position, vCamera.normalized) > Puzzle.Radius / 2f + i_Margin).ToArray();
+	}
+
+	/// <summary>Pixels to the nearest other facing block (of another colour, if told).</summary>
 	private static float Room(Block i_Block, bool i_AnyColour)
 	{
-		return InState(Cylinder).Where(o => o != i_Block && (i_AnyColour || o.mColorGameplay != i_Block.mColorGameplay)).Select(o => (Screen(o) - Screen(i_Block)).magnitude).DefaultIfEmpty(1000f).Min();
+		return Facing().Where(o => o != i_Block && (i_AnyColour || o.mColorGameplay != i_Block.mColorGameplay)).Select(o => (Screen(o) - Screen(i_Block)).magnitude).DefaultIfEmpty(1000f).Min();
 	}
 
 	/// <summary>Blocks in the band facing the camera, with room around them: 50 pixels for a chain's first block.</summary>
 	private static Block[] Linkable(Func<Block, bool> i_Which = null, float i_Room = 50f, bool i_AnyColour = true)
 	{
-		Vector3 vCamera = RefManager.Instance.m_CameraTransform.position;
-		vCamera.y = 0f;
-		return InState(Cylinder).Where(b => Vector3.Dot(b.transform.position, vCamera.normalized) > Puzzle.Radius / 2f + 0.5f
-			&& Room(b, i_AnyColour) > i_Room && (i_Which == null || i_Which(b))).ToArray();
+		return Facing(0.5f).Where(b => Room(b, i_AnyColour) > i_Room && (i_Which == null || i_Which(b))).ToArray();
 	}
 
 	/// <summary>No block of that colour within 90 pixels (the reach of the chain's colour).</summary>
 	private static bool Far(Block i_Block, Color i_Colour)
 	{
-		return InState(Cylinder).All(o => o == i_Block || o.mColorGameplay != i_Colour || (Screen(o) - Screen(i_Block)).magnitude > 90f);
+		return Facing().All(o => o == i_Block || o.mColorGameplay != i_Colour || (Screen(o) - Screen(i_Block)).magnitude > 90f);
 	}
 
 	/// <summary>Waits until i_Count blocks of one colour can be linked, and gives them.</summary>
@@ -147,7 +152,7 @@ public class PlayTests : IDisposable
 		Assert.Equal("Level 1", MyGameManager.Instance.CurrentLevel.m_NameLevel);
 		Assert.Equal(ApplicationConfig.SCREEN.LevelScreen, ApplicationManager.Instance.CurrentScreen);
 		Block[] vBlocks = Blocks();
-		Assert.Equal(12, vBlocks.Length);
+		Assert.Equal(60, vBlocks.Length);
 		Assert.All(vBlocks, b => Assert.Equal(b.m_FinalPosition, b.transform.position));
 		Assert.True(RefManager.Instance.m_HUDGameScreen.m_TapToStart.activeInHierarchy);
 
@@ -205,6 +210,22 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
+	public void Rules_EachLevelDrawsItsSurprisesFromTheTunedChances()
+	{
+		QuickPlay(0, false, Block.BlockType.SurprisePower, Block.BlockType.SurprisePower);
+		TapToStart();
+		Tap(KeyCode.A);
+		Game.RunUntil(() => Game.Popup<VictoryOfficialPopup>() != null, 200);
+		Game.TapPopupButton(Game.Popup<VictoryOfficialPopup>(), "ButtonNextOnTap");
+		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name && Blocks().Length == 60);
+		TapToStart();
+
+		Assert.Equal(new[] { 30f, 55f, 75f, 85f, 100f }, Tweaker.Instance.m_SurpriseProbability);
+		Assert.Equal(2, Blocks().Count(b => b.GetIsSpecial));
+		Assert.DoesNotContain(Tweaker.Instance.m_PowerUpBase, t => t == Block.BlockType.SurprisePower);
+	}
+
+	[Fact]
 	public void J15_AChainOfOneColourLinksAndScores()
 	{
 		QuickPlay();
@@ -216,7 +237,7 @@ public class PlayTests : IDisposable
 		Assert.Equal("2", UnityEngine.Object.FindObjectsOfType(typeof(TextUP)).Cast<TextUP>().Single(t => t.gameObject.activeSelf).GetComponent<SpriteText>().Text);
 
 		Touch(Vector2.zero, TouchPhase.Ended);
-		Assert.Equal(10, Puzzle.m_BlockRemaining);
+		Assert.Equal(58, Puzzle.m_BlockRemaining);
 		Assert.Equal(30, Puzzle.GetScore);
 		Assert.Equal(2, Puzzle.GetLongest);
 		Player.RunSeconds(1f);
@@ -235,7 +256,7 @@ public class PlayTests : IDisposable
 
 		Trace(vPair);
 
-		Assert.Equal(12, InState(Cylinder).Length);
+		Assert.Equal(60, InState(Cylinder).Length);
 		Assert.Equal(0, Puzzle.GetScore);
 		Assert.Equal(0, Puzzle.comboMan.GetCombo);
 		Assert.Equal(1.2f, Cam.m_Speed, 3);
@@ -287,7 +308,7 @@ public class PlayTests : IDisposable
 		Assert.True(RefManager.Instance.m_CameraBackground.m_AlphaMesh.enabled);
 
 		Game.TapPopupButton(vWin, "ButtonNextOnTap");
-		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name && Blocks().Length == 15);
+		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name && Blocks().Length == 60);
 		Assert.Equal("Level 2", MyGameManager.Instance.CurrentLevel.m_NameLevel);
 		Assert.Null(Game.Popup<VictoryOfficialPopup>());
 	}
@@ -406,10 +427,13 @@ public class PlayTests : IDisposable
 		PowerUpPool vPool = PowerUpPool.Instance;
 		Assert.All(vPool.m_Prefabs, t => Assert.False(t.activeInHierarchy));
 
-		// A packed sprite that goes off returns to the pool at its normal size.
+		// A sprite effect plays once, goes off and returns to the pool at its normal size.
 		GameObject vFlare = vPool.GetObjectForType("FX_Flare");
 		vFlare.transform.localScale = Vector3.one * 3f;
-		vFlare.SetActiveRecursively(false);
+		Player.Run(2);
+		Assert.True(vFlare.activeSelf);
+		Player.RunSeconds(1f);
+		Assert.False(vFlare.activeSelf);
 		Assert.Equal(Vector3.one, vFlare.transform.localScale);
 		Assert.Same(vFlare, vPool.GetObjectForType("FX_Flare", true));
 		Assert.Null(vPool.GetObjectForType("FX_Flare", true));
@@ -488,10 +512,10 @@ public class PlayTests : IDisposable
 		Assert.DoesNotContain(Blocks(), b => b.GetIsSpecial);
 		Trace(WaitChain(5, vGreen));
 		Assert.Equal("Explosive", Front(Blocks().Single(b => b.GetIsSpecial)).name);
-		Assert.Equal(18, Puzzle.m_BlockRemaining);
+		Assert.Equal(45, Puzzle.m_BlockRemaining);
 
 		Tap(KeyCode.Q);
 		Game.RunUntil(() => Game.Popup<VictoryOfficialFailPopup>() != null, 500);
-		Assert.Equal("33%", Game.Popup<VictoryOfficialFailPopup>().m_Percent.Text);
+		Assert.Equal("16%", Game.Popup<VictoryOfficialFailPopup>().m_Percent.Text);
 	}
 }

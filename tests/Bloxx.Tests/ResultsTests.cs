@@ -386,9 +386,9 @@ public class ResultsTests : IDisposable
 	public void Rules_AGuestsFirstWinAsksToRegister()
 	{
 		MainMenuScreen vMenu = Start(true);
-		Tweaker.Instance.m_PowerUpBase = new Block.BlockType[0];
 		Assert.True(Game.MenuButton(vMenu, "ButtonGameOnClick").Tap());
 		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name);
+		Tweaker.Instance.m_PowerUpBase = new Block.BlockType[0];
 		Player.Run(3);
 		TapToStart();
 		PlayToTheEnd();

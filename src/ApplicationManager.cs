@@ -76,7 +76,10 @@ public class ApplicationManager : MonoBehaviour
 	#region Navigation
 	public void LoadScreen(ApplicationConfig.SCREEN i_Screen)
 	{
-		ms_screenPath.Add(m_CurrentScreen.ToString());
+		if (i_Screen != m_CurrentScreen)
+		{
+			ms_screenPath.Add(m_CurrentScreen.ToString());
+		}
 		CurrentScreen = i_Screen;
 	}
 

@@ -123,12 +123,13 @@ public class CurrentUserManager : MonoBehaviour
 		this[TFieldName.CoinSpent] = AddClamped((uint)this[TFieldName.CoinSpent], i_Amount);
 	}
 
-	/*! \brief After an online login: the coins become the server's. */
+	/*! \brief After an online login: the coins become the server's, and the saved user holds them. */
 	public void SyncUserLogin()
 	{
 		if (LoginManager.Instance != null)
 		{
 			this[TFieldName.Coin] = LoginManager.Instance.ServerCoins;
+			ProfileManager.Instance.SaveDataGlobal();
 		}
 	}
 

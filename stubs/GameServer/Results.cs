@@ -113,8 +113,8 @@ namespace GameServer
 
 		// level_id, score, time, coins, challenge_id, daily_level_id (session) -> { rank, coins, reward }: the score is
 		// recorded on the daily round's level (daily_level_id) or on level_id, its coins added to the account. On a
-		// challenge sent to the player, the challenge keeps the best score, and a first score at or above the target
-		// wins it: the tier's reward coins are added.
+		// challenge sent to the player, the challenge keeps the best score, and each score at or above the target
+		// wins it: the tier's reward coins are added (as the game adds them on each win).
 		object PostScore(Params p)
 		{
 			Account vMe = SessionAccount(p);
@@ -133,7 +133,7 @@ namespace GameServer
 			{
 				FriendChallenge vChallenge = MyChallenge(vMe, vChallengeId);
 				vChallenge.HighScore = Math.Max(vChallenge.HighScore, vEntry.Score);
-				if (!vChallenge.Rewarded && vEntry.Score >= vChallenge.TargetScore)
+				if (vEntry.Score >= vChallenge.TargetScore)
 				{
 					vChallenge.Rewarded = true;
 					vReward = Tiered(m_State.ChallengeRewardCoins, vChallenge.Tier);

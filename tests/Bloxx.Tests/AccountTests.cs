@@ -113,6 +113,11 @@ public class AccountTests : IDisposable
 		Assert.Equal(40u, (uint)CurrentUserManager.Instance[CurrentUserManager.TFieldName.Coin]);
 		Assert.Equal("40", PlayerInfoScreen.Instance.m_PlayerCoins.Text);
 		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(vData, "Profiles", "ann.xml")));
+
+		// Started offline later: the saved user holds the server's coins.
+		Game.Restart(vData, Game.NoServer);
+		Game.RunToMainMenu();
+		Assert.Equal("40", PlayerInfoScreen.Instance.m_PlayerCoins.Text);
 	}
 
 	[Fact]

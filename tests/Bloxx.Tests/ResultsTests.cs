@@ -192,6 +192,7 @@ public class ResultsTests : IDisposable
 
 		VictoryDailyPopup vWin = Result<VictoryDailyPopup>();
 		Assert.Equal(Language.Get("376003").Replace("<levelname>", "Daily flag"), vWin.m_TextNameLevel.Text);
+		Assert.Contains("Daily flag", vWin.m_TextNameLevel.Text);
 		Assert.True(vWin.m_NewRecord.activeSelf);
 		Assert.Equal("2", vWin.m_PlayerElapsed.Text);
 		Assert.Equal(100f, AchievementsManager.Instance.AchievementPercentage(AchievementsManager.KingOfTheHillId));
@@ -294,6 +295,14 @@ public class ResultsTests : IDisposable
 		Confirm();
 		Left<VictoryFriendPopup>(ApplicationConfig.SCREEN.PlayCenterScreen);
 		Assert.True(LevelFile("21.lvl"));
+
+		// Won again from the challenge list: the server pays the reward again, as the game does.
+		MyGameManager.Instance.PlayChallenge(vFriends.m_MyChallengeList[0]);
+		Play(true);
+		vWin = Result<VictoryFriendPopup>();
+		uint vEarned = uint.Parse(vWin.m_PlayerEarned.Text);
+		Assert.True(vEarned > 100u);
+		AssertCoins(610 + vEarned, 610 + vEarned);
 	}
 
 	[Fact]

@@ -169,6 +169,7 @@ public class ShopTests : IDisposable
 		Game.RunUntil(() => ShopManager.Instance.m_ItemList[0].m_Price == 80);
 		Game.TapPopupButton(Game.Popup<MessagePopup>(), "ButtonConfirmOnTap");
 		Game.RunUntil(() => vShop.m_TabScrollList[0].Count == 4 && Prices(vShop, ShopManager.TypeShopRegular.Power)[0] == 60);
+		Assert.Equal(new[] { "MainMenuScreenRevised" }, ApplicationManager.Instance.ms_screenPath);
 		Assert.Equal(100u, Coins);
 		Assert.Equal(100, Ann.Coins);
 

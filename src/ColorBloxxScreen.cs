@@ -535,12 +535,10 @@ public class ColorBloxxScreen : UIScreen
                     }
                     m_SelectedColorBack.transform.parent = this.gameObject.transform;
                 }
-                m_SelectedColorBack.SetActiveRecursively(true);
+                EditorBlock vButton;
+                m_SelectedColorBack.SetActiveRecursively(m_ColorBlockComponents.TryGetValue(value ?? Color.clear, out vButton));
                 if (value != null)
                 {
-                    // The dictionary indexer throws if the colour is not one of the palette's base
-                    // colours.
-                    var vButton = m_ColorBlockComponents[value ?? Color.clear];
                     if (vButton != null)
                     {
                         // Two units further along z than the block, so the highlight is drawn
@@ -1286,6 +1284,7 @@ public class ColorBloxxScreen : UIScreen
         // Gives -1 if no style is currently selected.
         var vBlockIndex = m_NewStylesPalette.FindIndex(aGo => aGo == CurrentBlockStyle);
         PersistenceManager.Instance.PersistObject((int)PersistenceIds.CurrentBlockStyleIndex, vBlockIndex);
+        CurrentBlockStyle = null;
 
         var vStylesIds = new int[]
         {

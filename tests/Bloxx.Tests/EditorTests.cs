@@ -160,6 +160,14 @@ public class EditorTests : IDisposable
 
 		Tap(Material("metal").m_BtnTexture);
 		Assert.Equal("metal", Style(1).BlockMaterial);
+		// The tinted style again, after another: picked with its sound; the palette highlight shows palette colours only.
+		Tap(Button("Panel_Styles/Button_Style0"));
+		GameObject vHighlight = m_Screen.transform.Find("SelectedColor(Clone)").gameObject;
+		Assert.True(vHighlight.activeSelf);
+		int vSounds = FabricManagerExt.Instance.RunningSFX.Count;
+		Tap(Button("Panel_Styles/Button_Style1"));
+		Assert.True(Style(1).Bigger && !Style(0).Bigger && !vHighlight.activeSelf);
+		Assert.Equal(vSounds + 1, FabricManagerExt.Instance.RunningSFX.Count);
 		Assert.All(Palette().Concat(Enumerable.Range(0, 5).Select(Tint)), b => Assert.Equal("metal", b.BlockMaterial));
 		Assert.Equal("plastic", Style(0).BlockMaterial);
 
@@ -255,6 +263,7 @@ public class EditorTests : IDisposable
 		// Back in the editor, which opens the colour screen with its level's styles: the work in progress shows.
 		OpenFromEditor(Red, Green, Blue, Red, Green);
 		Assert.Equal(new[] { Red, Green, Green, Red, Green }, StyleColors());
+		Assert.Equal(new[] { true, false, false, false, false }, Enumerable.Range(0, 5).Select(i => Style(i).Bigger));
 		Player.LoadLevelNow(MenuScene.Name);
 		OpenFromEditor(Red, Green, Blue, Red, Green);
 		Assert.Equal(Blue, Style(2).BaseColor);

@@ -356,6 +356,7 @@ public class InventoryManager : AbstractManager, IGameData
 		m_PlayerColorPack = new Dictionary<string, ShopManager.ColorPack>();
 		
 		BlockMeshesManager.Instance.Reset();
+		ShopManager.Instance.ResetEditorColors();
 
 		m_CoinsUsed = 0;
 		

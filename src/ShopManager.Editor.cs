@@ -37,11 +37,36 @@ public partial class ShopManager
 		return (uint)CurrentUserManager.Instance[CurrentUserManager.TFieldName.Coin] >= i_Price;
 	}
 
+	/*! \brief Back to the free colours only: the bought ones are the player's (InventoryManager's reset calls it). */
+	public void ResetEditorColors()
+	{
+		m_EditorColors = null;
+	}
+
+	/*! \brief Unlocks in the level editor an item the player bought, "color/RRGGBB" or "material/name" as the server keeps it. */
+	public void AddEditorItem(string i_Item)
+	{
+		string vId = i_Item.Substring(i_Item.IndexOf('/') + 1);
+		if (i_Item.StartsWith("color/"))
+		{
+			EditorColors.UnionWith(System.Array.FindAll(BloxxColorSpace.GetBaseColors(), vColor => EditorColorId(vColor) == vId));
+		}
+		else
+		{
+			BlockMeshesManager.Instance.AddMaterial(vId);
+			InventoryManager.Instance.NewBloxxText(vId);
+		}
+	}
+
+	private static string EditorColorId(Color32 i_Color)
+	{
+		return i_Color.r.ToString("X2") + i_Color.g.ToString("X2") + i_Color.b.ToString("X2");
+	}
+
 	/*! \brief Buys a base colour on the server; once bought it joins EditorColors, then i_Callback gets the answer. */
 	public void BuyEditorColor(Color i_Color, uint i_Price, Callback<int, object> i_Callback)
 	{
-		Color32 vColor = i_Color;
-		SendEditorPurchase("buyeditorcolor", "color", vColor.r.ToString("X2") + vColor.g.ToString("X2") + vColor.b.ToString("X2"), i_Price, (i_Result, i_Data) =>
+		SendEditorPurchase("buyeditorcolor", "color", EditorColorId(i_Color), i_Price, (i_Result, i_Data) =>
 		{
 			if (i_Result == ServerRequestManager.SUCCESS)
 			{

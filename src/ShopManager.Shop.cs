@@ -120,7 +120,8 @@ public partial class ShopManager
 
 	void Update()
 	{
-		bool vOnlineLoggedIn = LoginManager.Instance != null && LoginManager.Instance.OnlineMode && LoginManager.Instance.LoggedInMode;
+		// On each login: LoggedInMode stays set from a logout to the next login.
+		bool vOnlineLoggedIn = LoginManager.Instance != null && LoginManager.Instance.OnlineMode && LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.OnlineLoggedIn;
 		if (vOnlineLoggedIn && !m_OnlineLoggedIn)
 		{
 			FetchShopList();
@@ -210,7 +211,7 @@ public partial class ShopManager
 		return vItem;
 	}
 
-	/*! \brief The player's power-ups bought, privileges and season pass end, as the server keeps them. */
+	/*! \brief The player's power-ups bought, privileges, season pass end and level editor items, as the server keeps them. */
 	private static void ReadInventory(Hashtable i_Inventory)
 	{
 		if (i_Inventory == null)
@@ -229,6 +230,10 @@ public partial class ShopManager
 		if (!string.IsNullOrEmpty(vSeasonPass))
 		{
 			InventoryManager.Instance.AddPrivilege(DateTime.ParseExact(vSeasonPass, m_DateFormat, CultureInfo.InvariantCulture));
+		}
+		foreach (string vItem in (ArrayList)i_Inventory["editor"])
+		{
+			Instance.AddEditorItem(vItem);
 		}
 	}
 	#endregion

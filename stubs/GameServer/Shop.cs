@@ -143,7 +143,7 @@ namespace GameServer
 
 		// (session: optional) -> { items: [ { category, id, name, description, price, rebates: [ { begin, end,
 		// sale } ], owned, colors, textures } ], inventory (logged in): { powerups: { name: count }, privileges:
-		// [ name ], seasonpass: "yyyy-MM-dd" or "" } }.
+		// [ name ], seasonpass: "yyyy-MM-dd" or "", editor: [ "color/RRGGBB" or "material/name" bought ] } }.
 		object GetShopList(Params p)
 		{
 			Account vAccount = m_State.ValidSessionAccount(p.Str("session_id"), p.Str("device_id"));
@@ -179,6 +179,7 @@ namespace GameServer
 					{ "powerups", vInventory.PowerUps },
 					{ "privileges", new List<string>(vInventory.Privileges) },
 					{ "seasonpass", vInventory.SeasonPassEnd.HasValue ? vInventory.SeasonPassEnd.Value.ToString(GameState.DateFormat, CultureInfo.InvariantCulture) : string.Empty },
+					{ "editor", new List<string>(m_State.EditorItemsOf(vAccount)) },
 				};
 			}
 			return vReply;

@@ -29,17 +29,23 @@ public class EditorTests : IDisposable
 	{
 		m_Server.State.CreateAccount("ann", "ann@example.com", "pw").Coins = i_Coins;
 		Game.NewRun(m_Server.HostName);
-		LoginManager vLogin = LoginManager.Instance;
-		Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtNoAccountScreen);
-		vLogin.SignalGotoLoginGui();
-		Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
-		vLogin.LoginUserName = "ann@example.com";
-		vLogin.LoginPassword = "pw";
-		vLogin.SignalDoLogin();
-		Game.RunToMainMenu();
+		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtNoAccountScreen);
+		LogIn("ann@example.com");
 		foreach (string vMaterial in i_Materials)
 			BlockMeshesManager.Instance.AddMaterial(vMaterial);
 		OpenFromEditor(Red, Green, Blue, Red, Green);
+	}
+
+	/// <summary>From the login screen to the main menu, logged in with password "pw".</summary>
+	private static void LogIn(string i_Email)
+	{
+		LoginManager vLogin = LoginManager.Instance;
+		vLogin.SignalGotoLoginGui();
+		Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
+		vLogin.LoginUserName = i_Email;
+		vLogin.LoginPassword = "pw";
+		vLogin.SignalDoLogin();
+		Game.RunToMainMenu();
 	}
 
 	/// <summary>What the level editor does: the colour screen set up with the level's five styles, style 0 selected.</summary>
@@ -246,6 +252,18 @@ public class EditorTests : IDisposable
 		Assert.True(Locked(Palette().First(b => b.BaseColor == GreyishRed)));
 		Assert.Equal(150u, Coins());
 		Assert.Equal(Purple, Style(0).BaseColor);
+
+		// Bought for good and for the buyer only: locked for another player on the device, unlocked at her next login.
+		m_Server.State.CreateAccount("bob", "bob@example.com", "pw");
+		LoginManager.Instance.DoLogout();
+		LogIn("bob@example.com");
+		OpenFromEditor(Red, Green, Blue, Red, Green);
+		Assert.True(Locked(Palette().First(b => b.BaseColor == Purple)) && Locked(Material("metal").m_TextureBlock));
+		LoginManager.Instance.DoLogout();
+		LogIn("ann@example.com");
+		Game.RunUntil(() => ShopManager.Instance.EditorColors.Contains(Purple));
+		OpenFromEditor(Red, Green, Blue, Red, Green);
+		Assert.False(Locked(Palette().First(b => b.BaseColor == Purple)) || Locked(Material("metal").m_TextureBlock));
 	}
 
 	[Fact]

@@ -29,17 +29,23 @@ public class EditorTests : IDisposable
 	{
 		m_Server.State.CreateAccount("ann", "ann@example.com", "pw").Coins = i_Coins;
 		Game.NewRun(m_Server.HostName);
-		LoginManager vLogin = LoginManager.Instance;
-		Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtNoAccountScreen);
-		vLogin.SignalGotoLoginGui();
-		Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
-		vLogin.LoginUserName = "ann@example.com";
-		vLogin.LoginPassword = "pw";
-		vLogin.SignalDoLogin();
-		Game.RunToMainMenu();
+		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtNoAccountScreen);
+		LogIn("ann@example.com");
 		foreach (string vMaterial in i_Materials)
 			BlockMeshesManager.Instance.AddMaterial(vMaterial);
 		OpenFromEditor(Red, Green, Blue, Red, Green);
+	}
+
+	/// <summary>From the login screen to the main menu, logged in with password "pw".</summary>
+	private static void LogIn(string i_Email)
+	{
+		LoginManager vLogin = LoginManager.Instance;
+		vLogin.SignalGotoLoginGui();
+		Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
+		vLogin.LoginUserName = i_Email;
+		vLogin.LoginPassword = "pw";
+		vLogin.SignalDoLogin();
+		Game.RunToMainMenu();
 	}
 
 	/// <summary>What the level editor does: the colour screen set up with the level's five styles, style 0 selected.</summary>
@@ -160,6 +166,14 @@ public class EditorTests : IDisposable
 
 		Tap(Material("metal").m_BtnTexture);
 		Assert.Equal("metal", Style(1).BlockMaterial);
+		// The tinted style again, after another: picked with its sound; the palette highlight shows palette colours only.
+		Tap(Button("Panel_Styles/Button_Style0"));
+		GameObject vHighlight = m_Screen.transform.Find("SelectedColor(Clone)").gameObject;
+		Assert.True(vHighlight.activeSelf);
+		int vSounds = FabricManagerExt.Instance.RunningSFX.Count;
+		Tap(Button("Panel_Styles/Button_Style1"));
+		Assert.True(Style(1).Bigger && !Style(0).Bigger && !vHighlight.activeSelf);
+		Assert.Equal(vSounds + 1, FabricManagerExt.Instance.RunningSFX.Count);
 		Assert.All(Palette().Concat(Enumerable.Range(0, 5).Select(Tint)), b => Assert.Equal("metal", b.BlockMaterial));
 		Assert.Equal("plastic", Style(0).BlockMaterial);
 
@@ -238,6 +252,18 @@ public class EditorTests : IDisposable
 		Assert.True(Locked(Palette().First(b => b.BaseColor == GreyishRed)));
 		Assert.Equal(150u, Coins());
 		Assert.Equal(Purple, Style(0).BaseColor);
+
+		// Bought for good and for the buyer only: locked for another player on the device, unlocked at her next login.
+		m_Server.State.CreateAccount("bob", "bob@example.com", "pw");
+		LoginManager.Instance.DoLogout();
+		LogIn("bob@example.com");
+		OpenFromEditor(Red, Green, Blue, Red, Green);
+		Assert.True(Locked(Palette().First(b => b.BaseColor == Purple)) && Locked(Material("metal").m_TextureBlock));
+		LoginManager.Instance.DoLogout();
+		LogIn("ann@example.com");
+		Game.RunUntil(() => ShopManager.Instance.EditorColors.Contains(Purple));
+		OpenFromEditor(Red, Green, Blue, Red, Green);
+		Assert.False(Locked(Palette().First(b => b.BaseColor == Purple)) || Locked(Material("metal").m_TextureBlock));
 	}
 
 	[Fact]
@@ -255,6 +281,7 @@ public class EditorTests : IDisposable
 		// Back in the editor, which opens the colour screen with its level's styles: the work in progress shows.
 		OpenFromEditor(Red, Green, Blue, Red, Green);
 		Assert.Equal(new[] { Red, Green, Green, Red, Green }, StyleColors());
+		Assert.Equal(new[] { true, false, false, false, false }, Enumerable.Range(0, 5).Select(i => Style(i).Bigger));
 		Player.LoadLevelNow(MenuScene.Name);
 		OpenFromEditor(Red, Green, Blue, Red, Green);
 		Assert.Equal(Blue, Style(2).BaseColor);

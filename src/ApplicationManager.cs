@@ -30,7 +30,7 @@ public class ApplicationManager : MonoBehaviour
 
 	private static ApplicationManager m_Instance;
 
-	private ApplicationConfig.SCREEN m_CurrentScreen = ApplicationConfig.SCREEN.SplashScreenGaldavo;
+	private ApplicationConfig.SCREEN m_CurrentScreen;
 	private Dictionary<ApplicationConfig.SCREEN, UIScreen> m_Screens = new Dictionary<ApplicationConfig.SCREEN, UIScreen>();
 	private UIScreen m_ShownScreen;
 

@@ -34,10 +34,11 @@ public class OtherTests : IDisposable
 		return vEvents;
 	}
 
-	/// <summary>The calls of the game's MotleyBlocks Java class since i_From, as "method(args)".</summary>
-	private static List<string> MotleyCalls(int i_From)
+	/// <summary>The calls of the game's Java bridge class (the one asked for the bridge object by InstanceMB) since i_From, as "method(args)".</summary>
+	private static List<string> BridgeCalls(int i_From)
 	{
-		return AndroidJavaObject.Calls.Skip(i_From).Where(c => c.ClassName.EndsWith(".MotleyBlocks")).Select(c => c.ToString().Substring(c.ClassName.Length + 1)).ToList();
+		string vClass = AndroidJavaObject.Calls.First(c => c.Method == "InstanceMB").ClassName;
+		return AndroidJavaObject.Calls.Skip(i_From).Where(c => c.ClassName == vClass).Select(c => c.ToString().Substring(vClass.Length + 1)).ToList();
 	}
 
 	[Fact]
@@ -123,17 +124,17 @@ public class OtherTests : IDisposable
 		Dictionary<string, string> vLogin = Events().Single(e => e.Key == "User Login").Value;
 		Assert.Equal(vId, vLogin["P2"]);
 		Assert.Equal("Normal", vLogin["P3"]);
-		Assert.Contains("setUserIdFlurry(" + vId + ")", MotleyCalls(0));
+		Assert.Contains("setUserIdFlurry(" + vId + ")", BridgeCalls(0));
 
 		Player.RunSeconds(1f);
 		float vPausedAt = Time.realtimeSinceStartup;
 		int vFrom = AndroidJavaObject.Calls.Count;
 		Player.SendApplicationPause(true);
-		Assert.Equal(new[] { "SendTimeSpent(" + vPausedAt + ")", "endSessionFlurry()" }, MotleyCalls(vFrom));
+		Assert.Equal(new[] { "SendTimeSpent(" + vPausedAt + ")", "endSessionFlurry()" }, BridgeCalls(vFrom));
 
 		vFrom = AndroidJavaObject.Calls.Count;
 		Player.SendApplicationPause(false);
-		Assert.Equal(new[] { "startSessionFlurry()", "setUserIdFlurry(" + vId + ")" }, MotleyCalls(vFrom));
+		Assert.Equal(new[] { "startSessionFlurry()", "setUserIdFlurry(" + vId + ")" }, BridgeCalls(vFrom));
 		Player.RunSeconds(2f);
 		vFrom = AndroidJavaObject.Calls.Count;
 		Player.SendApplicationPause(true);
@@ -148,8 +149,8 @@ public class OtherTests : IDisposable
 		int vFrom = AndroidJavaObject.Calls.Count;
 		FlurryManager.Instance.SendEvent(FlurryManager.shop_opened);
 		Player.SendApplicationPause(true);
-		Assert.Empty(MotleyCalls(vFrom));
+		Assert.Empty(BridgeCalls(vFrom));
 		Player.SendApplicationPause(false);
-		Assert.Equal(new[] { "startSessionFlurry()" }, MotleyCalls(vFrom));
+		Assert.Equal(new[] { "startSessionFlurry()" }, BridgeCalls(vFrom));
 	}
 }

@@ -7,18 +7,8 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 #pragma warning disable CS8981 // Unity's own lower-case name
-	public struct jvalue
-	{
-		public bool z;
-		public sbyte b;
-		public char c;
-		public short s;
-		public int i;
-		public long j;
-		public float f;
-		public double d;
-		public IntPtr l;
-	}
+	// Holds nothing: CreateJNIArgArray keeps the arguments beside the array.
+	public struct jvalue { }
 #pragma warning restore CS8981
 
 	// Host side: one recorded call ("<init>" for a constructor).
@@ -52,7 +42,7 @@ namespace UnityEngine
 		readonly IntPtr m_RawObject;
 		readonly IntPtr m_RawClass;
 
-		// Host side: what Call<T>/CallStatic<T>/Get<T>/GetStatic<T> named `member` of `className` returns (else default(T);
+		// Host side: what CallStatic<T> named `member` of `className` returns (else default(T);
 		// a method returning AndroidJavaObject gives a new stand-in object of the same class). Cleared by Player.Reset.
 		public static void SetReturn(string className, string member, object value) { s_Returns[className + "." + member] = value; }
 
@@ -99,12 +89,6 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { Record(m_ClassName, methodName, args); }
 
-		public ReturnType Call<ReturnType>(string methodName, params object[] args)
-		{
-			Record(m_ClassName, methodName, args);
-			return Return<ReturnType>(methodName);
-		}
-
 		public void CallStatic(string methodName, params object[] args) { Record(m_ClassName, methodName, args); }
 
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
@@ -112,11 +96,6 @@ namespace UnityEngine
 			Record(m_ClassName, methodName, args);
 			return Return<ReturnType>(methodName);
 		}
-
-		public FieldType Get<FieldType>(string fieldName) { return Return<FieldType>(fieldName); }
-		public FieldType GetStatic<FieldType>(string fieldName) { return Return<FieldType>(fieldName); }
-		public void Set<FieldType>(string fieldName, FieldType val) { Record(m_ClassName, "set:" + fieldName, new object[] { val }); }
-		public void SetStatic<FieldType>(string fieldName, FieldType val) { Record(m_ClassName, "set:" + fieldName, new object[] { val }); }
 
 		public IntPtr GetRawObject() { return m_RawObject; }
 		public IntPtr GetRawClass() { return m_RawClass; }
@@ -147,31 +126,10 @@ namespace UnityEngine
 
 		public static jvalue[] CreateJNIArgArray(object[] args)
 		{
-			args = args ?? new object[0];
 			var values = new jvalue[args.Length];
-			for (int k = 0; k < args.Length; k++)
-			{
-				switch (args[k])
-				{
-					case bool v: values[k].z = v; break;
-					case sbyte v: values[k].b = v; break;
-					case byte v: values[k].b = (sbyte)v; break;
-					case char v: values[k].c = v; break;
-					case short v: values[k].s = v; break;
-					case int v: values[k].i = v; break;
-					case long v: values[k].j = v; break;
-					case float v: values[k].f = v; break;
-					case double v: values[k].d = v; break;
-					case AndroidJavaObject o: values[k].l = o.GetRawObject(); break;
-					case null: break;
-					default: values[k].l = AndroidJavaObject.NewHandle(args[k]); break;
-				}
-			}
 			s_ArgsOf.AddOrUpdate(values, (object[])args.Clone());
 			return values;
 		}
-
-		public static void DeleteJNIArgArray(object[] args, jvalue[] jniArgs) { }
 	}
 
 	public static class AndroidJNI
@@ -181,12 +139,9 @@ namespace UnityEngine
 		{
 			string className = AndroidJavaObject.FromHandle(obj) is AndroidJavaObject o ? o.m_ClassName : "<unknown>";
 			string method = AndroidJavaObject.FromHandle(methodID) is KeyValuePair<IntPtr, string> m ? m.Value : "<unknown>";
-			object[] recorded = args != null && AndroidJNIHelper.s_ArgsOf.TryGetValue(args, out object[] a) ? a : (object[])(args == null ? new object[0] : Array.ConvertAll(args, v => (object)v));
+			AndroidJNIHelper.s_ArgsOf.TryGetValue(args, out object[] recorded);
 			AndroidJavaObject.Record(className, method, recorded);
 			return IntPtr.Zero;
 		}
-
-		public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { CallObjectMethod(obj, methodID, args); }
-		public static void DeleteLocalRef(IntPtr obj) { }
 	}
 }

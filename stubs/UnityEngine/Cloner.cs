@@ -52,7 +52,6 @@ namespace UnityEngine
 			var go = new GameObject(isRoot ? src.name + "(Clone)" : src.name);
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			go.layer = src.layer;
-			go.tag = src.tag;
 			map[src] = go;
 			map[src.m_Transform] = go.m_Transform;
 			foreach (Component c in src.m_Components)

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's colliders (no physics simulation): box, sphere and capsule shapes in the local
-// space of their transform, for Physics.Raycast/OverlapSphere and Collider.bounds.
+// Stand-in for the Unity engine's colliders (no physics simulation): box and capsule shapes in the local
+// space of their transform, for Physics.Raycast/OverlapSphere.
 using System;
 using System.Collections.Generic;
 
@@ -8,15 +8,8 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		internal bool m_Enabled = true;
-		bool m_IsTrigger;
 
 		public bool enabled { get { CheckAlive(); return m_Enabled; } set { CheckAlive(); m_Enabled = value; } }
-		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-
-		// World-space axis-aligned box around the shape.
-		public Bounds bounds { get { CheckAlive(); return ShapeBounds(); } }
-
-		internal virtual Bounds ShapeBounds() { return new Bounds(transform.position, Vector3.zero); }
 
 		// Distance along the (unit) ray to the surface; a ray starting inside the shape does not hit it (as in Unity).
 		internal virtual bool RayShape(Ray ray, out float distance, out Vector3 normal)
@@ -28,32 +21,13 @@ namespace UnityEngine
 
 		internal virtual bool OverlapsSphere(Vector3 center, float radius) { return false; }
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = default(RaycastHit);
-			if (!RayShape(ray, out float d, out Vector3 n) || d > distance)
-				return false;
-			hitInfo = new RaycastHit(ray.GetPoint(d), n, d, this);
-			return true;
-		}
-
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			Bounds b = bounds;
-			Vector3 min = b.min, max = b.max;
-			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
-		}
-
 		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
 		{
 			Collider c = (Collider)src;
 			m_Enabled = c.m_Enabled;
-			m_IsTrigger = c.m_IsTrigger;
 		}
 
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
-
-		internal static float MaxComponent(Vector3 v) { return Math.Max(v.x, Math.Max(v.y, v.z)); }
 
 		// A world normal for a local-space normal of a scaled transform.
 		internal static Vector3 NormalToWorld(Transform t, Vector3 localNormal)
@@ -92,32 +66,15 @@ namespace UnityEngine
 
 	public sealed class BoxCollider : Collider
 	{
-		Vector3 m_Center = Vector3.zero;
-		Vector3 m_Size = Vector3.one;
-
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-		public Vector3 extents { get { return m_Size * 0.5f; } set { m_Size = value * 2f; } }
-
-		internal override Bounds ShapeBounds()
-		{
-			Transform t = transform;
-			Vector3 h = Abs(m_Size) * 0.5f;
-			var b = new Bounds(t.TransformPoint(m_Center), Vector3.zero);
-			for (int i = 0; i < 8; i++)
-				b.Encapsulate(t.TransformPoint(m_Center + new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z)));
-			return b;
-		}
-
 		// Slab test in the box's local space; the ray parameter is the same as in world space.
 		internal override bool RayShape(Ray ray, out float distance, out Vector3 normal)
 		{
 			distance = 0f;
 			normal = Vector3.zero;
 			Transform t = transform;
-			Vector3 o = t.InverseTransformPoint(ray.origin) - m_Center;
+			Vector3 o = t.InverseTransformPoint(ray.origin);
 			Vector3 d = t.InverseTransformVector(ray.direction);
-			Vector3 h = Abs(m_Size) * 0.5f;
+			Vector3 h = Vector3.one * 0.5f;
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
 			int axis = -1;
 			float sign = 0f;
@@ -160,101 +117,32 @@ namespace UnityEngine
 		internal override bool OverlapsSphere(Vector3 center, float radius)
 		{
 			Transform t = transform;
-			Vector3 p = t.InverseTransformPoint(center) - m_Center;
-			Vector3 h = Abs(m_Size) * 0.5f;
-			var q = new Vector3(Mathf.Clamp(p.x, -h.x, h.x), Mathf.Clamp(p.y, -h.y, h.y), Mathf.Clamp(p.z, -h.z, h.z));
-			return (t.TransformPoint(q + m_Center) - center).sqrMagnitude <= radius * radius;
-		}
-
-		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
-		{
-			base.CopyFrom(src, map);
-			m_Center = ((BoxCollider)src).m_Center;
-			m_Size = ((BoxCollider)src).m_Size;
+			Vector3 p = t.InverseTransformPoint(center);
+			var q = new Vector3(Mathf.Clamp(p.x, -0.5f, 0.5f), Mathf.Clamp(p.y, -0.5f, 0.5f), Mathf.Clamp(p.z, -0.5f, 0.5f));
+			return (t.TransformPoint(q) - center).sqrMagnitude <= radius * radius;
 		}
 	}
 
-	// Stays a sphere under non-uniform scale: the radius grows with the largest scale component, as in Unity.
-	public sealed class SphereCollider : Collider
-	{
-		Vector3 m_Center = Vector3.zero;
-		float m_Radius = 0.5f;
-
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-		void World(out Vector3 c, out float r)
-		{
-			Transform t = transform;
-			c = t.TransformPoint(m_Center);
-			r = Math.Abs(m_Radius) * MaxComponent(Abs(t.lossyScale));
-		}
-
-		internal override Bounds ShapeBounds()
-		{
-			World(out Vector3 c, out float r);
-			return new Bounds(c, Vector3.one * (2f * r));
-		}
-
-		internal override bool RayShape(Ray ray, out float distance, out Vector3 normal)
-		{
-			World(out Vector3 c, out float r);
-			normal = Vector3.zero;
-			if (!RaySphere(ray, c, r, out distance))
-				return false;
-			normal = (ray.GetPoint(distance) - c).normalized;
-			return true;
-		}
-
-		internal override bool OverlapsSphere(Vector3 center, float radius)
-		{
-			World(out Vector3 c, out float r);
-			return (center - c).sqrMagnitude <= (radius + r) * (radius + r);
-		}
-
-		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
-		{
-			base.CopyFrom(src, map);
-			m_Center = ((SphereCollider)src).m_Center;
-			m_Radius = ((SphereCollider)src).m_Radius;
-		}
-	}
-
-	// direction 0/1/2 = local x/y/z axis; the radius scales with the larger of the two other scale components.
+	// Along the local y axis; the radius scales with the larger of the x and z scale components.
 	public sealed class CapsuleCollider : Collider
 	{
-		Vector3 m_Center = Vector3.zero;
 		float m_Radius = 0.5f;
 		float m_Height = 2f;
-		int m_Direction = 1;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-		public int direction { get { return m_Direction; } set { m_Direction = value; } }
 
 		// The segment between the centres of the two end spheres, and the radius, in world space.
 		void World(out Vector3 a, out Vector3 b, out float r)
 		{
 			Transform t = transform;
 			Vector3 s = Abs(t.lossyScale);
-			int dir = m_Direction < 0 || m_Direction > 2 ? 1 : m_Direction;
-			Vector3 axisLocal = Vector3.zero;
-			axisLocal[dir] = 1f;
-			float axisScale = s[dir];
-			float radiusScale = Math.Max(s[(dir + 1) % 3], s[(dir + 2) % 3]);
-			r = Math.Abs(m_Radius) * radiusScale;
-			float half = Math.Max(Math.Abs(m_Height) * axisScale * 0.5f - r, 0f);
-			Vector3 c = t.TransformPoint(m_Center);
-			Vector3 axis = t.rotation * axisLocal;
+			r = Math.Abs(m_Radius) * Math.Max(s.x, s.z);
+			float half = Math.Max(Math.Abs(m_Height) * s.y * 0.5f - r, 0f);
+			Vector3 c = t.position;
+			Vector3 axis = t.rotation * Vector3.up;
 			a = c - axis * half;
 			b = c + axis * half;
-		}
-
-		internal override Bounds ShapeBounds()
-		{
-			World(out Vector3 a, out Vector3 b, out float r);
-			return new Bounds((a + b) * 0.5f, Abs(b - a) + Vector3.one * (2f * r));
 		}
 
 		internal override bool RayShape(Ray ray, out float distance, out Vector3 normal)
@@ -306,10 +194,8 @@ namespace UnityEngine
 		{
 			base.CopyFrom(src, map);
 			var c = (CapsuleCollider)src;
-			m_Center = c.m_Center;
 			m_Radius = c.m_Radius;
 			m_Height = c.m_Height;
-			m_Direction = c.m_Direction;
 		}
 	}
 }

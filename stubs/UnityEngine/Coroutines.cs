@@ -16,16 +16,12 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	// Treated as "next frame" (there is no separate physics step).
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal enum Wait { NextFrame, Seconds, Coroutine, WWW, EndOfFrame }
 
 		internal MonoBehaviour m_Owner;
 		internal string m_MethodName;
-		internal IEnumerator m_Root;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal Wait m_Wait;
 		internal int m_YieldFrame;
@@ -45,7 +41,7 @@ namespace UnityEngine
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
-			var co = new Coroutine { m_Owner = owner, m_MethodName = methodName, m_Root = routine };
+			var co = new Coroutine { m_Owner = owner, m_MethodName = methodName };
 			co.m_Stack.Push(routine);
 			s_All.Add(co);
 			Step(co);
@@ -219,32 +215,23 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public float due;
-			public float rate;   // < 0: once
 			public bool cancelled;
 		}
 
 		static readonly List<Entry> s_Entries = new List<Entry>();
 
-		internal static void Add(MonoBehaviour owner, string method, float time, float rate)
+		internal static void Add(MonoBehaviour owner, string method, float time)
 		{
 			owner.CheckAlive();
-			s_Entries.Add(new Entry { owner = owner, method = method, due = Time.time + time, rate = rate });
+			s_Entries.Add(new Entry { owner = owner, method = method, due = Time.time + time });
 		}
 
-		internal static void CancelAll(MonoBehaviour owner, string method)
+		internal static void CancelAll(MonoBehaviour owner)
 		{
 			foreach (Entry e in s_Entries)
-				if (ReferenceEquals(e.owner, owner) && (method == null || e.method == method))
+				if (ReferenceEquals(e.owner, owner))
 					e.cancelled = true;
 			s_Entries.RemoveAll(e => e.cancelled);
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (Entry e in s_Entries)
-				if (!e.cancelled && ReferenceEquals(e.owner, owner) && (method == null || e.method == method))
-					return true;
-			return false;
 		}
 
 		// Frame phase: the invokes that are due (scaled time). A missing method is reported like Unity.
@@ -261,10 +248,7 @@ namespace UnityEngine
 				}
 				if (Time.time < e.due)
 					continue;
-				if (e.rate < 0f)
-					e.cancelled = true;
-				else
-					e.due = e.rate > 0f ? e.due + e.rate : Time.time + Time.deltaTime;
+				e.cancelled = true;
 				MethodInfo m = Runtime.FindMethod(e.owner.GetType(), e.method, false, null);
 				if (m == null)
 				{

@@ -1,12 +1,10 @@
 // Stand-in for the Unity engine's Debug: log lines to standard output (warnings too) and standard error (errors,
-// exceptions), kept in Debug.Logged for the host; drawing calls do nothing.
+// exceptions), kept in Debug.Logged for the host.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
 	public static class Debug
 	{
 		// Host side: every line logged since the last Player.Reset, as printed ("Warning: ", "Error: " prefixes).
@@ -16,8 +14,6 @@ namespace UnityEngine
 		public static bool Echo = true;
 
 		static readonly object s_Lock = new object();
-
-		public static bool isDebugBuild { get { return true; } }
 
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
@@ -38,7 +34,6 @@ namespace UnityEngine
 		public static void Log(object message) { Write(false, Text(message)); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write(false, "Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(true, "Error: " + Text(message)); }
 		public static void LogError(object message, Object context) { LogError(message); }
 
@@ -55,17 +50,5 @@ namespace UnityEngine
 					Console.Error.WriteLine(line + Environment.NewLine + exception.StackTrace);
 			}
 		}
-
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-		public static void Break() { }
 	}
 }

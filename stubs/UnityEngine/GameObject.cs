@@ -1,14 +1,10 @@
 // Stand-in for the Unity engine's GameObject: components, active state (Unity 3 `active` and Unity 4 forms),
-// layer/tag, Find, SendMessage/BroadcastMessage by reflection.
+// layer, Find, SendMessage by reflection.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
-
 	public sealed class GameObject : Object
 	{
 		internal Transform m_Transform;
@@ -17,9 +13,6 @@ namespace UnityEngine
 		internal bool m_IsAsset;
 		internal bool m_DontDestroyOnLoad;
 		int m_Layer;
-		string m_Tag = "Untagged";
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -27,12 +20,6 @@ namespace UnityEngine
 			Runtime.Register(this);
 			m_Transform = new Transform();
 			Attach(m_Transform);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
 		}
 
 		internal void Attach(Component c)
@@ -58,14 +45,6 @@ namespace UnityEngine
 				m_Layer = value;
 			}
 		}
-
-		public string tag
-		{
-			get { return m_Tag; }
-			set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
-		}
-
-		public bool CompareTag(string tag) { return m_Tag == tag; }
 
 		// ---- Active state ----
 
@@ -116,10 +95,6 @@ namespace UnityEngine
 		// ---- Component shortcuts (Unity 3/4) ----
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		// ---- AddComponent ----
 
@@ -141,10 +116,6 @@ namespace UnityEngine
 				Debug.LogError("Can't add component 'Transform' to " + name + " because such a component is already added to the game object!");
 				return null;
 			}
-			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (needed != null && GetComponent(needed) == null)
-						AddComponent(needed);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			Attach(c);
 			Runtime.Refresh(c);
@@ -220,24 +191,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			CheckAlive();
-			var list = new List<Component>();
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && type.IsInstanceOfType(c))
-					list.Add(c);
-			return list.ToArray();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			var list = new List<T>();
-			foreach (Component c in GetComponents(typeof(T)))
-				list.Add((T)(object)c);
-			return list.ToArray();
-		}
-
 		// Depth-first over this object and its descendants; only active ones unless includeInactive.
 		internal void CollectInChildren(Type type, bool includeInactive, bool firstOnly, List<Component> into)
 		{
@@ -291,8 +244,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
 		// ---- Find ----
 
 		// An active scene object by name; a name with '/' is a path from a root object ("Root/Child/Leaf").
@@ -322,55 +273,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Runtime.Objects.ToArray())
-				if (!go.m_Destroyed && go.m_Tag == tag && go.ActiveInHierarchy)
-					return go;
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var list = new List<GameObject>();
-			foreach (GameObject go in Runtime.Objects.ToArray())
-				if (!go.m_Destroyed && go.m_Tag == tag && go.ActiveInHierarchy)
-					list.Add(go);
-			return list.ToArray();
-		}
-
-		// A box/sphere/capsule with a renderer and the matching collider, as Unity's menu creates them.
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			switch (type)
-			{
-				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-				case PrimitiveType.Capsule:
-				case PrimitiveType.Cylinder: go.AddComponent<CapsuleCollider>(); break;
-				case PrimitiveType.Plane: go.AddComponent<BoxCollider>().size = new Vector3(10f, 0f, 10f); break;
-				case PrimitiveType.Quad: go.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0f); break;
-				default: go.AddComponent<BoxCollider>(); break;
-			}
-			return go;
-		}
-
 		// ---- Messages ----
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
 		// Calls the method (public or not) on every MonoBehaviour of this object; inactive objects get nothing.
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName)
 		{
 			CheckAlive();
-			bool received = SendToThis(methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
+			bool received = SendToThis(methodName, null);
+			if (!received)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
@@ -394,37 +304,6 @@ namespace UnityEngine
 					mb.StartCoroutine(e);
 			}
 			return received;
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			CheckAlive();
-			bool received = Broadcast(m_Transform, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		static bool Broadcast(Transform t, string methodName, object parameter)
-		{
-			bool received = t.m_GameObject.SendToThis(methodName, parameter);
-			foreach (Transform child in t.m_Children.ToArray())
-				if (!child.m_Destroyed)
-					received |= Broadcast(child, methodName, parameter);
-			return received;
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			CheckAlive();
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				received |= t.m_GameObject.SendToThis(methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
 			return StartNamed(routine, null);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null, false); }
 
 		public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine(methodName, value, true); }
@@ -72,20 +70,11 @@ namespace UnityEngine
 
 		// Stops only the coroutines that were started by this name.
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_MethodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => ReferenceEquals(c.m_Root, routine)); }
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => ReferenceEquals(c, routine)); }
 		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		// ---- Invoke (scaled game time) ----
 
-		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Invokes.CancelAll(this, null); }
-		public void CancelInvoke(string methodName) { Invokes.CancelAll(this, methodName); }
-		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
-
-		public bool useGUILayout { get; set; } = true;
+		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

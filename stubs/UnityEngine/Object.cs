@@ -21,8 +21,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID() { return m_InstanceId; }
-
 		public override string ToString()
 		{
 			return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
@@ -151,14 +149,6 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			return new List<Object>(Runtime.EnumerateSceneObjects(type, false)).ToArray();
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			var list = new List<T>();
-			foreach (Object o in Runtime.EnumerateSceneObjects(typeof(T), false))
-				list.Add((T)o);
-			return list.ToArray();
 		}
 	}
 }

@@ -31,9 +31,6 @@ namespace UnityEngine
 		}
 
 		internal static int SceneIndex(string name) { return s_SceneNames.IndexOf(name); }
-		internal static string SceneName(int index) { return index >= 0 && index < s_SceneNames.Count ? s_SceneNames[index] : null; }
-		internal static int SceneCount { get { return s_SceneNames.Count; } }
-		internal static bool LoadPending { get { return s_PendingLevel != null; } }
 		internal static void RequestLoad(string name) { s_PendingLevel = name; }
 
 		// Back to a blank player: every object destroyed (scripts get OnDisable/OnDestroy, their errors are only
@@ -48,7 +45,6 @@ namespace UnityEngine
 			Invokes.Clear();
 			Time.Reset();
 			Input.Reset();
-			Screen.Reset();
 			Random.InitState(0);
 			Application.Reset();
 			Resources.ResetCache();
@@ -58,7 +54,7 @@ namespace UnityEngine
 		}
 
 		// Builds a prefab asset: GameObjects created by `build` are not part of the scene (no messages, not found by
-		// GameObject.Find/FindObjectOfType/Physics/Camera.main); Instantiate of the result gives live copies.
+		// GameObject.Find/FindObjectOfType/Physics); Instantiate of the result gives live copies.
 		public static GameObject BuildPrefab(Func<GameObject> build)
 		{
 			Runtime.AssetDepth++;
@@ -154,7 +150,6 @@ namespace UnityEngine
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
-			Application.s_IsLoadingLevel = true;
 			foreach (GameObject go in Runtime.Objects.ToArray())
 				if (!go.m_Destroyed && go.m_Transform.m_Parent is null && !go.m_DontDestroyOnLoad)
 					Runtime.DestroyNow(go);
@@ -162,7 +157,6 @@ namespace UnityEngine
 			Time.timeSinceLevelLoad = 0f;
 			int index = SceneIndex(name);
 			Application.s_LoadedLevelName = name;
-			Application.s_LoadedLevel = index;
 			Runtime.LoadingDepth++;
 			try
 			{
@@ -177,13 +171,10 @@ namespace UnityEngine
 				Runtime.LoadingDepth--;
 			}
 			Runtime.FlushLoading();
-			Application.s_IsLoadingLevel = s_PendingLevel != null;
 			Runtime.SendToAll("OnLevelWasLoaded", true, index);
 		}
 
 		// Host-side application events, sent to every script of an active GameObject.
 		public static void SendApplicationPause(bool paused) { Runtime.SendToAll("OnApplicationPause", true, paused); }
-		public static void SendApplicationFocus(bool focused) { Runtime.SendToAll("OnApplicationFocus", true, focused); }
-		public static void SendApplicationQuit() { Runtime.SendToAll("OnApplicationQuit", false, null); }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Resources and TextAsset: prefabs registered by the host (built once as assets),
-// other registered assets, then text files under Resources.Root.
+// then text files under Resources.Root.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,8 +11,6 @@ namespace UnityEngine
 	{
 		byte[] m_Bytes = new byte[0];
 
-		public TextAsset() { }
-		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty); }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
 
 		// UTF-8, a leading byte-order mark dropped.
@@ -25,8 +23,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-
 		public override string ToString() { return text; }
 	}
 
@@ -34,11 +30,10 @@ namespace UnityEngine
 	{
 		static readonly string[] s_Extensions = { "", ".txt", ".xml", ".json", ".bytes", ".csv" };
 		static readonly Dictionary<string, Func<GameObject>> s_PrefabBuilders = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
-		static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
 		// Host side: the folder holding the text resources.
-		public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string Root { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		// Host side: Load(path) returns the GameObject that `build` makes, built once through Player.BuildPrefab (a prefab
 		// asset: no messages, not in the scene), so Instantiate of it gives live copies. Rebuilt after Player.Reset.
@@ -49,22 +44,15 @@ namespace UnityEngine
 			s_Cache.Remove(path);
 		}
 
-		// Host side: any other asset (Texture2D, Material, TextAsset...) returned as is by Load(path).
-		public static void Register(string path, Object asset) { s_Registered[Normalize(path)] = asset; }
-
 		static string Normalize(string path) { return (path ?? string.Empty).Replace('\\', '/').Trim().Trim('/'); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
 		// Null when nothing under that path fits the type.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			path = Normalize(path);
 			Type type = systemTypeInstance ?? typeof(Object);
-			if (s_Registered.TryGetValue(path, out Object asset) && Object.IsAlive(asset) && type.IsInstanceOfType(asset))
-				return asset;
 			if (s_PrefabBuilders.TryGetValue(path, out Func<GameObject> build))
 			{
 				if (!s_Cache.TryGetValue(path, out Object built) || !Object.IsAlive(built))
@@ -131,8 +119,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static void UnloadUnusedAssets() { }
 
 		internal static void ResetCache() { s_Cache.Clear(); }
 	}

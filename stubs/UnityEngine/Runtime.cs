@@ -56,11 +56,6 @@ namespace UnityEngine
 			return o is Component c && (object)c.m_GameObject != null && c.m_GameObject.m_IsAsset;
 		}
 
-		internal static bool IsLiveActive(GameObject go)
-		{
-			return !go.m_IsAsset && !go.m_Destroyed && go.ActiveInHierarchy;
-		}
-
 		// ---- Awake / OnEnable / OnDisable ----
 
 		// Brings one component in line with its state: Awake the first time its GameObject is active in the scene,
@@ -311,7 +306,7 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				Coroutines.StopAll(mb);
-				Invokes.CancelAll(mb, null);
+				Invokes.CancelAll(mb);
 			}
 		}
 

@@ -9,16 +9,9 @@ namespace UnityEngine
 
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static int captureFramerate { get; set; }
 
 		public static float timeScale
 		{
@@ -39,8 +32,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			realtimeSinceStartup += realStep;
-			unscaledTime += realStep;
-			unscaledDeltaTime = realStep;
 			deltaTime = realStep * s_TimeScale;
 			time += deltaTime;
 			timeSinceLevelLoad += deltaTime;
@@ -49,11 +40,8 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_TimeScale = 1f;
-			time = deltaTime = unscaledDeltaTime = unscaledTime = timeSinceLevelLoad = realtimeSinceStartup = 0f;
+			time = deltaTime = timeSinceLevelLoad = realtimeSinceStartup = 0f;
 			frameCount = 0;
-			fixedDeltaTime = 0.02f;
-			maximumDeltaTime = 1f / 3f;
-			captureFramerate = 0;
 		}
 	}
 }

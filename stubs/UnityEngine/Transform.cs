@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -26,8 +26,6 @@ namespace UnityEngine
 			get { CheckAlive(); return m_Parent; }
 			set { SetParent(value, true); }
 		}
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -80,36 +78,6 @@ namespace UnityEngine
 			if (index < 0 || index >= m_Children.Count)
 				throw new UnityException("Transform child out of bounds");
 			return m_Children[index];
-		}
-
-		public int GetSiblingIndex() { return m_Parent is null ? 0 : m_Parent.m_Children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_Parent is null)
-				return;
-			m_Parent.m_Children.Remove(this);
-			m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public void DetachChildren()
-		{
-			CheckAlive();
-			foreach (Transform child in m_Children.ToArray())
-				child.parent = null;
-		}
-
-		// True for this transform itself or any of its ancestors.
-		public bool IsChildOf(Transform parent)
-		{
-			CheckAlive();
-			for (Transform t = this; t is not null; t = t.m_Parent)
-				if (ReferenceEquals(t, parent))
-					return true;
-			return false;
 		}
 
 		// A path "a/b" below this transform; inactive children are found too.
@@ -189,18 +157,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		// Product of the local scales up the hierarchy (exact without rotated non-uniform scale, as Unity's is "lossy").
 		public Vector3 lossyScale
 		{
@@ -214,39 +170,8 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-			set { rotation = FromTo(Vector3.right, value); }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-			set { rotation = FromTo(Vector3.up, value); }
-		}
-
-		static Quaternion FromTo(Vector3 from, Vector3 to)
-		{
-			Vector3 f = from.normalized, t = to.normalized;
-			float d = Vector3.Dot(f, t);
-			if (d > 0.999999f)
-				return Quaternion.identity;
-			Vector3 axis = Vector3.Cross(f, t);
-			if (axis.sqrMagnitude < 1e-12f)
-			{
-				axis = Vector3.Cross(f, Vector3.right);
-				if (axis.sqrMagnitude < 1e-12f)
-					axis = Vector3.Cross(f, Vector3.up);
-			}
-			return Quaternion.AngleAxis((float)(Math.Acos(Math.Max(-1f, Math.Min(1f, d))) * 180.0 / Math.PI), axis);
-		}
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		// ---- Space conversions ----
 
@@ -268,81 +193,24 @@ namespace UnityEngine
 		static float SafeDiv(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public Vector3 TransformPoint(Vector3 position) { CheckAlive(); return PointToWorld(position); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 position) { CheckAlive(); return PointToLocal(position); }
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
-		// Directions: rotation only, unaffected by scale.
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-
-		// Vectors: rotation and scale, no translation.
-		public Vector3 TransformVector(Vector3 vector) { CheckAlive(); return PointToWorld(vector) - PointToWorld(Vector3.zero); }
 		public Vector3 InverseTransformVector(Vector3 vector) { CheckAlive(); return PointToLocal(vector) - PointToLocal(Vector3.zero); }
-
-		// ---- Movement ----
-
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if (relativeTo == Space.World)
-				position += translation;
-			else
-				position += TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo is not null ? relativeTo.TransformDirection(translation) : translation;
-		}
 
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 
+		// The scripts only rotate in local space.
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
-			Quaternion q = Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z);
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * q;
-			else
-				rotation = q * rotation;
+			localRotation = localRotation * Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z);
 		}
 
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
+		public void LookAt(Transform target) { if (target is not null) LookAt(target.position); }
 
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-			else
-				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
-		// Rotates the transform about `axis` (world space) through `point`, changing position and rotation.
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target) { LookAt(target, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { if (target is not null) LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 dir = worldPosition - position;
 			if (dir.sqrMagnitude > 1e-12f)
-				rotation = Quaternion.LookRotation(dir, worldUp);
+				rotation = Quaternion.LookRotation(dir, Vector3.up);
 		}
 	}
 }

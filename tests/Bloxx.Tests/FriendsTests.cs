@@ -140,7 +140,7 @@ public class FriendsTests : IDisposable
 		FacebookAPI.Instance.PostOnMyWall("done");
 		Assert.Equal("1003", FacebookAndroid.Posts.Single().TargetId);
 		Assert.Equal(Language.Get("560001"), FacebookAndroid.Posts[0].Parameters["message"]);
-		Assert.Single(FacebookAndroid.Dialogs);
+		Assert.Equal(1, FacebookAndroid.DialogCount);
 
 		FacebookAPI.Instance.FacebookLogout();
 		Assert.Equal(string.Empty, FacebookAPI.Instance.FacebookId);

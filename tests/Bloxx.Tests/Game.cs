@@ -31,7 +31,6 @@ public static class Game
 		FacebookAndroid.Reset();
 		FingerGestures.ClearEvents();
 		KeychainWrapperBinding.Reset();
-		FlurryAndroid.Reset();
 		Application.SetPersistentDataPath(i_Data);
 		ServerRequestManager.m_HostName = i_Host;
 		Scenes.RegisterAll();

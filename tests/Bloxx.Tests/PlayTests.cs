@@ -39,7 +39,7 @@ public class PlayTests : IDisposable
 
 	private static void Touch(Vector2 i_Position, TouchPhase i_Phase)
 	{
-		Input.SetTouches(new Touch(0, i_Position, i_Phase));
+		Input.SetTouches(new Touch(i_Position, i_Phase));
 		Player.Frame();
 	}
 

@@ -125,7 +125,7 @@ public class ResultsTests : IDisposable
 	// Play as PlayTests does it: the finger moved over the blocks' screen positions.
 	private static void Touch(Vector2 i_Position, TouchPhase i_Phase)
 	{
-		Input.SetTouches(new Touch(0, i_Position, i_Phase));
+		Input.SetTouches(new Touch(i_Position, i_Phase));
 		Player.Frame();
 	}
 

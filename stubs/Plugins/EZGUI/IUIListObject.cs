@@ -5,6 +5,4 @@ using UnityEngine;
 public interface IUIListObject
 {
 	GameObject gameObject { get; }
-	/// <summary>Position in its list.</summary>
-	int Index { get; set; }
 }

@@ -7,8 +7,6 @@ public class UIButton : AutoSpriteControlBase
 	public enum CONTROL_STATE
 	{
 		NORMAL,
-		OVER,
-		ACTIVE,
 		DISABLED
 	}
 

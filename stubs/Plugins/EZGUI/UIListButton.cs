@@ -2,8 +2,4 @@
 using System;
 using UnityEngine;
 
-public class UIListButton : UIButton, IUIListObject
-{
-	/// <summary>Position in its list, set by UIScrollList.AddItem.</summary>
-	public int Index { get; set; }
-}
+public class UIListButton : UIButton, IUIListObject { }

@@ -26,7 +26,6 @@ public class UIScrollList : MonoBehaviour
 		readonly GameObject m_GameObject;
 		public GameObjectItem(GameObject i_GameObject) { m_GameObject = i_GameObject; }
 		public GameObject gameObject { get { return m_GameObject; } }
-		public int Index { get; set; }
 	}
 
 	// Runtime state per instance, outside the component, so a copy made by Instantiate starts empty.
@@ -82,7 +81,6 @@ public class UIScrollList : MonoBehaviour
 			return;
 		IUIListObject vItem = FindListObject(i_Item);
 		i_Item.transform.parent = transform;
-		vItem.Index = State.m_Items.Count;
 		State.m_Items.Add(vItem);
 	}
 

@@ -13,12 +13,8 @@ public static class Messenger
 	static readonly object s_Lock = new object();
 
 	public static void AddListener(string i_EventType, Callback i_Handler) { Add(i_EventType, i_Handler); }
-	public static void AddListener<T>(string i_EventType, Callback<T> i_Handler) { Add(i_EventType, i_Handler); }
-	public static void AddListener<T, U>(string i_EventType, Callback<T, U> i_Handler) { Add(i_EventType, i_Handler); }
 
 	public static void RemoveListener(string i_EventType, Callback i_Handler) { Remove(i_EventType, i_Handler); }
-	public static void RemoveListener<T>(string i_EventType, Callback<T> i_Handler) { Remove(i_EventType, i_Handler); }
-	public static void RemoveListener<T, U>(string i_EventType, Callback<T, U> i_Handler) { Remove(i_EventType, i_Handler); }
 
 	public static void Broadcast(string i_EventType)
 	{
@@ -27,26 +23,6 @@ public static class Messenger
 			Callback vCallback = vListener as Callback;
 			if (vCallback != null)
 				vCallback();
-		}
-	}
-
-	public static void Broadcast<T>(string i_EventType, T i_Arg1)
-	{
-		foreach (Delegate vListener in Listeners(i_EventType))
-		{
-			Callback<T> vCallback = vListener as Callback<T>;
-			if (vCallback != null)
-				vCallback(i_Arg1);
-		}
-	}
-
-	public static void Broadcast<T, U>(string i_EventType, T i_Arg1, U i_Arg2)
-	{
-		foreach (Delegate vListener in Listeners(i_EventType))
-		{
-			Callback<T, U> vCallback = vListener as Callback<T, U>;
-			if (vCallback != null)
-				vCallback(i_Arg1, i_Arg2);
 		}
 	}
 

@@ -14,16 +14,7 @@ public static class FacebookAndroid
 		public string PostId;
 	}
 
-	/// <summary>A call of showPostMessageDialogWithOptions.</summary>
-	public class Dialog
-	{
-		public string Link;
-		public string LinkName;
-		public string LinkToImage;
-		public string Caption;
-	}
-
-	const string c_DefaultLoginFailure = "The user refused the login.";
+	const string c_LoginFailure = "The user refused the login.";
 
 	static bool s_SessionValid = false;
 	static string s_AccessToken = string.Empty;
@@ -32,21 +23,15 @@ public static class FacebookAndroid
 	#region Host side
 	/// <summary>Whether loginWithRequestedPermissions succeeds (default false: refused).</summary>
 	public static bool LoginSucceeds { get; set; }
-	/// <summary>Reason passed to loginFailedEvent when the login is refused.</summary>
-	public static string LoginFailureReason { get; set; } = c_DefaultLoginFailure;
 	/// <summary>Answer to graphRequest("me"): keys id, name, first_name, last_name, email... (copied, numbers as double).</summary>
 	public static Hashtable Profile { get; set; }
 	/// <summary>Answer to graphRequest("me/friends"): Hashtables with at least id and name.</summary>
 	public static ArrayList Friends { get; set; }
-
-	/// <summary>The app id given to init; null before.</summary>
-	public static string AppId { get; private set; }
-	/// <summary>The permissions of the last login request.</summary>
-	public static string[] RequestedPermissions { get; private set; }
 	/// <summary>Every graph request as "METHOD path", in order.</summary>
 	public static readonly List<string> GraphRequests = new List<string>();
 	public static readonly List<Post> Posts = new List<Post>();
-	public static readonly List<Dialog> Dialogs = new List<Dialog>();
+	/// <summary>Number of calls of showPostMessageDialogWithOptions.</summary>
+	public static int DialogCount { get; private set; }
 
 	public static void Configure(bool i_LoginSucceeds, Hashtable i_Profile, ArrayList i_Friends)
 	{
@@ -55,29 +40,18 @@ public static class FacebookAndroid
 		Friends = i_Friends;
 	}
 
-	/// <summary>Ends the session as the service would and raises sessionInvalidatedEvent.</summary>
-	public static void InvalidateSession()
-	{
-		s_SessionValid = false;
-		s_AccessToken = string.Empty;
-		FacebookManager.RaiseSessionInvalidated();
-	}
-
 	/// <summary>Back to the defaults: login refused, no profile, no friends, no session, empty records, no pending event.</summary>
 	public static void Reset()
 	{
 		LoginSucceeds = false;
-		LoginFailureReason = c_DefaultLoginFailure;
 		Profile = null;
 		Friends = null;
-		AppId = null;
-		RequestedPermissions = null;
 		s_SessionValid = false;
 		s_AccessToken = string.Empty;
 		s_LoginCount = 0;
 		GraphRequests.Clear();
 		Posts.Clear();
-		Dialogs.Clear();
+		DialogCount = 0;
 		FacebookManager.ClearPending();
 	}
 	#endregion
@@ -85,7 +59,6 @@ public static class FacebookAndroid
 	#region Prime31 API
 	public static void init(string i_AppId)
 	{
-		AppId = i_AppId;
 	}
 
 	public static bool isSessionValid()
@@ -102,7 +75,6 @@ public static class FacebookAndroid
 	/// <summary>Raises loginSucceededEvent (session valid) or loginFailedEvent, at once.</summary>
 	public static void loginWithRequestedPermissions(string[] i_Permissions)
 	{
-		RequestedPermissions = i_Permissions;
 		if (LoginSucceeds)
 		{
 			s_SessionValid = true;
@@ -111,7 +83,7 @@ public static class FacebookAndroid
 		}
 		else
 		{
-			FacebookManager.RaiseLoginFailed(LoginFailureReason);
+			FacebookManager.RaiseLoginFailed(c_LoginFailure);
 		}
 	}
 
@@ -175,15 +147,10 @@ public static class FacebookAndroid
 		}
 	}
 
-	/// <summary>Recorded in Dialogs; raises dialogCompletedEvent at once.</summary>
+	/// <summary>Counted in DialogCount; raises dialogCompletedEvent at once.</summary>
 	public static void showPostMessageDialogWithOptions(string i_Link, string i_LinkName, string i_LinkToImage, string i_Caption)
 	{
-		Dialog vDialog = new Dialog();
-		vDialog.Link = i_Link;
-		vDialog.LinkName = i_LinkName;
-		vDialog.LinkToImage = i_LinkToImage;
-		vDialog.Caption = i_Caption;
-		Dialogs.Add(vDialog);
+		DialogCount++;
 		FacebookManager.RaiseDialogCompleted();
 	}
 	#endregion

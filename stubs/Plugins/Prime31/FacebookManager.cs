@@ -41,13 +41,6 @@ public class FacebookManager : MonoBehaviour
 			vHandler();
 	}
 
-	internal static void RaiseSessionInvalidated()
-	{
-		Action vHandler = sessionInvalidatedEvent;
-		if (vHandler != null)
-			vHandler();
-	}
-
 	internal static void RaiseDialogCompleted()
 	{
 		Action vHandler = dialogCompletedEvent;
@@ -88,21 +81,6 @@ public class FacebookManager : MonoBehaviour
 	#endregion
 
 	#region Host side
-	/// <summary>Number of events waiting for the next frame.</summary>
-	public static int PendingEventCount
-	{
-		get { return s_Pending.Count; }
-	}
-
-	/// <summary>Delivers now the events waiting for the next frame (the Update of the manager object does it otherwise).</summary>
-	public static void DeliverPendingEvents()
-	{
-		Action[] vPending = s_Pending.ToArray();
-		s_Pending.Clear();
-		foreach (Action vRaise in vPending)
-			vRaise();
-	}
-
 	/// <summary>Removes every handler of every event (between test runs).</summary>
 	public static void ClearEvents()
 	{
@@ -118,9 +96,14 @@ public class FacebookManager : MonoBehaviour
 	}
 	#endregion
 
+	// Delivers the events waiting for the next frame.
 	void Update()
 	{
-		if (ReferenceEquals(s_Runner, this))
-			DeliverPendingEvents();
+		if (!ReferenceEquals(s_Runner, this))
+			return;
+		Action[] vPending = s_Pending.ToArray();
+		s_Pending.Clear();
+		foreach (Action vRaise in vPending)
+			vRaise();
 	}
 }

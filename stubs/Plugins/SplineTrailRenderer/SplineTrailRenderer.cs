@@ -14,12 +14,6 @@ public class SplineTrailRenderer : MonoBehaviour
 		get { return s_Points.GetOrCreateValue(this); }
 	}
 
-	/// <summary>Host side: number of points kept.</summary>
-	public int PointCount
-	{
-		get { return Points.Count; }
-	}
-
 	void LateUpdate()
 	{
 		List<Vector3> vPoints = Points;

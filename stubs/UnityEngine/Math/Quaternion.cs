@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public struct Quaternion : IEquatable<Quaternion>
 	{
-		public const float kEpsilon = 1e-6f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -23,40 +21,6 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
-
 		// Rotation by z degrees around z, then x degrees around x, then y degrees around y (all world axes).
 		public static Quaternion Euler(float x, float y, float z)
 		{
@@ -71,76 +35,6 @@ namespace UnityEngine
 				(float)(sy * cx * cz - cy * sx * sz),
 				(float)(cy * cx * sz - sy * sx * cz),
 				(float)(cy * cx * cz + sy * sx * sz));
-		}
-
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-		// Euler angles in degrees, each in [0, 360), such that Euler(eulerAngles) is this rotation.
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				double qx = x, qy = y, qz = z, qw = w;
-				double norm = qx * qx + qy * qy + qz * qz + qw * qw;
-				if (norm < 1e-20)
-					return Vector3.zero;
-				double s = 2.0 / norm;
-				// Rotation matrix elements (row, column) needed for the Z-X-Y decomposition R = Ry * Rx * Rz.
-				double m00 = 1.0 - s * (qy * qy + qz * qz);
-				double m02 = s * (qx * qz + qw * qy);
-				double m10 = s * (qx * qy + qw * qz);
-				double m11 = 1.0 - s * (qx * qx + qz * qz);
-				double m12 = s * (qy * qz - qw * qx);
-				double m20 = s * (qx * qz - qw * qy);
-				double m22 = 1.0 - s * (qx * qx + qy * qy);
-				// Row 1 of R is (cos X sin Z, cos X cos Z, -sin X).
-				double sinX = -m12;
-				double cosX = Math.Sqrt(m10 * m10 + m11 * m11);
-				double ex = Math.Atan2(sinX, cosX), ey, ez;
-				if (cosX < 1e-7)
-				{
-					// Gimbal lock (x = +-90): only y - z (or y + z) is defined; Unity reports it all in y with z = 0.
-					ey = Math.Atan2(-m20, m00);
-					ez = 0.0;
-				}
-				else
-				{
-					ey = Math.Atan2(m02, m22);
-					ez = Math.Atan2(m10, m11);
-				}
-				const double rad2Deg = 180.0 / Math.PI;
-				return new Vector3(WrapDegrees(ex * rad2Deg), WrapDegrees(ey * rad2Deg), WrapDegrees(ez * rad2Deg));
-			}
-			set
-			{
-				this = Euler(value);
-			}
-		}
-
-		private static float WrapDegrees(double degrees)
-		{
-			double d = degrees % 360.0;
-			if (d < 0.0)
-				d += 360.0;
-			float f = (float)d;
-			if (f >= 360f || f == 0f)
-				f = 0f;
-			return f;
-		}
-
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			double len = Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
-			if (len < 1e-10)
-				return identity;
-			double half = angle * (Math.PI / 360.0);
-			double s = Math.Sin(half) / len;
-			return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
-		}
-
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
 		}
 
 		// The rotation whose +z axis points along forward and whose +y axis is as close to upwards as possible.
@@ -229,20 +123,6 @@ namespace UnityEngine
 			return new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b)
-		{
-			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		}
-
-		// Angle in degrees between two rotations.
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			if (dot > 1f - kEpsilon)
-				return 0f;
-			return (float)(Math.Acos(dot) * 2.0 * (180.0 / Math.PI));
-		}
-
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
 			return SlerpUnclamped(a, b, Mathf.Clamp01(t));
@@ -271,23 +151,6 @@ namespace UnityEngine
 				wb = Math.Sin(t * theta) / sinTheta;
 			}
 			return Normalized(a.x * wa + bx * wb, a.y * wa + by * wb, a.z * wa + bz * wb, a.w * wa + bw * wb);
-		}
-
-		// Normalized linear interpolation (t clamped to [0, 1]) along the shorter way.
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			double sign = Dot(a, b) < 0f ? -1.0 : 1.0;
-			double wa = 1.0 - t, wb = t * sign;
-			return Normalized(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-				return to;
-			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
 		}
 
 		private static Quaternion Normalized(double qx, double qy, double qz, double qw)
@@ -319,10 +182,6 @@ namespace UnityEngine
 				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
 				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
 		}
-
-		// Unity: the same rotation when the dot product is above 1 - 1e-6.
-		public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
 
 		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }

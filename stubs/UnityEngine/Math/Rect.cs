@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Rect: a 2D rectangle (x, y, width, height) with Unity's xMin/xMax/yMin/yMax semantics.
+// Stand-in for the Unity engine's Rect: a 2D rectangle (x, y, width, height) and its edges.
 using System;
 using System.Globalization;
 
@@ -19,109 +19,23 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size)
-		{
-			m_X = position.x;
-			m_Y = position.y;
-			m_Width = size.x;
-			m_Height = size.y;
-		}
-
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-		{
-			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-		}
-
 		public float x { get { return m_X; } set { m_X = value; } }
 		public float y { get { return m_Y; } set { m_Y = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
 
-		public Vector2 position
-		{
-			get { return new Vector2(m_X, m_Y); }
-			set { m_X = value.x; m_Y = value.y; }
-		}
+		public Vector2 center { get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); } }
 
-		public Vector2 size
-		{
-			get { return new Vector2(m_Width, m_Height); }
-			set { m_Width = value.x; m_Height = value.y; }
-		}
-
-		public Vector2 center
-		{
-			get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); }
-			set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; }
-		}
-
-		// Setting xMin/yMin moves that edge and keeps the opposite one; setting xMax/yMax changes the size.
-		public float xMin
-		{
-			get { return m_X; }
-			set { float oldMax = xMax; m_X = value; m_Width = oldMax - m_X; }
-		}
-
-		public float yMin
-		{
-			get { return m_Y; }
-			set { float oldMax = yMax; m_Y = value; m_Height = oldMax - m_Y; }
-		}
-
-		public float xMax
-		{
-			get { return m_Width + m_X; }
-			set { m_Width = value - m_X; }
-		}
-
-		public float yMax
-		{
-			get { return m_Height + m_Y; }
-			set { m_Height = value - m_Y; }
-		}
-
-		public Vector2 min
-		{
-			get { return new Vector2(xMin, yMin); }
-			set { xMin = value.x; yMin = value.y; }
-		}
-
-		public Vector2 max
-		{
-			get { return new Vector2(xMax, yMax); }
-			set { xMax = value.x; yMax = value.y; }
-		}
-
-		public void Set(float x, float y, float width, float height)
-		{
-			m_X = x;
-			m_Y = y;
-			m_Width = width;
-			m_Height = height;
-		}
+		public float xMin { get { return m_X; } }
+		public float yMin { get { return m_Y; } }
+		public float xMax { get { return m_Width + m_X; } }
+		public float yMax { get { return m_Height + m_Y; } }
 
 		// Left and bottom edges inside, right and top edges outside.
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}
-
-		public bool Contains(Vector3 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
-		public static bool operator ==(Rect lhs, Rect rhs)
-		{
-			return lhs.m_X == rhs.m_X && lhs.m_Y == rhs.m_Y && lhs.m_Width == rhs.m_Width && lhs.m_Height == rhs.m_Height;
-		}
-
-		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
 
 		public bool Equals(Rect other)
 		{

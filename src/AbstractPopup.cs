@@ -125,17 +125,13 @@ public class AbstractPopup : MonoBehaviour
 	#endregion
 
 	#region Answers
-	/*! \fn protected void WaitAnswer(string messageName, Callback callback)
-	 * \brief Calls callback each time messageName is broadcast through Messenger, until the popup leaves or is destroyed.
+	/*! \fn protected void WaitAnswer(string i_MessageName, Callback i_Callback)
+	 * \brief Calls i_Callback each time i_MessageName is broadcast through Messenger, until the popup leaves or is destroyed.
 	 */
-	protected void WaitAnswer(string messageName, Callback callback)
+	protected void WaitAnswer(string i_MessageName, Callback i_Callback)
 	{
-		if (string.IsNullOrEmpty(messageName) || callback == null)
-		{
-			return;
-		}
-		Messenger.AddListener(messageName, callback);
-		m_Answers.Add(new KeyValuePair<string, Callback>(messageName, callback));
+		Messenger.AddListener(i_MessageName, i_Callback);
+		m_Answers.Add(new KeyValuePair<string, Callback>(i_MessageName, i_Callback));
 	}
 
 	private void RemoveAnswers()

@@ -52,34 +52,24 @@ public class AchievementsManager : MonoBehaviour
 	}
 	#endregion
 
-	/*! \brief The logged-in player's progress replaces the one kept (a reply without "achievements": none). */
+	/*! \brief The logged-in player's progress replaces the one kept. */
 	public void LoadAchievements(Hashtable i_LoginResults)
 	{
 		m_Percents.Clear();
-		Hashtable vAchievements = i_LoginResults != null ? i_LoginResults["achievements"] as Hashtable : null;
-		if (vAchievements == null)
+		foreach (DictionaryEntry vEntry in (Hashtable)i_LoginResults["achievements"])
 		{
-			return;
-		}
-		foreach (DictionaryEntry vEntry in vAchievements)
-		{
-			m_Percents[vEntry.Key.ToString()] = Mathf.Clamp((float)Convert.ToDouble(vEntry.Value ?? 0.0), 0f, 100f);
+			m_Percents[vEntry.Key.ToString()] = (float)Convert.ToDouble(vEntry.Value);
 		}
 	}
 
-	/*! \brief Progress only goes up: the kept percent becomes the larger of the two (clamped to 0..100). */
+	/*! \brief Progress only goes up: the kept percent becomes the larger of the two. */
 	public void ReportAchievement(string i_AchievementId, float i_Percent)
 	{
-		if (string.IsNullOrEmpty(i_AchievementId))
-		{
-			return;
-		}
-		float vPercent = Mathf.Clamp(i_Percent, 0f, 100f);
 		float vKnown = AchievementPercentage(i_AchievementId);
-		if (vPercent > vKnown)
+		if (i_Percent > vKnown)
 		{
-			m_Percents[i_AchievementId] = vPercent;
-			if (vPercent >= 100f)
+			m_Percents[i_AchievementId] = i_Percent;
+			if (i_Percent >= 100f)
 			{
 				Debug.Log("Achievement completed: " + i_AchievementId);
 			}
@@ -90,7 +80,7 @@ public class AchievementsManager : MonoBehaviour
 	public float AchievementPercentage(string i_AchievementId)
 	{
 		float vPercent;
-		if (i_AchievementId != null && m_Percents.TryGetValue(i_AchievementId, out vPercent))
+		if (m_Percents.TryGetValue(i_AchievementId, out vPercent))
 		{
 			return vPercent;
 		}

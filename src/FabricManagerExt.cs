@@ -2,14 +2,13 @@
  * \file FabricManagerExt.cs
  * \brief Contains definition of FabricManagerExt class.
  */
-using System.Collections.Generic;
 using UnityEngine;
 
 /*! \class FabricManagerExt
  *  \brief The game's audio front: music, stingers and sound effects by event.
  *
- * Audio is a device that this build has not: each event is kept as state (the music playing, the effects running,
- * the pitch) and logged, so that the game's calls can be followed.
+ * Audio is a device that this build has not: each music and effect started is logged, so that the game's calls can
+ * be followed; a music already playing is not started again.
  */
 public class FabricManagerExt : MonoBehaviour
 {
@@ -21,24 +20,11 @@ public class FabricManagerExt : MonoBehaviour
 	private static FabricManagerExt m_Instance;
 
 	private SoundEvent m_CurrentMusic = SoundEvent.None;
-	private List<SoundEvent> m_RunningSFX = new List<SoundEvent>();
-	private float m_MusicPitch = 1f;
-	private AudioListener m_Listener;
 
 	#region Properties
 	public static FabricManagerExt Instance
 	{
 		get { return m_Instance; }
-	}
-
-	public SoundEvent CurrentMusic
-	{
-		get { return m_CurrentMusic; }
-	}
-
-	public List<SoundEvent> RunningSFX
-	{
-		get { return m_RunningSFX; }
 	}
 	#endregion
 
@@ -69,7 +55,6 @@ public class FabricManagerExt : MonoBehaviour
 
 	public void PlaySFX_2D(SoundEvent i_Sfx)
 	{
-		m_RunningSFX.Add(i_Sfx);
 		Debug.Log("Sfx: " + i_Sfx);
 	}
 
@@ -78,24 +63,21 @@ public class FabricManagerExt : MonoBehaviour
 		PlaySFX_2D(i_Sfx);
 	}
 
+	/*! \brief Nothing plays here, so stopping an effect, changing the music pitch, putting it back and switching the
+	 *  listener have nothing to act on. */
 	public void StopSFX_2D(SoundEvent i_Sfx)
 	{
-		m_RunningSFX.Remove(i_Sfx);
 	}
 
-	/*! \brief Changes the music pitch; ResetAllRunningChange puts it back. */
 	public void ChangePitchMusic(float i_Pitch, float i_Duration)
 	{
-		m_MusicPitch = i_Pitch;
 	}
 
 	public void ResetAllRunningChange()
 	{
-		m_MusicPitch = 1f;
 	}
 
 	public void SwitchAudioListener(AudioListener i_Listener)
 	{
-		m_Listener = i_Listener;
 	}
 }

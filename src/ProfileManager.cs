@@ -128,25 +128,18 @@ public class ProfileManager : MonoBehaviour
 		if (m_ProfileName != null)
 		{
 			string vPath = GetProfilePath(m_ProfileName);
-			try
+			Directory.CreateDirectory(Path.GetDirectoryName(vPath));
+			using (StreamWriter vWriter = new StreamWriter(vPath, false, new UTF8Encoding(false)))
 			{
-				Directory.CreateDirectory(Path.GetDirectoryName(vPath));
-				using (StreamWriter vWriter = new StreamWriter(vPath, false, new UTF8Encoding(false)))
+				vWriter.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
+				vWriter.WriteLine("<Profile>");
+				foreach (IGameData vData in GetOrderedGameData())
 				{
-					vWriter.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
-					vWriter.WriteLine("<Profile>");
-					foreach (IGameData vData in GetOrderedGameData())
-					{
-						vData.SaveGame(vWriter);
-					}
-					vWriter.WriteLine("</Profile>");
+					vData.SaveGame(vWriter);
 				}
-				Debug.Log("ProfileManager: profile " + m_ProfileName + " saved");
+				vWriter.WriteLine("</Profile>");
 			}
-			catch (Exception vEx)
-			{
-				Debug.Log("ProfileManager: cannot save profile " + m_ProfileName + ": " + vEx.Message);
-			}
+			Debug.Log("ProfileManager: profile " + m_ProfileName + " saved");
 		}
 		SaveDataGlobal();
 	}
@@ -163,12 +156,7 @@ public class ProfileManager : MonoBehaviour
 
 	private static string GetProfilePath(string i_ProfileName)
 	{
-		StringBuilder vName = new StringBuilder(i_ProfileName);
-		foreach (char vChar in Path.GetInvalidFileNameChars())
-		{
-			vName.Replace(vChar, '_');
-		}
-		return Path.Combine(Path.Combine(Application.persistentDataPath, m_ProfileFolder), vName.ToString() + m_ProfileExtension);
+		return Path.Combine(Application.persistentDataPath, m_ProfileFolder, i_ProfileName + m_ProfileExtension);
 	}
 	#endregion
 
@@ -181,19 +169,12 @@ public class ProfileManager : MonoBehaviour
 			Debug.Log("ProfileManager: no CurrentUserManager, global data not saved");
 			return;
 		}
-		try
+		using (StreamWriter vWriter = new StreamWriter(GetGlobalPath(), false, new UTF8Encoding(false)))
 		{
-			using (StreamWriter vWriter = new StreamWriter(GetGlobalPath(), false, new UTF8Encoding(false)))
-			{
-				vWriter.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
-				vWriter.WriteLine("<Global>");
-				CurrentUserManager.Instance.SaveUser(vWriter);
-				vWriter.WriteLine("</Global>");
-			}
-		}
-		catch (Exception vEx)
-		{
-			Debug.Log("ProfileManager: cannot save global data: " + vEx.Message);
+			vWriter.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
+			vWriter.WriteLine("<Global>");
+			CurrentUserManager.Instance.SaveUser(vWriter);
+			vWriter.WriteLine("</Global>");
 		}
 	}
 
@@ -202,28 +183,20 @@ public class ProfileManager : MonoBehaviour
 		return Path.Combine(Application.persistentDataPath, m_GlobalFileName);
 	}
 
-	/*! \brief The root element of the global file, or null when there is none (or it cannot be read). */
+	/*! \brief The root element of the global file, or null when there is none. */
 	public static XmlTool.XmlNode ReadDataGlobal()
 	{
 		return ReadDocument(GetGlobalPath());
 	}
 	#endregion
 
-	/*! \brief The root element of an XML file, or null when the file is missing or unreadable. */
+	/*! \brief The root element of an XML file, or null when the file is missing. */
 	private static XmlTool.XmlNode ReadDocument(string i_Path)
 	{
 		if (!File.Exists(i_Path))
 		{
 			return null;
 		}
-		try
-		{
-			return XmlTool.Parse(File.ReadAllText(i_Path));
-		}
-		catch (Exception vEx)
-		{
-			Debug.Log("ProfileManager: cannot read " + i_Path + ": " + vEx.Message);
-			return null;
-		}
+		return XmlTool.Parse(File.ReadAllText(i_Path));
 	}
 }

@@ -2,15 +2,13 @@
  * \file ShopManager.Play.cs
  * \brief Contains definition of ShopManager class (the part of play: the coins a level earns).
  */
-using UnityEngine;
-
 public partial class ShopManager
 {
-	/// <summary>Coins a level earns, by difficulty (the last for any harder one).</summary>
+	/// <summary>Coins a level earns, by difficulty (0, 1, 2).</summary>
 	public int[] m_LevelPrices = { 10, 20, 30 };
 
 	public int GetLevelPrice(int i_Difficulty)
 	{
-		return m_LevelPrices[Mathf.Clamp(i_Difficulty, 0, m_LevelPrices.Length - 1)];
+		return m_LevelPrices[i_Difficulty];
 	}
 }

@@ -2,8 +2,6 @@
  * \file ShopManager.Results.cs
  * \brief Contains definition of ShopManager class (the part of results: what a friend challenge gives and costs).
  */
-using UnityEngine;
-
 public partial class ShopManager
 {
 	/// <summary>Coins a won friend challenge gives, by tier (1, 2, 3: index tier - 1).</summary>
@@ -14,6 +12,6 @@ public partial class ShopManager
 
 	public uint GetSavingChallengePrice(int i_Tier)
 	{
-		return m_SavingChallengePrices[Mathf.Clamp(i_Tier - 1, 0, m_SavingChallengePrices.Length - 1)];
+		return m_SavingChallengePrices[i_Tier - 1];
 	}
 }

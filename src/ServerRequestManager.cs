@@ -29,16 +29,12 @@ using UnityEngine;
  * taken from any successful reply carrying "session_id" (login, registration, session check) or set through
  * SessionId.
  *
- * The two bool arguments of SendRequest/SendSecuredRequest: every call in the game passes true (the push
- * token request leaves the second at its default), so what false would do cannot be told from the callers,
- * and no caller needs them for what it does: the callers open the wait popup themselves around their server
- * work (ChallengeScreen, the victory and fail popups) and close it with "WaitPopupDone", and they handle
- * errors themselves. Both are kept for the callers and used for nothing.
+ * The two bool arguments of SendRequest/SendSecuredRequest are not used: the callers open and close the wait
+ * popup and handle errors themselves.
  *
- * NetIsAccessible asks the server at each read: a "ping" request, waited for on the spot (at most
- * PING_TIMEOUT_SECONDS). True when the server answered it; false when m_HostName is empty, the connection is
- * refused or the wait runs out. LoginManager reads it only when its login process starts or moves on (and once
- * in its Awake), so the answer is always the server's state of that moment, with no frame to run first.
+ * NetIsAccessible sends a "ping" request at each read and waits for it on the spot (at most
+ * PING_TIMEOUT_SECONDS): true when the server answered, false when m_HostName is empty, the connection is
+ * refused or the wait runs out.
  */
 public class ServerRequestManager : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 /*
  * \file ShopManager.cs
- * \brief Contains definition of ShopManager class (the part written so far: instance and purchases count).
+ * \brief Contains definition of ShopManager class (instance and purchases count).
  */
 using System;
 using System.Collections;

@@ -26,15 +26,6 @@ namespace UnityEngine
 			return value;
 		}
 
-		public static int Clamp(int value, int min, int max)
-		{
-			if (value < min)
-				return min;
-			if (value > max)
-				return max;
-			return value;
-		}
-
 		public static float Clamp01(float value)
 		{
 			if (value < 0f)
@@ -43,6 +34,7 @@ namespace UnityEngine
 				return 1f;
 			return value;
 		}
+
 		// Halves round to the even neighbour (System.Math.Round), as in Unity.
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }

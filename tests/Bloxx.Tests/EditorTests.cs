@@ -170,10 +170,10 @@ public class EditorTests : IDisposable
 		Tap(Button("Panel_Styles/Button_Style0"));
 		GameObject vHighlight = m_Screen.transform.Find("SelectedColor(Clone)").gameObject;
 		Assert.True(vHighlight.activeSelf);
-		int vSounds = FabricManagerExt.Instance.RunningSFX.Count;
+		int vSounds = Debug.Logged.Count(l => l.StartsWith("Sfx: "));
 		Tap(Button("Panel_Styles/Button_Style1"));
 		Assert.True(Style(1).Bigger && !Style(0).Bigger && !vHighlight.activeSelf);
-		Assert.Equal(vSounds + 1, FabricManagerExt.Instance.RunningSFX.Count);
+		Assert.Equal(vSounds + 1, Debug.Logged.Count(l => l.StartsWith("Sfx: ")));
 		Assert.All(Palette().Concat(Enumerable.Range(0, 5).Select(Tint)), b => Assert.Equal("metal", b.BlockMaterial));
 		Assert.Equal("plastic", Style(0).BlockMaterial);
 

@@ -7,8 +7,8 @@ using UnityEngine;
 /*! \class FabricManagerExt
  *  \brief The game's audio front: music, stingers and sound effects by event.
  *
- * Audio is a device that this build has not: each music and effect started is logged, so that the game's calls can
- * be followed; a music already playing is not started again.
+ * Audio is a device that this build has not: each call is logged, so that the game's calls can be followed; a music
+ * already playing is not started again.
  */
 public class FabricManagerExt : MonoBehaviour
 {
@@ -63,21 +63,24 @@ public class FabricManagerExt : MonoBehaviour
 		PlaySFX_2D(i_Sfx);
 	}
 
-	/*! \brief Nothing plays here, so stopping an effect, changing the music pitch, putting it back and switching the
-	 *  listener have nothing to act on. */
 	public void StopSFX_2D(SoundEvent i_Sfx)
 	{
+		Debug.Log("Sfx stop: " + i_Sfx);
 	}
 
 	public void ChangePitchMusic(float i_Pitch, float i_Duration)
 	{
+		Debug.Log("Music pitch: " + i_Pitch);
 	}
 
+	/*! \brief Puts back what ChangePitchMusic changed. */
 	public void ResetAllRunningChange()
 	{
+		Debug.Log("Music pitch: 1");
 	}
 
 	public void SwitchAudioListener(AudioListener i_Listener)
 	{
+		Debug.Log("Audio listener: " + i_Listener);
 	}
 }

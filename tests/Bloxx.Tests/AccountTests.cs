@@ -31,16 +31,6 @@ public class AccountTests : IDisposable
 		return vData;
 	}
 
-	private void LogIn(string i_Email, string i_Password, bool i_Remember = true)
-	{
-		Login.SignalGotoLoginGui();
-		RunToState(LoginManager.TLoginState.AtLoginScreen);
-		Login.LoginUserName = i_Email;
-		Login.LoginPassword = i_Password;
-		Login.LoginRemember = i_Remember;
-		Login.SignalDoLogin();
-	}
-
 	private string ErrorShown()
 	{
 		Game.RunUntil(() => Game.Popup<MessagePopup>() != null && Game.Popup<MessagePopup>().m_Desc.Text != string.Empty);
@@ -98,7 +88,7 @@ public class AccountTests : IDisposable
 		m_Server.State.CreateAccount("ann", "ann@example.com", "pw").Coins = 40;
 		string vData = NewDevice();
 
-		LogIn("ann@example.com", "bad");
+		Game.LogIn("ann@example.com", "bad", true);
 		string vError = ErrorShown();
 		Game.TapPopupButton(Game.Popup<MessagePopup>(), "ButtonConfirmOnTap");
 		RunToState(LoginManager.TLoginState.AtLoginScreen);
@@ -153,7 +143,7 @@ public class AccountTests : IDisposable
 	{
 		m_Server.State.CreateAccount("ann", "ann@example.com", "pw");
 		string vData = NewDevice();
-		LogIn("ann@example.com", "pw");
+		Game.LogIn("ann@example.com", "pw", true);
 		Game.RunToMainMenu();
 		string vSession = (string)CurrentUserManager.Instance[CurrentUserManager.TFieldName.SessionId];
 
@@ -177,7 +167,7 @@ public class AccountTests : IDisposable
 	{
 		m_Server.State.CreateAccount("ann", "ann@example.com", "pw");
 		string vData = NewDevice();
-		LogIn("ann@example.com", "pw");
+		Game.LogIn("ann@example.com", "pw", true);
 		Game.RunToMainMenu();
 
 		Login.DoLogout();
@@ -199,7 +189,7 @@ public class AccountTests : IDisposable
 		vAnn.PendingRewards.Add(new Reward() { LevelId = 1, Rank = 2, Coins = 300 });
 		NewDevice();
 		AndroidJavaObject.SetReturn(ApplicationManager.Instance.m_BundleName + ".MyC2dmReceiver2", "getInstance", "token-1");
-		LogIn("ann@example.com", "pw");
+		Game.LogIn("ann@example.com", "pw", true);
 		Game.RunToMainMenu();
 		Game.RunUntil(() => Game.Popup<MessagePopup>() != null);
 

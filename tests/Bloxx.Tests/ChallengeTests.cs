@@ -37,11 +37,7 @@ public class ChallengeTests : IDisposable
 	{
 		Game.NewRun(m_Server.HostName);
 		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtNoAccountScreen);
-		LoginManager.Instance.SignalGotoLoginGui();
-		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
-		LoginManager.Instance.LoginUserName = "ann@example.com";
-		LoginManager.Instance.LoginPassword = "pw";
-		LoginManager.Instance.SignalDoLogin();
+		Game.LogIn("ann@example.com", "pw");
 		Game.RunToMainMenu();
 		FacebookAndroid.Configure(true, new Hashtable { { "id", "1001" }, { "name", "Ann" } }, new ArrayList { new Hashtable { { "id", "1004" }, { "name", "Dee" } } });
 		FriendManager.Instance.FetchFriends();

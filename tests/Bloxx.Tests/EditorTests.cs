@@ -39,12 +39,7 @@ public class EditorTests : IDisposable
 	/// <summary>From the login screen to the main menu, logged in with password "pw".</summary>
 	private static void LogIn(string i_Email)
 	{
-		LoginManager vLogin = LoginManager.Instance;
-		vLogin.SignalGotoLoginGui();
-		Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
-		vLogin.LoginUserName = i_Email;
-		vLogin.LoginPassword = "pw";
-		vLogin.SignalDoLogin();
+		Game.LogIn(i_Email, "pw");
 		Game.RunToMainMenu();
 	}
 

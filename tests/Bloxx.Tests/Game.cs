@@ -59,6 +59,18 @@ public static class Game
 		return vMenu;
 	}
 
+	/// <summary>From the screen shown to the login screen, then a login with these credentials.</summary>
+	public static void LogIn(string i_Email, string i_Password, bool i_Remember = false)
+	{
+		LoginManager vLogin = LoginManager.Instance;
+		vLogin.SignalGotoLoginGui();
+		RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
+		vLogin.LoginUserName = i_Email;
+		vLogin.LoginPassword = i_Password;
+		vLogin.LoginRemember = i_Remember;
+		vLogin.SignalDoLogin();
+	}
+
 	/// <summary>The open popup carrying T, or null.</summary>
 	public static T Popup<T>() where T : Component
 	{

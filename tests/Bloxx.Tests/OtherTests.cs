@@ -113,11 +113,7 @@ public class OtherTests : IDisposable
 		Account vAnn = m_Server.State.CreateAccount("ann", "ann@example.com", "pw");
 		Game.NewRun(m_Server.HostName);
 		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtNoAccountScreen);
-		LoginManager.Instance.SignalGotoLoginGui();
-		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
-		LoginManager.Instance.LoginUserName = "ann@example.com";
-		LoginManager.Instance.LoginPassword = "pw";
-		LoginManager.Instance.SignalDoLogin();
+		Game.LogIn("ann@example.com", "pw");
 		Game.RunToMainMenu();
 
 		string vId = vAnn.UserId.ToString();

@@ -44,7 +44,7 @@ public class PlayTests : IDisposable
 	}
 
 	/// <summary>A tap (with a debug key held, if given).</summary>
-	private static void Tap(KeyCode i_Key = KeyCode.None)
+	internal static void Tap(KeyCode i_Key = KeyCode.None)
 	{
 		if (i_Key != KeyCode.None)
 		{
@@ -55,7 +55,7 @@ public class PlayTests : IDisposable
 		Touch(new Vector2(512f, 384f), TouchPhase.Ended);
 	}
 
-	private static void TapToStart()
+	internal static void TapToStart()
 	{
 		Tap();
 		Game.RunUntil(() => Blocks().All(b => b.GetState == Cylinder), 60);
@@ -126,7 +126,7 @@ public class PlayTests : IDisposable
 	}
 
 	/// <summary>Chains what comes into view, colour after colour, until every block is placed.</summary>
-	private static void PlayToTheEnd()
+	internal static void PlayToTheEnd()
 	{
 		while (Puzzle.m_BlockRemaining > 0)
 		{

@@ -62,11 +62,7 @@ public class ResultsTests : IDisposable
 		}
 		else
 		{
-			vLogin.SignalGotoLoginGui();
-			Game.RunUntil(() => vLogin.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
-			vLogin.LoginUserName = "ann@example.com";
-			vLogin.LoginPassword = "pw";
-			vLogin.SignalDoLogin();
+			Game.LogIn("ann@example.com", "pw");
 		}
 		MainMenuScreen vMenu = Game.RunToMainMenu();
 		foreach (string vStep in Enum.GetNames(typeof(TutorialManager.Steps)))
@@ -99,14 +95,14 @@ public class ResultsTests : IDisposable
 	{
 		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name && Game.Popup<PowerUpsPopup>() != null);
 		Game.TapPopupButton(Game.Popup<PowerUpsPopup>(), "ButtonPlayOnTap");
-		TapToStart();
+		PlayTests.TapToStart();
 		if (i_Cheat != KeyCode.None)
 		{
-			Tap(i_Cheat);
+			PlayTests.Tap(i_Cheat);
 		}
 		else if (i_Win)
 		{
-			PlayToTheEnd();
+			PlayTests.PlayToTheEnd();
 		}
 	}
 
@@ -120,63 +116,6 @@ public class ResultsTests : IDisposable
 	private static void Confirm()
 	{
 		Game.TapPopupButton(Game.Popup<ConfirmPopup>(), "ButtonYesOnTap");
-	}
-
-	// Play as PlayTests does it: the finger moved over the blocks' screen positions.
-	private static void Touch(Vector2 i_Position, TouchPhase i_Phase)
-	{
-		Input.SetTouches(new Touch(i_Position, i_Phase));
-		Player.Frame();
-	}
-
-	private static void Tap(KeyCode i_Key = KeyCode.None)
-	{
-		Input.HoldKey(i_Key, true);
-		Touch(new Vector2(512f, 384f), TouchPhase.Began);
-		Input.HoldKey(i_Key, false);
-		Touch(new Vector2(512f, 384f), TouchPhase.Ended);
-	}
-
-	private static void TapToStart()
-	{
-		Tap();
-		Game.RunUntil(() => OnCylinder().Length == Puzzle.m_BlockRemaining, 60);
-		Player.Run(2);
-	}
-
-	private static Block[] OnCylinder()
-	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(Block)).Cast<Block>().Where(b => b.GetState == Block.BlockState.Cylinder).ToArray();
-	}
-
-	private static Vector2 Screen(Block i_Block)
-	{
-		return RefManager.Instance.m_Camera.WorldToScreenPoint(i_Block.transform.position);
-	}
-
-	// Blocks facing the camera, 50 pixels from any block of another colour.
-	private static Block[] Linkable(Func<Block, bool> i_Which)
-	{
-		Vector3 vCamera = RefManager.Instance.m_CameraTransform.position;
-		Block[] vOut = OnCylinder();
-		return vOut.Where(b => Vector3.Dot(b.transform.position, new Vector3(vCamera.x, 0f, vCamera.z).normalized) > Puzzle.Radius / 2f + 0.5f && i_Which(b)
-			&& vOut.All(o => o.mColorGameplay == b.mColorGameplay || (Screen(o) - Screen(b)).magnitude > 50f)).ToArray();
-	}
-
-	private static void PlayToTheEnd()
-	{
-		while (Puzzle.m_BlockRemaining > 0)
-		{
-			Block vFirst = null;
-			Game.RunUntil(() => (vFirst = Linkable(b => true).FirstOrDefault()) != null, 400);
-			Touch(Vector2.zero, TouchPhase.Began);
-			foreach (Block vBlock in Linkable(b => b.mColorGameplay == vFirst.mColorGameplay))
-			{
-				Touch(Screen(vBlock), TouchPhase.Moved);
-			}
-			Touch(Vector2.zero, TouchPhase.Ended);
-			Player.Run(10);
-		}
 	}
 	#endregion
 
@@ -399,8 +338,8 @@ public class ResultsTests : IDisposable
 		Game.RunUntil(() => Application.loadedLevelName == GameScene.Name);
 		Tweaker.Instance.m_PowerUpBase = new Block.BlockType[0];
 		Player.Run(3);
-		TapToStart();
-		PlayToTheEnd();
+		PlayTests.TapToStart();
+		PlayTests.PlayToTheEnd();
 		Game.RunUntil(() => Game.Popup<RegistrationPopup>() != null, 300);
 		Game.TapPopupButton(Game.Popup<RegistrationPopup>(), "ButtonRegisterOnTap");
 		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtRegistrationScreen && Game.Popup<VictoryOfficialPopup>() == null);

@@ -35,12 +35,7 @@ public class ShopTests : IDisposable
 		Ann.Coins = i_Coins;
 		string vData = Game.NewRun(m_Server.HostName);
 		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtNoAccountScreen);
-		LoginManager.Instance.SignalGotoLoginGui();
-		Game.RunUntil(() => LoginManager.Instance.LoginFsmState == LoginManager.TLoginState.AtLoginScreen);
-		LoginManager.Instance.LoginUserName = "ann@example.com";
-		LoginManager.Instance.LoginPassword = "pw";
-		LoginManager.Instance.LoginRemember = true;
-		LoginManager.Instance.SignalDoLogin();
+		Game.LogIn("ann@example.com", "pw", true);
 		Game.RunToMainMenu();
 		Game.RunUntil(() => ShopManager.Instance.m_ItemList.Count > 0);
 		return vData;

@@ -1,5 +1,6 @@
 // The start: the host's part of the game. Sets the data folder and the server host from the command line,
-// registers the scenes, loads the launcher scene and runs frames until the game quits or the frame limit.
+// registers the scenes, loads the launcher scene and runs frames until the game quits or the frame limit,
+// then tells the game's scripts that it closes.
 using System;
 using UnityEngine;
 
@@ -29,6 +30,7 @@ public static class Program
 		{
 			Player.Frame();
 		}
+		Player.SendApplicationQuit();
 		return 0;
 	}
 }

@@ -176,5 +176,7 @@ namespace UnityEngine
 
 		// Host-side application events, sent to every script of an active GameObject.
 		public static void SendApplicationPause(bool paused) { Runtime.SendToAll("OnApplicationPause", true, paused); }
+		// The game closes (after Application.Quit, or when the host stops).
+		public static void SendApplicationQuit() { Runtime.SendToAll("OnApplicationQuit", false, null); }
 	}
 }

@@ -418,6 +418,38 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
+	public void J25_ZoomedOutTheVictoryViewTurnsAndPinchesTheCameraUntilATapZoomsBackIn()
+	{
+		QuickPlay();
+		TapToStart();
+		Tap(KeyCode.A);
+		Game.RunUntil(() => Game.Popup<VictoryOfficialPopup>() != null, 200);
+		Player.RunSeconds(4.5f);
+		Game.TapPopupButton(Game.Popup<VictoryOfficialPopup>(), "ZoomDele");
+		Player.RunSeconds(1.5f);
+		Transform vCamera = RefManager.Instance.m_CameraTransform;
+		Vector3 vOut = vCamera.position;
+
+		FingerGestures.RecognizeDragBegin(new Vector2(300f, 384f));
+		FingerGestures.RecognizeDragMove(new Vector2(400f, 384f));
+		FingerGestures.RecognizeDragEnd(new Vector2(400f, 384f));
+		Assert.NotEqual(vOut, vCamera.position);
+		Assert.Equal(vOut.magnitude, vCamera.position.magnitude, 3);
+		FingerGestures.RecognizePinchMove(new Vector2(400f, 300f), new Vector2(400f, 500f), 20f);
+		Assert.True(vCamera.position.magnitude < vOut.magnitude - 0.1f);
+
+		vOut = vCamera.position;
+		FingerGestures.RecognizeTap(new Vector2(512f, 384f));
+		Player.RunSeconds(1.5f);
+		Vector3 vClose = vCamera.position;
+		Assert.NotEqual(vOut, vClose);
+		FingerGestures.RecognizeDragBegin(new Vector2(300f, 384f));
+		FingerGestures.RecognizeDragMove(new Vector2(400f, 384f));
+		FingerGestures.RecognizePinchMove(new Vector2(400f, 300f), new Vector2(400f, 500f), 20f);
+		Assert.Equal(vClose, vCamera.position);
+	}
+
+	[Fact]
 	public void J38_BackgroundFrameRateTextHiddenTemplatesAndPooledSprites()
 	{
 		QuickPlay();

@@ -117,7 +117,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void AndroidQuitAsksFirstAndSavesOnYes()
+	public void AndroidQuitAsksFirstSavesOnYesAndTheClosingEndsTheAnalyticsSession()
 	{
 		string vData = RunWithSavedUserOffline();
 		MainMenuScreen vMenu = Game.RunToMainMenu();
@@ -134,6 +134,11 @@ public class StartTests
 		CurrentUserManager.Instance[CurrentUserManager.TFieldName.Coin] = 300u;
 		Game.TapPopupButton(Game.Popup<ConfirmPopup>(), "ButtonYesOnTap");
 		Assert.True(Player.Quit);
+		// The game closes: the analytics session ends with the time spent since the start (never paused).
+		int vFrom = AndroidJavaObject.Calls.Count;
+		Player.SendApplicationQuit();
+		Assert.Equal(new[] { "endSessionFlurry", "SendTimeSpent" }, AndroidJavaObject.Calls.Skip(vFrom).Select(c => c.Method));
+		Assert.Equal(Time.realtimeSinceStartup, (float)AndroidJavaObject.Calls.Last().Args[0]);
 
 		Game.Restart(vData, Game.NoServer);
 		Game.RunToMainMenu();

@@ -126,24 +126,14 @@ public class ChallengeTests : IDisposable
 		Assert.Equal(Infos("[#FF0000]0[#]"), vScreen.m_InfosScreen.Text);
 
 		Assert.True(vPanels[0].m_BtnChallengeAction.Tap());
-		Assert.Equal("No available challenges for today", Message());
+		Assert.Equal("No available challenges for today", Game.Message());
 		// Cid is challenged meanwhile from another device.
 		m_Server.State.ChallengesPerDay = 5;
 		m_Server.State.AddFriendChallenge(m_Ann.UserId, m_Cid.UserId, c_Level, string.Empty, 0);
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, vPanels[0].m_BtnChallengeAction.controlState);
 		Assert.True(vPanels[0].m_BtnChallengeAction.Tap());
-		Assert.Equal("Already in Pending challenge", Message());
+		Assert.Equal("Already in Pending challenge", Game.Message());
 		Assert.False(vPanels[0].m_Sent.activeSelf);
 		Assert.Equal(2, m_Server.State.FriendChallenges.Count);
-	}
-
-	/// <summary>Waits for a message popup, closes it and returns its text.</summary>
-	private static string Message()
-	{
-		Game.RunUntil(() => Game.Popup<MessagePopup>() != null);
-		MessagePopup vPopup = Game.Popup<MessagePopup>();
-		string vText = vPopup.m_Desc.Text;
-		Game.TapPopupButton(vPopup, "ButtonConfirmOnTap");
-		return vText;
 	}
 }

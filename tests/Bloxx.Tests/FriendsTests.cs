@@ -67,16 +67,6 @@ public class FriendsTests : IDisposable
 		return Game.RunToMainMenu();
 	}
 
-	/// <summary>Waits for a message popup, closes it and returns its text.</summary>
-	private static string Message()
-	{
-		Game.RunUntil(() => Game.Popup<MessagePopup>() != null);
-		MessagePopup vPopup = Game.Popup<MessagePopup>();
-		string vText = vPopup.m_Desc.Text;
-		Game.TapPopupButton(vPopup, "ButtonConfirmOnTap");
-		return vText;
-	}
-
 	private static string[] Names(ArrayList i_List)
 	{
 		return i_List.Cast<FriendManager.Friend>().Select(f => f.Nickname + ":" + f.BloxxID).ToArray();
@@ -115,14 +105,14 @@ public class FriendsTests : IDisposable
 		NewDeviceAtLogin("1005", "Eve");
 		FacebookAndroid.LoginSucceeds = false;
 		Login.SignalDoFacebookLogin();
-		Assert.Equal(Language.Get("610003"), Message());
+		Assert.Equal(Language.Get("610003"), Game.Message());
 		Assert.Equal(ApplicationConfig.SCREEN.LoginScreen, ApplicationManager.Instance.CurrentScreen);
 
 		// A new try is taken once the two-second guard has passed.
 		FacebookAndroid.LoginSucceeds = true;
 		Player.RunSeconds(2.1f);
 		Login.SignalDoFacebookLogin();
-		Assert.Contains("No account is linked", Message());
+		Assert.Contains("No account is linked", Game.Message());
 		RunToState(LoginManager.TLoginState.AtLoginScreen);
 		Assert.Empty(m_Server.State.OneTimePads);
 	}
@@ -163,7 +153,7 @@ public class FriendsTests : IDisposable
 
 		m_Server.State.HashKey = "another key";
 		FacebookAPI.Instance.GetFacebookFriends();
-		Assert.StartsWith("Error from server ((103) ", Message());
+		Assert.StartsWith("Error from server ((103) ", Game.Message());
 	}
 
 	[Fact]
@@ -195,7 +185,7 @@ public class FriendsTests : IDisposable
 
 		Friends.m_callAddFriend = () => { };
 		Friends.AddInFriendListByMail("dan@example.com");
-		Assert.Equal(Language.Get("620002"), Message());
+		Assert.Equal(Language.Get("620002"), Game.Message());
 		Assert.Single(m_Server.State.FriendRequests);
 		Friends.DeleteFriendRequestByMail("dan@example.com");
 		Player.Run(3);
@@ -215,19 +205,19 @@ public class FriendsTests : IDisposable
 		m_Server.State.AddFriendRequest(m_Bob.UserId, m_Ann.UserId);
 		LogInAnn();
 		Friends.AddInFriendListByMail("bob@example.com");
-		Assert.Equal(Language.Get("620006"), Message());
+		Assert.Equal(Language.Get("620006"), Game.Message());
 		Friends.AddInFriendListByMail("nobody@example.com");
-		Assert.Equal(Language.Get("620003"), Message());
+		Assert.Equal(Language.Get("620003"), Game.Message());
 
 		m_Server.State.FriendRequests.Clear();
 		Friends.AcceptFriendRequest("bob");
-		Assert.Equal(Language.Get("160008"), Message());
+		Assert.Equal(Language.Get("160008"), Game.Message());
 		Assert.Empty(Friends.m_FriendList);
 
 		m_Server.State.EndSessions(m_Ann);
 		Friends.FetchFriends();
 		Friends.FetchMyChallenge(null);
-		Assert.Equal(Language.Get("50004"), Message());
+		Assert.Equal(Language.Get("50004"), Game.Message());
 		Assert.True(Friends.m_ErrorOnLoad);
 		Assert.Contains("not logged in", Friends.m_ErrorToDisplay);
 	}

@@ -77,6 +77,16 @@ public static class Game
 		return PopupManager.Instance.GetComponentsInChildren<T>(true).FirstOrDefault();
 	}
 
+	/// <summary>Waits for a message popup, closes it and returns its text.</summary>
+	public static string Message()
+	{
+		RunUntil(() => Popup<MessagePopup>() != null);
+		MessagePopup vPopup = Popup<MessagePopup>();
+		string vText = vPopup.m_Desc.Text;
+		TapPopupButton(vPopup, "ButtonConfirmOnTap");
+		return vText;
+	}
+
 	/// <summary>Lets the popup open, taps its button bound to the given handler, then lets the popup close.</summary>
 	public static void TapPopupButton(Component i_Popup, string i_Method)
 	{

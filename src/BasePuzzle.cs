@@ -719,7 +719,7 @@ public class BasePuzzle : MonoBehaviour {
         UpdateTrail();
         UpdatePlayer();
         if (m_PlayerState.GetCurrentState() == (int)PlayerState.Active)
-            if (Input.GetTouch(0).phase == TouchPhase.Ended || (m_QtyBloxxLinked > 0 && Time.time > m_LinkTimer))
+            if (Input.touchCount == 0 || Input.GetTouch(0).phase == TouchPhase.Ended || (m_QtyBloxxLinked > 0 && Time.time > m_LinkTimer))
                 SuccessChain();
     }
 
@@ -741,16 +741,19 @@ public class BasePuzzle : MonoBehaviour {
         // The ray range is -CamZ, so a hit is only possible while CamZ is negative. Only the
         // BasePuzzleCol layer, which holds the capsule added in InitFinal, is tested.
         if (Physics.Raycast(ray, out hit_inf, -CamZ, m_PlayerActionMask)) {
-            // When the finger re-enters the cylinder, the old trail is cleared so no segment is
-            // drawn across the gap.
+            // When the finger re-enters the cylinder, the old trail is cleared and starts at the
+            // touch, so no segment is drawn and no move is tested across the gap.
             if (!m_PlayerOnCylinder) {
 				((Transform)m_TapTrail).GetComponent<SplineTrailRenderer>().clear();
+                m_TapTrail.position = hit_inf.point;
             }
 
 
             m_PlayerOnCylinder = true;
-            m_TapTrail.position = hit_inf.point;
+            // The trail's previous point is kept for UpdatePlayer, which tests the move from it to
+            // the touch.
             m_LastPlayerPos = m_TapTrail.position;
+            m_TapTrail.position = hit_inf.point;
         } else {
             m_PlayerOnCylinder = false;
         }

@@ -434,8 +434,8 @@ public class Block : MonoBehaviour
         }
 
         // Stopping the timer keeps a linked gold block from reverting mid-chain. The block also
-        // stops counting toward the gold total.
-        if (isGold && isGoldMeshChanged)
+        // stops counting toward the gold total, even before MakeGold has applied its mesh.
+        if (isGold)
         {
             StopCoroutine("GoldTimer");
 			if (isGoldMeshChanged)
@@ -485,13 +485,18 @@ public class Block : MonoBehaviour
         m_Mover.DoShake(new Vector3(0.5f, 0.5f, 0.5f), 0.5f);
 
         // Unlinking removes gold and also demotes a special block to Base, so its power-up is lost
-        // without firing.
+        // without firing. A pending MakeGold is stopped, since Link already took the block out of
+        // the gold total.
         if (isGold)
         {
             isGold = false;
             if (isGoldMeshChanged)
             {
                 RevertMeshFront();
+            }
+            else
+            {
+                StopCoroutine("MakeGold");
             }
         }
 
@@ -731,7 +736,7 @@ public class Block : MonoBehaviour
 	#region PowerUp
 	public void Reset()
 	{
-		// The gold total is lowered only when the gold mesh was already applied.
+		// The gold total is lowered for every gold block, since MakeGold raised it before its wait.
 		if (isGold && isGoldMeshChanged)
 		{
 			RevertMeshFront();
@@ -741,6 +746,7 @@ public class Block : MonoBehaviour
 		else if (isGold)
 		{
 			isGold = false;
+			PuzzleManager.GoldCount(false);
 		}
 
 		m_MeshActions.EnableTrophyMesh(true);

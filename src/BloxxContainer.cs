@@ -147,6 +147,7 @@ public class BloxxContainer : MonoBehaviour
 		Vector3 coord1 = fakeCamera.WorldToScreenPoint(new Vector3(0, 0.5f, -m_Radius));
 		Vector3 coord2 = fakeCamera.WorldToScreenPoint(new Vector3(0, -0.5f, -m_Radius));
 		m_BaseLinkSize = coord1.y - coord2.y;
+		Destroy(go);
 	}
 
 	/// <summary>

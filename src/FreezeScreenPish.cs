@@ -24,13 +24,13 @@ public class FreezeScreenPish : MonoBehaviour
 		if (!restart)
 		{
 			m_percentage = 0;
+			m_runningTime = 0;
 		}
 		else
 		{
 			StopCoroutine("EaseUpdate");
 		}
 		m_time = 0.3f;
-		m_runningTime = 0;
 		// The fade in takes 0.3 seconds.
 		StartCoroutine("EaseUpdate",false);
 	}
@@ -45,6 +45,8 @@ public class FreezeScreenPish : MonoBehaviour
 			StopAllCoroutines();	
 			m_Renderer.enabled = false;
 		}
+		// A fade in still running stops, so the two fades do not fight over the alpha.
+		StopCoroutine("EaseUpdate");
 		m_time = 1;
 		m_percentage = 0;
 		m_runningTime = 0;

@@ -33,9 +33,21 @@ public class VictoryAbstractPopup : AbstractPopup
 
 	private bool m_zoomReady = true;
 
+	private Camera_Gameplay m_ZoomCamera;
+
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		// A popup that goes while zoomed out takes the handlers of its zoom out with it. The camera
+		// kept from Awake is used, since a scene change may have destroyed it first.
+		if (m_zoom)
+		{
+			FingerGestures.OnDragBegin -= m_ZoomCamera.FingerGestures_OnDragBegin;
+			FingerGestures.OnDragMove -= m_ZoomCamera.FingerGestures_OnDragMove;
+			FingerGestures.OnDragEnd -= m_ZoomCamera.FingerGestures_OnDragEnd;
+			FingerGestures.OnTap -= ZoomDelegate;
+			FingerGestures.OnPinchMove -= m_ZoomCamera.UpdateDistance;
+		}
 		m_zoomButton = null;
 		m_PlayerInfos = null;
 		m_PlayerName = null;
@@ -59,6 +71,7 @@ public class VictoryAbstractPopup : AbstractPopup
 			DisplayCoinPlayer();
 		}
 		m_AudioManager = FabricManagerExt.Instance;
+		m_ZoomCamera = RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>();
 		if (m_FingerGesture != null)
 		{
 			UnityEngine.Object.Instantiate(m_FingerGesture);

@@ -128,7 +128,10 @@ public class VictoryDailyPopup : VictoryAbstractPopup
 			m_PlayerElapsed.Text = "-";
 			m_PlayerElapsed.gameObject.layer = LayerMask.NameToLayer("Popup");
 			m_Loading.layer = LayerMask.NameToLayer("Default");
-			LeaderboardManager.Instance.AddScoreOffline(MyGameManager.Instance.m_IdLevelDailyChallenge, m_Score, -1, RefManager.Instance.m_BasePuzzle.GetTimePlayed, RefManager.Instance.m_BasePuzzle.GetCoins, 0, 0u, 0u);
+			if (LeaderboardManager.Instance != null)
+			{
+				LeaderboardManager.Instance.AddScoreOffline(MyGameManager.Instance.m_IdLevelDailyChallenge, m_Score, -1, RefManager.Instance.m_BasePuzzle.GetTimePlayed, RefManager.Instance.m_BasePuzzle.GetCoins, 0, 0u, 0u);
+			}
 		}
 	}
 

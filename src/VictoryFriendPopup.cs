@@ -136,9 +136,8 @@ public class VictoryFriendPopup : VictoryAbstractPopup
     protected override void ChangeEnterStateIntro()
     {
         CurrentUserManager.Instance.AddCoins((uint)(RefManager.Instance.m_BasePuzzle.GetCoins + this.m_RewardsLevel));
-        // This test is strict, so a score equal to the target counts as a win above but leaves
-        // Retry enabled.
-        if (FriendManager.Instance.m_CurrentFriendChallenge.TargetScore < this.m_Score)
+        // A win, a score equal to the target included as in Awake, cannot be retried.
+        if (FriendManager.Instance.m_CurrentFriendChallenge.TargetScore <= this.m_Score)
 		{
             Debug.Log(uint.Parse(FriendManager.Instance.m_CurrentFriendChallenge.HighScore) + "   " + this.m_Score);
             this.m_Retry.SetControlState(UIButton.CONTROL_STATE.DISABLED);

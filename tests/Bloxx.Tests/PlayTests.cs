@@ -111,13 +111,14 @@ public class PlayTests : IDisposable
 		return vChain.Take(i_Count).ToArray();
 	}
 
-	/// <summary>The finger goes down off the cylinder, over each block, and is lifted off the cylinder (if told).</summary>
+	/// <summary>The finger goes down off the cylinder, onto each block and off again (sweeping none between), and is lifted off the cylinder (if told).</summary>
 	private static void Trace(Block[] i_Path, bool i_Lift = true)
 	{
 		Touch(Vector2.zero, TouchPhase.Began);
 		foreach (Block vBlock in i_Path)
 		{
 			Touch(Screen(vBlock), TouchPhase.Moved);
+			Touch(Vector2.zero, TouchPhase.Moved);
 		}
 		if (i_Lift)
 		{
@@ -236,7 +237,9 @@ public class PlayTests : IDisposable
 		Assert.Equal(2, InState(Block.BlockState.Linked).Count(b => b.mColorGameplay == vChain[0].mColorGameplay));
 		Assert.Equal("2", UnityEngine.Object.FindObjectsOfType(typeof(TextUP)).Cast<TextUP>().Single(t => t.gameObject.activeSelf).GetComponent<SpriteText>().Text);
 
-		Touch(Vector2.zero, TouchPhase.Ended);
+		// The system cancels the touch (no Ended phase): the chain is scored all the same.
+		Input.SetTouches();
+		Player.Frame();
 		Assert.Equal(58, Puzzle.m_BlockRemaining);
 		Assert.Equal(30, Puzzle.GetScore);
 		Assert.Equal(2, Puzzle.GetLongest);
@@ -244,6 +247,14 @@ public class PlayTests : IDisposable
 		Assert.Equal("30", RefManager.Instance.m_ScoreText.Text);
 		Assert.Equal(2, InState(Block.BlockState.Placed).Length);
 		Assert.All(InState(Block.BlockState.Placed), b => Assert.Equal(b.m_FinalPosition, b.transform.position));
+
+		// A swipe that crosses a block between two frames links it, though the finger is out of its reach in both.
+		Block vCrossed = null;
+		Game.RunUntil(() => (vCrossed = Linkable(b => Mathf.Abs(Screen(b).x - 512f) < 150f && Facing().All(o => o == b || Mathf.Abs(Screen(o).y - Screen(b).y) > 55f || Mathf.Abs(Screen(o).x - Screen(b).x) > 115f), 0f).FirstOrDefault()) != null, 400);
+		Touch(Vector2.zero, TouchPhase.Began);
+		Touch(Screen(vCrossed) - new Vector2(60f, 0f), TouchPhase.Moved);
+		Touch(Screen(vCrossed) - new Vector2(-60f, 0f), TouchPhase.Moved);
+		Assert.Equal(Block.BlockState.Linked, vCrossed.GetState);
 	}
 
 	[Fact]
@@ -447,6 +458,17 @@ public class PlayTests : IDisposable
 		FingerGestures.RecognizeDragMove(new Vector2(400f, 384f));
 		FingerGestures.RecognizePinchMove(new Vector2(400f, 300f), new Vector2(400f, 500f), 20f);
 		Assert.Equal(vClose, vCamera.position);
+
+		// Left for the menu while zoomed out, the popup takes its gesture handlers with it.
+		Game.TapPopupButton(Game.Popup<VictoryOfficialPopup>(), "ZoomDele");
+		Player.RunSeconds(1.5f);
+		Game.TapPopupButton(Game.Popup<VictoryOfficialPopup>(), "ButtonMenuOnTap");
+		Game.RunToMainMenu();
+		FingerGestures.RecognizeTap(new Vector2(512f, 384f));
+		FingerGestures.RecognizeDragBegin(new Vector2(300f, 384f));
+		FingerGestures.RecognizeDragMove(new Vector2(400f, 384f));
+		FingerGestures.RecognizePinchMove(new Vector2(400f, 300f), new Vector2(400f, 500f), 20f);
+		Player.Run(2);
 	}
 
 	[Fact]
@@ -517,8 +539,11 @@ public class PlayTests : IDisposable
 			Tap(KeyCode.X);
 			vZap = Blocks().Single(b => Front(b).name == "GoldZap");
 		}
-		Game.RunUntil(() => Linkable().Contains(vZap) && Linkable(b => b != vZap && Vector3.Distance(b.transform.position, vZap.transform.position) < 5f, 0f).Length > 0, 400);
-		Trace(new[] { vZap });
+		// The zap's chain takes a neighbour that it turned gold before the gold mesh came: it leaves the gold count too.
+		Block vNear = null;
+		Game.RunUntil(() => Linkable().Contains(vZap) && (vNear = Linkable(b => b != vZap && Vector3.Distance(b.transform.position, vZap.transform.position) is > 2f and < 5f).FirstOrDefault()) != null, 400);
+		Trace(new[] { vZap, vNear });
+		Assert.Equal(Block.BlockState.Construction, vNear.GetState);
 		Player.RunSeconds(0.5f);
 		Block[] vGold = Blocks().Where(b => b.IsGold).ToArray();
 		Assert.NotEmpty(vGold);
@@ -530,6 +555,8 @@ public class PlayTests : IDisposable
 		Assert.Equal(100 * Puzzle.comboMan.GetCombo, Puzzle.GetScore - vScore);
 		Player.RunSeconds(9f);
 		Assert.DoesNotContain(Blocks(), b => b.IsGold || Front(b).name == "Gold");
+		// The last gold block to wear off brought the gold count to zero.
+		Assert.Contains("Sfx stop: PwrGoldRampWarn", Debug.Logged);
 		Assert.All(UnityEngine.Object.FindObjectsOfType(typeof(MeshGoldPoolHelper)).Cast<MeshGoldPoolHelper>(), g => Assert.Same(RefManager.Instance.m_GoldMaterial, g.renderer.sharedMaterial));
 	}
 

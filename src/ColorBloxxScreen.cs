@@ -118,9 +118,10 @@ public class ColorBloxxScreen : UIScreen
 
     private System.Collections.IEnumerator WaitForDisplayCompleteCoroutine()
     {
-        var vDisplayComplete = true;
+        var vDisplayComplete = false;
         while (!vDisplayComplete)
         {
+            vDisplayComplete = true;
             foreach (var ss in m_TopLevelStyleSheets)
             {
                 vDisplayComplete = vDisplayComplete && ss.DisplayComplete;
@@ -1132,12 +1133,13 @@ public class ColorBloxxScreen : UIScreen
                     {
                         var vEditorBlockComponent = CurrentBlockStyle.GetComponent<EditorBlock>();
                         vEditorBlockComponent.BaseColor = vBaseColor;
-                        // The highlight is moved to the tapped colour, and the middle tint slot is
-                        // selected because it holds that exact colour.
+                        // The highlight is moved to the tapped colour, and the tint slot that holds
+                        // that exact colour is selected: the middle one, the first for pure black, the
+                        // last for pure white (as SetShadesAndTints places them).
                         vEditorBlockComponent.BaseColor = vBaseColor;
                         SetShadesAndTints(vBaseColor);
                         SetColorForAllTextures(vBaseColor);
-                        CurrentShadeAndTintIndex = 2; //BUG FIX #2655
+                        CurrentShadeAndTintIndex = vBaseColor.getL() == 0 ? 0 : (vBaseColor.getL() == 1 ? 4 : 2); //BUG FIX #2655
                         CurrentBaseColor = vBaseColor;
                         FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.LvlEdClic);
                     }

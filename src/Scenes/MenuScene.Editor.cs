@@ -32,6 +32,7 @@ public static partial class MenuScene
 		vScreen.m_ScrollTextures = SceneBuilder.Create("List_Textures", vContent).AddComponent<UIScrollList>();
 		vScreen.m_ScrollTextures.viewableArea = new Vector2(800f, 100f);
 		vScreen.m_TopLevelStyleSheets = new StyleSheet[] { vScreen.m_ScrollTextures.gameObject.AddComponent<StyleSheet>() };
+		vScreen.m_TopLevelStyleSheets[0].CameraSheet = i_Root.GetComponent<Camera>();
 		vScreen.m_BtnOk = SceneBuilder.Button("Button_Ok", vContent, vScreen, "OkButton_OnClick");
 
 		vScreen.m_ColorPaletteOrigin = SceneBuilder.Create("Palette", vScreen.transform).transform;

@@ -392,7 +392,7 @@ public class InventoryManager : AbstractManager, IGameData
 			ShopManager.ColorPack colorPack = cp.Value;
 			if(colorPack != null)
 			{
-				i_Writer.WriteLine("\t\t<ColorPacks id=\"" + cp.Key + "\" desc=\"" + colorPack.m_Description + "\" name=\"" + colorPack.m_PackName + "\">");
+				i_Writer.WriteLine("\t\t<ColorPacks id=\"" + cp.Key + "\" desc=\"" + System.Security.SecurityElement.Escape(colorPack.m_Description) + "\" name=\"" + System.Security.SecurityElement.Escape(colorPack.m_PackName) + "\">");
 				for(int i = 0; i < 5; i++)
 				{
 					i_Writer.WriteLine("\t\t\t<ColorInfos value=\"" +

@@ -79,6 +79,9 @@ public class MainMenuScreen : UIScreen
 		m_NameButton[5] = Language.Get("140006"); // Shop Center
 		m_NameButton[4] = Language.Get("140005"); // Creation Center
 
+		// Added once: HideScreen clears the list's items but not its snapped delegates.
+		m_ScrollList.AddItemSnappedDelegate(DisplayNameButton);
+
 		// Set before the list is built so ShowScreen can build it from now on. Before this, only
 		// the check below builds it, and only when the list is empty and this is the current
 		// screen, so the list is not built twice.
@@ -100,7 +103,7 @@ public class MainMenuScreen : UIScreen
 			    string token = c2dm.CallStatic<string>("getInstance");
 			    Debug.Log("c2dm getInstance!");
 				// The token is sent only when it is non-empty, with type 1 and the build version.
-				if(token != string.Empty)
+				if(!string.IsNullOrEmpty(token))
 				{
 					System.Collections.Hashtable sendHashTable = new System.Collections.Hashtable();
 					sendHashTable.Add("token", token);
@@ -280,7 +283,6 @@ public class MainMenuScreen : UIScreen
 			m_ScrollList.AddItem(currentItem);
 		}
 
-		m_ScrollList.AddItemSnappedDelegate(DisplayNameButton);
 		// Jumps to the first item at once. ScrollToQuickPlay then animates to quick play over 1.5
 		// seconds a frame later, after the list has laid out its items.
 		m_ScrollList.ScrollToItem((int)ButtonScroll.options, 0.0f);

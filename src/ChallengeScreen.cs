@@ -295,7 +295,10 @@ public class ChallengeScreen : UIScreen
 			challengeFriendAchievementFloat = 100f;
 		}
 		
-		AchievementsManager.Instance.ReportAchievement(AchievementsManager.HeedMyChallengeId, challengeFriendAchievementFloat);
+		if (i_Complete)
+		{
+			AchievementsManager.Instance.ReportAchievement(AchievementsManager.HeedMyChallengeId, challengeFriendAchievementFloat);
+		}
 		
 		Messenger.Broadcast("WaitPopupDone");
 		string textUpdate = Language.Get("242003");

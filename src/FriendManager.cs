@@ -150,8 +150,8 @@ public class FriendManager : AbstractManager
 	
 	/// <summary>
 	/// Rebuilds the received-invitation list from a reply. StoreRequest keeps only the first
-	/// request id per nickname, so a nickname already in m_RequestArray is skipped and not added to
-	/// the list again.
+	/// request id per nickname, so a nickname already in m_RequestArray is listed again only with
+	/// the request stored for it; another request from it is skipped.
 	/// </summary>
 	public void FetchInvitationsReceived(int i_Result, object i_Data)
 	{	
@@ -173,7 +173,7 @@ public class FriendManager : AbstractManager
 						m_FriendGarbage.BloxxID = (string)hTable["to"];
 						m_FriendGarbage.Nickname = (string)hTable["username"];
 						int msg = StoreRequest(m_FriendGarbage.Nickname, (string)hTable["id"]);
-						if(msg == 1)
+						if(msg == 1 || (string)m_RequestArray[m_FriendGarbage.Nickname] == (string)hTable["id"])
 						{
 							m_FriendListInvitationsReceived.Add(m_FriendGarbage);
 							Debug.Log("Invitation received in pending : " + (string)hTable["username"] + " (Invitation ID: " + (string)hTable["id"] + ")"); 
@@ -246,7 +246,7 @@ public class FriendManager : AbstractManager
 			}
 		}
 		
-		m_FriendGarbage = new Friend("-1", i_fID, i_Nickname);
+		m_FriendGarbage = new Friend(i_fID, "-1", i_Nickname);
 		m_FriendList.Add(m_FriendGarbage);
 	}
 
@@ -319,11 +319,9 @@ public class FriendManager : AbstractManager
 			if(i_Friend.Nickname == i_FriendNameToRemove)
 			{
 				m_FriendList.Remove(i_Friend);
-				return;
+				break;
 			}
 		}
-		// CallInit runs only when no nickname matched. A successful removal returns first and does
-		// not broadcast.
 		CallInit();
 	}
 
@@ -522,6 +520,7 @@ public class FriendManager : AbstractManager
 						m_FriendGarbage.BloxxID = (string)hTable["friend_id"];
 						m_FriendGarbage.FacebookID = (string)hTable["facebook_id"];
 						m_FriendGarbage.Nickname = (string)hTable["username"];
+						m_FriendGarbage.Email = null;
 						if(hTable.ContainsKey("email"))
 						{
 							m_FriendGarbage.Email = (string)hTable["email"];
@@ -802,9 +801,8 @@ public class FriendManager : AbstractManager
 				if(hashTable.ContainsKey("error_id") && hashTable.ContainsKey("error_info"))
 				{
 					PopupManager.MessageDisplay i_Popup = new PopupManager.MessageDisplay();
-					// Server error ids arrive as double here. A uint client error would make this
-					// cast throw.
-					switch((int)((double)hashTable["error_id"]))
+					// Server error ids arrive as double, client ones as uint; PEToInt takes both.
+					switch(PEReturnExtention.PEToInt(hashTable["error_id"]))
 					{
 						case 82:
 							i_Popup.m_Description = Language.Get("160008");
@@ -892,8 +890,7 @@ public class FriendManager : AbstractManager
 							}
 						}
 					}
-					 // PEToInt accepts any numeric type, unlike the double cast used in
-					 // Callback_AcceptFriendRequest.
+					 // PEToInt accepts any numeric type, the server's double as well as a client uint.
 					 switch(PEReturnExtention.PEToInt(hashTable["error_id"]))
 					{
 						case 82:
@@ -1023,6 +1020,8 @@ public class FriendManager : AbstractManager
 		retrievedFriendFromServer = false;
 		m_FriendList = new ArrayList();
 		m_FriendListInvitationsReceived = new ArrayList();
+		m_FriendListFacebook = new ArrayList();
+		m_FriendListPending = new ArrayList();
 		m_RequestArray = new Hashtable();
 	}
 
@@ -1165,7 +1164,7 @@ public class FriendManager : AbstractManager
 				if(hashTable.ContainsKey("error_id") && hashTable.ContainsKey("error_info"))
 				{
 					PopupManager.MessageDisplay i_Popup = new PopupManager.MessageDisplay();
-					int msg = (int)((double)hashTable["error_id"]);
+					int msg = PEReturnExtention.PEToInt(hashTable["error_id"]);
 					switch(msg)
 					{
 					case 561:

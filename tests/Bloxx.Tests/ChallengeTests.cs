@@ -133,6 +133,9 @@ public class ChallengeTests : IDisposable
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, vPanels[0].m_BtnChallengeAction.controlState);
 		Assert.True(vPanels[0].m_BtnChallengeAction.Tap());
 		Assert.Equal("Already in Pending challenge", Game.Message());
+		ServerRequestManager.m_HostName = Game.NoServer;
+		Assert.True(vPanels[0].m_BtnChallengeAction.Tap());
+		Assert.Contains("cannot be reached", Game.Message());
 		Assert.False(vPanels[0].m_Sent.activeSelf);
 		Assert.Equal(2, m_Server.State.FriendChallenges.Count);
 	}

@@ -195,8 +195,18 @@ public class FriendsTests : IDisposable
 		Friends.UpdateFriendListByID(vCid.UserId.ToString());
 		Player.Run(3);
 		Friends.AddInFriendListByFacebook("1009", "Zed");
-		Assert.Equal(new[] { "bob:" + m_Bob.UserId, "Zed:1009" }, Names(Friends.m_FriendList));
+		Friends.AddInFriendListByFacebook("1009", "Zeddy");
+		Assert.Equal(Language.Get("620001").Replace("{0}", "Zeddy"), Game.Message());
+		Assert.Equal(new[] { "bob:" + m_Bob.UserId, "Zed:-1" }, Names(Friends.m_FriendList));
 		Assert.Null(m_Server.State.FindFriendship(m_Ann.UserId, vCid.UserId));
+
+		// A friend sent without e-mail has none; invitations read again from a reply are all listed again.
+		Friends.Callback_FetchFriendList(1, new ArrayList { new Hashtable { { "friend_id", "7" }, { "email", "gus@example.com" } }, new Hashtable { { "friend_id", "8" } } });
+		Assert.Null(Friends.m_FriendList.Cast<FriendManager.Friend>().Last().Email);
+		Hashtable vReply = new Hashtable { { "pendingfriendrequest", new ArrayList { new Hashtable { { "id", "5" }, { "to", "7" }, { "username", "gus" } } } } };
+		Friends.FetchInvitationsReceived(1, vReply);
+		Friends.FetchInvitationsReceived(1, vReply);
+		Assert.Equal(new[] { "gus:7" }, Names(Friends.m_FriendListInvitationsReceived));
 	}
 
 	[Fact]
@@ -213,6 +223,10 @@ public class FriendsTests : IDisposable
 		Friends.AcceptFriendRequest("bob");
 		Assert.Equal(Language.Get("160008"), Game.Message());
 		Assert.Empty(Friends.m_FriendList);
+		ServerRequestManager.m_HostName = Game.NoServer;
+		Friends.AcceptFriendRequest("bob");
+		Assert.Contains("cannot be reached", Game.Message());
+		ServerRequestManager.m_HostName = m_Server.HostName;
 
 		m_Server.State.EndSessions(m_Ann);
 		Friends.FetchFriends();

@@ -119,6 +119,11 @@ public class FacebookAPI : MonoBehaviour
 	{
 		string i_part3 = s_FacebookGameId + m_ImageLink + m_Link + m_LinkName + m_Caption;	
 		print(i_part3);		
+		FacebookManager.dialogCompletedEvent -= Callback_PostMessage;
+		FacebookManager.dialogFailedEvent -= Callback_PostMessageFailed;
+		FacebookManager.loggedOutEvent -= Callback_LoggedOutEvent;
+		FacebookManager.failedToExtendTokenEvent -= Callback_FailExtendToken;
+		FacebookManager.sessionInvalidatedEvent -= Callback_LoggedOutEvent;
 	}
 	
 	/// <summary>

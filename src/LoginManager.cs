@@ -939,6 +939,7 @@ public class LoginManager : AbstractManager
         }
         else if (m_Signals.ConsumeSignal(TSignal.SvrRequestFailure))
         {
+            ShowError(null);    // takes the session check's silent error out of the queue
             if (m_Signals.ConsumeSignal(TSignal.SvrSessionInvalid))
             {
                 LoginUserName = (string)(CurrentUserManager.Instance[CurrentUserManager.TFieldName.Username]);
@@ -1128,6 +1129,7 @@ public class LoginManager : AbstractManager
     }
     void OnExit_DoingFacebookInfo()
     {
+        FacebookManager.loginSucceededEvent -= HandleFacebookAndroidManagerauthDidSucceedEvent;
         m_Signals.UnregisterAllSignals();
     }
 
@@ -1282,6 +1284,7 @@ public class LoginManager : AbstractManager
         else
         {
             Debug.Log("More than one instance of LoginManager.", this);
+            DestroyImmediate(this);
         }
     }
 
@@ -1295,7 +1298,8 @@ public class LoginManager : AbstractManager
         m_LoginFsm = null;
         m_Errors = null;
         m_Signals = null;
-        m_Instance = null;
+        if (m_Instance == this)
+            m_Instance = null;
         base.OnDestroy();
     }
 
@@ -1315,6 +1319,7 @@ public class LoginManager : AbstractManager
         }
         else
         {
+            HandleSvrError(null, true);
             m_Signals.SetSignal(TSignal.SvrRequestFailure);
             Messenger.Broadcast("WaitPopupDone");
         }

@@ -42,6 +42,12 @@ public class AccountTests : IDisposable
 	{
 		NewDevice();
 		Assert.Equal(ApplicationConfig.SCREEN.NoAccountScreen, ApplicationManager.Instance.CurrentScreen);
+		// A second manager, as a reload of the launcher scene makes, goes away and leaves the first one working.
+		LoginManager vFirst = Login;
+		SceneBuilder.Manager<LoginManager>("LoginManager");
+		Player.Run(2);
+		Assert.Same(vFirst, Login);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(LoginManager)));
 
 		Login.SignalPlayUnlogged();
 		MainMenuScreen vMenu = Game.RunToMainMenu();
@@ -160,6 +166,14 @@ public class AccountTests : IDisposable
 		Assert.Equal(LoginManager.TLoginState.OnlineLoggedIn, Login.LoginFsmState);
 		Assert.Contains(Debug.Logged, l => l.Contains("State: DoingSvrLogin"));
 		Assert.NotEqual(vSession, CurrentUserManager.Instance[CurrentUserManager.TFieldName.SessionId]);
+
+		// The session is unknown to the server and the password changed: the start ends at the login screen,
+		// and the next login's error is its own.
+		m_Server.State.Sessions.Clear();
+		m_Server.State.FindByEmail("ann@example.com").Password = "new";
+		Game.Restart(vData, m_Server.HostName);
+		Game.LogIn("nobody@example.com", "pw");
+		Assert.Contains("No account uses", ErrorShown());
 	}
 
 	[Fact]

@@ -1,6 +1,6 @@
 /*
  * \file ShopManager.Editor.cs
- * \brief Contains definition of ShopManager class (the level editor's part: colours and materials bought with coins).
+ * \brief Contains definition of ShopManager class (the level editor's colours and materials bought with coins).
  */
 using System.Collections;
 using System.Collections.Generic;

@@ -36,7 +36,7 @@ public static partial class LauncherScene
 		SceneBuilder.Manager<PushNotifManager>("PushNotifManager");
 		SceneBuilder.Manager<HelpManager>("HelpManager");
 		SceneBuilder.Manager<LoginManager>("LoginManager");
-		AddPlayManagers();
+		AddGameplayManagers();
 
 		PopupManager vPopups = SceneBuilder.Manager<PopupManager>("PopupManager");
 		vPopups.gameObject.layer = LayerMask.NameToLayer("Popup");
@@ -47,6 +47,6 @@ public static partial class LauncherScene
 		vSplash.m_NextAction = new GameStart();
 	}
 
-	// The managers of play (tuning, tutorials, loading), added in their own file.
-	static partial void AddPlayManagers();
+	// The gameplay managers (tuning, tutorials, loading), added in their own file.
+	static partial void AddGameplayManagers();
 }

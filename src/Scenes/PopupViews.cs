@@ -23,15 +23,15 @@ public static partial class PopupViews
 		Store(i_Manager, ApplicationConfig.POPUP.ConfirmPopup, Player.BuildPrefab(BuildConfirmPopup));
 		Store(i_Manager, ApplicationConfig.POPUP.EditorBuyPopup, Player.BuildPrefab(BuildEditorBuyPopup));
 		Store(i_Manager, ApplicationConfig.POPUP.WaitPopup, Player.BuildPrefab(BuildWaitPopup));
-		RegisterPlayPopups(i_Manager);
+		RegisterPuzzlePopups(i_Manager);
 		RegisterResultPopups(i_Manager);
-		RegisterOtherPopups(i_Manager);
+		RegisterTutorialFriendAndHelpPopups(i_Manager);
 	}
 
 	// The views of the other popups, each group built in its own file.
-	static partial void RegisterPlayPopups(PopupManager i_Manager);
+	static partial void RegisterPuzzlePopups(PopupManager i_Manager);
 	static partial void RegisterResultPopups(PopupManager i_Manager);
-	static partial void RegisterOtherPopups(PopupManager i_Manager);
+	static partial void RegisterTutorialFriendAndHelpPopups(PopupManager i_Manager);
 
 	#region Views
 	private static GameObject BuildMessagePopup()

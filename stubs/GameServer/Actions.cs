@@ -105,7 +105,7 @@ namespace GameServer
 				{ "sendscoreoffline", SendScoreOffline },
 			};
 			AddFriendActions(m_Handlers);
-			AddPlayActions(m_Handlers);
+			AddLevelActions(m_Handlers);
 			AddChallengeActions(m_Handlers);
 			AddShopActions(m_Handlers);
 			AddEditorActions(m_Handlers);
@@ -113,7 +113,7 @@ namespace GameServer
 
 		// Each part of the game's server adds its actions in its own file.
 		partial void AddFriendActions(Dictionary<string, Func<Params, object>> i_Handlers);
-		partial void AddPlayActions(Dictionary<string, Func<Params, object>> i_Handlers);
+		partial void AddLevelActions(Dictionary<string, Func<Params, object>> i_Handlers);
 		partial void AddChallengeActions(Dictionary<string, Func<Params, object>> i_Handlers);
 		partial void AddShopActions(Dictionary<string, Func<Params, object>> i_Handlers);
 		partial void AddEditorActions(Dictionary<string, Func<Params, object>> i_Handlers);

@@ -5,7 +5,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The challenge screen (J27): friends challenged on the player's level, in-game and Facebook friends.</summary>
+/// <summary>The challenge screen: friends challenged on the player's level, in-game and Facebook friends.</summary>
 public class ChallengeTests : IDisposable
 {
 	private const uint c_Level = 7;

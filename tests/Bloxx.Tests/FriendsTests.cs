@@ -6,7 +6,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Facebook sign-in, Facebook friends, the friend list jobs, the menu badge and the challenges received.</summary>
+/// <summary>Facebook sign-in, Facebook friends, the friend list actions, the menu badge and the challenges received.</summary>
 public class FriendsTests : IDisposable
 {
 	private readonly Server m_Server = Server.Start();
@@ -157,7 +157,7 @@ public class FriendsTests : IDisposable
 	}
 
 	[Fact]
-	public void FriendListJobsGoThroughTheServer()
+	public void FriendListActionsGoThroughTheServer()
 	{
 		Account vCid = m_Server.State.CreateAccount("cid", "cid@example.com", "pw");
 		Account vEve = m_Server.State.CreateAccount("eve", "eve@example.com", "pw");

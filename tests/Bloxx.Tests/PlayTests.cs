@@ -145,7 +145,7 @@ public class PlayTests : IDisposable
 	#endregion
 
 	[Fact]
-	public void J14_QuickPlayLoadsTheNextLevelAndATapStartsIt()
+	public void QuickPlayLoadsTheNextLevelAndATapStartsIt()
 	{
 		QuickPlay(0, true);
 
@@ -175,7 +175,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J14_ALoggedInPlayerGetsThePowerUpsPopupBeforeTheTap()
+	public void ALoggedInPlayerGetsThePowerUpsPopupBeforeTheTap()
 	{
 		string vData = Game.NewRun(Game.NoServer);
 		Game.RunToMainMenu();
@@ -200,7 +200,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_AGuestsStartingSurprisesBecomePowerUps()
+	public void AGuestsStartingSurprisesBecomePowerUps()
 	{
 		// The tutorials are done, so the introduction ends at once: the surprises are resolved all the same.
 		QuickPlay(0, false, Block.BlockType.SurprisePower, Block.BlockType.SurprisePower);
@@ -211,7 +211,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_EachLevelDrawsItsSurprisesFromTheTunedChances()
+	public void EachLevelDrawsItsSurprisesFromTheTunedChances()
 	{
 		QuickPlay(0, false, Block.BlockType.SurprisePower, Block.BlockType.SurprisePower);
 		TapToStart();
@@ -227,7 +227,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_AChainOfOneColourLinksAndScores()
+	public void AChainOfOneColourLinksAndScores()
 	{
 		QuickPlay();
 		TapToStart();
@@ -258,7 +258,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J16_ABlockOfAnotherColourBreaksTheChain()
+	public void ABlockOfAnotherColourBreaksTheChain()
 	{
 		QuickPlay();
 		TapToStart();
@@ -275,7 +275,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J17_LapsAreCountedAndTheLevelFailsAfterTheLastTurnThenRetries()
+	public void LapsAreCountedAndTheLevelFailsAfterTheLastTurnThenRetries()
 	{
 		QuickPlay();
 		TapToStart();
@@ -302,7 +302,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J18_PlacingTheLastBlockWinsThenTheNextLevelFollows()
+	public void PlacingTheLastBlockWinsThenTheNextLevelFollows()
 	{
 		QuickPlay();
 		TapToStart();
@@ -325,7 +325,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J19_AChainOf20OpensTheComboPopupSlowsTheCameraAndSpawnsAPowerUp()
+	public void AChainOf20OpensTheComboPopupSlowsTheCameraAndSpawnsAPowerUp()
 	{
 		QuickPlay(2);
 		TapToStart();
@@ -346,7 +346,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J19_AnExplosiveTakesItsNeighboursAndATimeFreezeStopsTheCamera()
+	public void AnExplosiveTakesItsNeighboursAndATimeFreezeStopsTheCamera()
 	{
 		QuickPlay(2);
 		TapToStart();
@@ -379,7 +379,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J20_PauseAndResumeTheDebugKeysAndQuitAfterAFail()
+	public void PauseAndResumeTheDebugKeysAndQuitAfterAFail()
 	{
 		QuickPlay();
 		TapToStart();
@@ -415,7 +415,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J25_TheDebugKeyAWinsAndTheVictoryPopupLeadsBackToTheMenu()
+	public void TheDebugKeyAWinsAndTheVictoryPopupLeadsBackToTheMenu()
 	{
 		QuickPlay();
 		TapToStart();
@@ -429,7 +429,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J25_ZoomedOutTheVictoryViewTurnsAndPinchesTheCameraUntilATapZoomsBackIn()
+	public void ZoomedOutTheVictoryViewTurnsAndPinchesTheCameraUntilATapZoomsBackIn()
 	{
 		QuickPlay();
 		TapToStart();
@@ -472,7 +472,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void J38_BackgroundFrameRateTextHiddenTemplatesAndPooledSprites()
+	public void BackgroundFrameRateTextHiddenTemplatesAndPooledSprites()
 	{
 		QuickPlay();
 		Assert.Equal(new Color(0x20 / 255f, 0x30 / 255f, 0x40 / 255f, 1f), RefManager.Instance.m_CameraBackground.m_Color.Color);
@@ -494,7 +494,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_RainbowAndMultiplierBlocksJoinAChainOfAnyColour()
+	public void RainbowAndMultiplierBlocksJoinAChainOfAnyColour()
 	{
 		QuickPlay(1);
 		TapToStart();
@@ -524,7 +524,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_GoldBlocksWeighFourThenWearOff()
+	public void GoldBlocksWeighFourThenWearOff()
 	{
 		QuickPlay(1);
 		TapToStart();
@@ -561,7 +561,7 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_ChainLengthsSpawnPowerUpsAndTheFailCountsThePlacedBlocks()
+	public void ChainLengthsSpawnPowerUpsAndTheFailCountsThePlacedBlocks()
 	{
 		QuickPlay(2);
 		TapToStart();

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Results of the daily, discovery, friend challenge and level editor modes (J21-J24): Ann logs in, opens the play
+/// Results of the daily, discovery, friend challenge and level editor modes: Ann logs in, opens the play
 /// center, a level starts as the absent screens would start it, and is won or lost by play.
 /// </summary>
 public class ResultsTests : IDisposable
@@ -120,7 +120,7 @@ public class ResultsTests : IDisposable
 	#endregion
 
 	[Fact]
-	public void J21_DailyChallengeWonRankedAndRetriedThenLostAndQuit()
+	public void DailyChallengeWonRankedAndRetriedThenLostAndQuit()
 	{
 		Account vBob = m_Server.State.CreateAccount("bob", "bob@example.com", "pw");
 		m_Server.State.AddScore(new ScoreEntry { UserId = vBob.UserId, LevelId = 1, Score = 1000000 });
@@ -155,7 +155,7 @@ public class ResultsTests : IDisposable
 	}
 
 	[Fact]
-	public void J22_DiscoveryLevelWonVotedSavedReplayedLostThenTheNextOneQuit()
+	public void DiscoveryLevelWonVotedSavedReplayedLostThenTheNextOneQuit()
 	{
 		Start();
 		MyGameManager vGame = MyGameManager.Instance;
@@ -201,7 +201,7 @@ public class ResultsTests : IDisposable
 	}
 
 	[Fact]
-	public void J23_FriendChallengeLostRetriedThenWonRewardedAndSavedForFree()
+	public void FriendChallengeLostRetriedThenWonRewardedAndSavedForFree()
 	{
 		FriendChallenge vChallenge = Challenge(1, 2);
 		Start();
@@ -245,7 +245,7 @@ public class ResultsTests : IDisposable
 	}
 
 	[Fact]
-	public void J24_CreatedLevelWonFromTheEditorReplayedThenBackToTheEditor()
+	public void CreatedLevelWonFromTheEditorReplayedThenBackToTheEditor()
 	{
 		Start();
 		ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.LevelEditorScreen);
@@ -277,7 +277,7 @@ public class ResultsTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_DailyTriesThenCoinsThenNoneAndScoresKeptOfflineWithoutServer()
+	public void DailyTriesThenCoinsThenNoneAndScoresKeptOfflineWithoutServer()
 	{
 		m_Server.State.DailyAttempts = 1;
 		m_Ann.Coins = 150;
@@ -312,7 +312,7 @@ public class ResultsTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_ChallengeLostOnScoreCostsTheTierPriceToSave()
+	public void ChallengeLostOnScoreCostsTheTierPriceToSave()
 	{
 		FriendChallenge vChallenge = Challenge(1000000, 3);
 		Start();
@@ -331,7 +331,7 @@ public class ResultsTests : IDisposable
 	}
 
 	[Fact]
-	public void Rules_AGuestsFirstWinAsksToRegister()
+	public void AGuestsFirstWinAsksToRegister()
 	{
 		MainMenuScreen vMenu = Start(true);
 		Assert.True(Game.MenuButton(vMenu, "ButtonGameOnClick").Tap());

@@ -1,5 +1,5 @@
 /*
- * \file PopupViews.Other.cs
+ * \file PopupViews.TutorialFriendAndHelp.cs
  * \brief The views of the animated tutorial, friend answer and editor help popups, and the tutorial animations.
  */
 using System;
@@ -8,7 +8,7 @@ using UnityEngine;
 public static partial class PopupViews
 {
 	/*! \brief Stores the three views and registers one animation prefab "Tutorial/<step>" for each TutorialManager step. */
-	static partial void RegisterOtherPopups(PopupManager i_Manager)
+	static partial void RegisterTutorialFriendAndHelpPopups(PopupManager i_Manager)
 	{
 		Store(i_Manager, ApplicationConfig.POPUP.TutorialPopupAnimated, Player.BuildPrefab(BuildTutorialPopupAnimated));
 		Store(i_Manager, ApplicationConfig.POPUP.FriendAnswerPopup, Player.BuildPrefab(BuildFriendAnswerPopup));
@@ -20,7 +20,7 @@ public static partial class PopupViews
 		}
 	}
 
-	#region Other views
+	#region Tutorial, friend answer and help views
 	private static GameObject BuildTutorialPopupAnimated()
 	{
 		GameObject vRoot = NewObject("TutorialPopupAnimated", null);

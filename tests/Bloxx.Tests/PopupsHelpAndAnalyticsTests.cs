@@ -5,7 +5,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-public class OtherTests : IDisposable
+public class PopupsHelpAndAnalyticsTests : IDisposable
 {
 	private readonly Server m_Server = Server.Start();
 

@@ -1,6 +1,6 @@
 /*
- * \file LeaderboardManager.Results.cs
- * \brief Contains definition of LeaderboardManager class (the part of results: scores posted and rounds failed).
+ * \file LeaderboardManager.ScoreReports.cs
+ * \brief Contains definition of LeaderboardManager class (scores posted and rounds failed).
  */
 using System.Collections;
 using UnityEngine;

@@ -1,12 +1,12 @@
 /*
- * \file PopupViews.Play.cs
- * \brief The views of the popups that play opens.
+ * \file PopupViews.Puzzle.cs
+ * \brief The views of the popups that the puzzle opens.
  */
 using UnityEngine;
 
 public static partial class PopupViews
 {
-	static partial void RegisterPlayPopups(PopupManager i_Manager)
+	static partial void RegisterPuzzlePopups(PopupManager i_Manager)
 	{
 		Store(i_Manager, ApplicationConfig.POPUP.PowerUpsPopup, Player.BuildPrefab(BuildPowerUpsPopup));
 		Store(i_Manager, ApplicationConfig.POPUP.ComboPopup, Player.BuildPrefab(BuildComboPopup));

@@ -1,12 +1,12 @@
 /*
- * \file LauncherScene.Play.cs
- * \brief The managers of play in the launcher scene: the puzzle sizes, tutorials and the assets loaded once.
+ * \file LauncherScene.GameplayManagers.cs
+ * \brief The gameplay managers in the launcher scene: the puzzle sizes, tutorials and the assets loaded once.
  */
 using UnityEngine;
 
 public static partial class LauncherScene
 {
-	static partial void AddPlayManagers()
+	static partial void AddGameplayManagers()
 	{
 		Tweaker vTweaker = SceneBuilder.Create("Tweaker", null).AddComponent<Tweaker>();
 		MyGameManager vGame = GameObject.Find("MyGameManager").GetComponent<MyGameManager>();

@@ -29,7 +29,7 @@ namespace GameServer
 	{
 		public const int UnknownLevel = 600;
 		public const int UnknownPlaylist = 601;
-		public const int ResultNotEnoughCoins = 602;
+		public const int LevelNotEnoughCoins = 602;
 		public const int LevelAlreadySaved = 603;
 		public const int ChallengeNotWon = 604;
 	}
@@ -98,7 +98,7 @@ namespace GameServer
 
 	public sealed partial class Actions
 	{
-		partial void AddPlayActions(Dictionary<string, Func<Params, object>> i_Handlers)
+		partial void AddLevelActions(Dictionary<string, Func<Params, object>> i_Handlers)
 		{
 			i_Handlers["postscore"] = PostScore;
 			i_Handlers["faildailychallenge"] = FailDailyChallenge;
@@ -265,7 +265,7 @@ namespace GameServer
 		void Pay(Account i_Account, int i_Price)
 		{
 			if (i_Account.Coins < i_Price)
-				throw new ServerError(ErrorIds.ResultNotEnoughCoins, "You do not have enough coins.");
+				throw new ServerError(ErrorIds.LevelNotEnoughCoins, "You do not have enough coins.");
 			i_Account.Coins -= i_Price;
 		}
 

@@ -1,6 +1,6 @@
 /*
- * \file ShopManager.Play.cs
- * \brief Contains definition of ShopManager class (the part of play: the coins a level earns).
+ * \file ShopManager.LevelPrices.cs
+ * \brief Contains definition of ShopManager class (the coins a level earns).
  */
 public partial class ShopManager
 {

@@ -1,5 +1,5 @@
 /*
- * \file Scenes.Play.cs
+ * \file Scenes.GameScene.cs
  * \brief The game scene's registration, with the block prefab.
  */
 using UnityEngine;

@@ -1,6 +1,6 @@
 /*
- * \file MyGameManager.Results.cs
- * \brief Contains definition of MyGameManager class (the part of results: the daily challenge, discovery playlists,
+ * \file MyGameManager.ModeLevels.cs
+ * \brief Contains definition of MyGameManager class (the levels of the modes: the daily challenge, discovery playlists,
  * friend challenges and created levels, the player's saved level lists and the level files).
  */
 using System;
@@ -11,7 +11,7 @@ using System.IO;
 using UnityEngine;
 
 /*! \class MyGameManager
- *  \brief Results. Level files, under <persistentDataPath>/Level: "<level id>.lvl", a level the server sent
+ *  \brief Level files, under <persistentDataPath>/Level: "<level id>.lvl", a level the server sent
  *  (LoadingManager's text), kept while the player keeps it; "discovery_<user id>.txt" and "created_<user id>.txt",
  *  the player's saved discovery levels and created levels, a level a line:
  *  id;version;high score;times played;friend challenges;difficulty;name.

@@ -1,11 +1,11 @@
 /*
- * \file MyGameManager.Play.cs
- * \brief Contains definition of MyGameManager class (the part of play: the level played and how it starts).
+ * \file MyGameManager.CurrentLevel.cs
+ * \brief Contains definition of MyGameManager class (the level played and how it starts).
  */
 using UnityEngine;
 
 /*! \class MyGameManager
- *  \brief Play: quick play goes through the official levels in order (m_CurrentQuickPlayQty is the index of
+ *  \brief Quick play goes through the official levels in order (m_CurrentQuickPlayQty is the index of
  *  the one played); any mode starts a level through PlayLevel, m_GameplayMode set before.
  */
 public partial class MyGameManager

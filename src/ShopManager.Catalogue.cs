@@ -1,6 +1,6 @@
 /*
- * \file ShopManager.Shop.cs
- * \brief Contains the shop's catalogue and purchases (ShopManager, the part of the shop).
+ * \file ShopManager.Catalogue.cs
+ * \brief Contains the shop's catalogue and purchases (ShopManager).
  */
 using System;
 using System.Collections;

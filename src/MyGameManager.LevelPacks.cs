@@ -1,6 +1,6 @@
 /*
- * \file MyGameManager.Shop.cs
- * \brief Contains the level packs of MyGameManager (the part of the shop).
+ * \file MyGameManager.LevelPacks.cs
+ * \brief Contains the level packs of MyGameManager.
  */
 using System;
 using System.Collections;

@@ -1,6 +1,6 @@
 /*
- * \file ShopManager.Results.cs
- * \brief Contains definition of ShopManager class (the part of results: what a friend challenge gives and costs).
+ * \file ShopManager.ChallengePrices.cs
+ * \brief Contains definition of ShopManager class (what a friend challenge gives and costs).
  */
 public partial class ShopManager
 {

@@ -200,46 +200,46 @@ public class BloxxContainer : MonoBehaviour
 	void CalculLevelSize()
 	{
 		// Under 100 blocks uses index 0; each further 50 steps up one, capped at 6 from 350.
-		int level = 0;
+		BasePuzzle.sizeType level = BasePuzzle.sizeType.Microscopic_50_to_100_blocks;
 		
 		//Calcul Level Select
 		if (m_BloxxQTY >= 350)
 		{
-			level = 6;
+			level = BasePuzzle.sizeType.Huge_350_to_400_blocks;
 		}
 		else if (m_BloxxQTY >= 300)
 		{
-			level = 5;
+			level = BasePuzzle.sizeType.BigOne_300_to_350_blocks;
 		}
 		else if (m_BloxxQTY >= 250)
 		{
-			level = 4;
+			level = BasePuzzle.sizeType.Large_250_to_300_blocks;
 		}
 		else if (m_BloxxQTY >= 200)
 		{
-			level = 3;
+			level = BasePuzzle.sizeType.Medium_200_to_250_blocks;
 		}
 		else if (m_BloxxQTY >= 150)
 		{
-			level = 2;
+			level = BasePuzzle.sizeType.NotSoTiny_150_to_200_blocks;
 		}
 		else if (m_BloxxQTY >= 100)
 		{
-			level = 1;
+			level = BasePuzzle.sizeType.Tiny_100_to_150_blocks;
 		}
 
 		// Settings come from the game manager when present, otherwise from the Tweaker.
 		if (MyGameManager.Instance != null)
 		{
-			m_Radius = MyGameManager.Instance.m_PuzzleRadius[level];
-			m_Height = MyGameManager.Instance.m_PuzzleHeight[level];        
-			m_CamDist = MyGameManager.Instance.m_PuzzleCameraDist[level] ;
+			m_Radius = MyGameManager.Instance.m_PuzzleRadius[(int)level];
+			m_Height = MyGameManager.Instance.m_PuzzleHeight[(int)level];        
+			m_CamDist = MyGameManager.Instance.m_PuzzleCameraDist[(int)level] ;
 		}
 		else
 		{
-			m_Radius = Tweaker.Instance.m_PuzzleRadius[level];
-			m_Height = Tweaker.Instance.m_PuzzleHeight[level];        
-			m_CamDist = Tweaker.Instance.m_PuzzleCameraDist[level] ;
+			m_Radius = Tweaker.Instance.m_PuzzleRadius[(int)level];
+			m_Height = Tweaker.Instance.m_PuzzleHeight[(int)level];        
+			m_CamDist = Tweaker.Instance.m_PuzzleCameraDist[(int)level] ;
 		}
 	}	
 }

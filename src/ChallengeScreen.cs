@@ -210,10 +210,10 @@ public class ChallengeScreen : UIScreen
 			
 			m_BestScore=Language.Get("242006")+"\n"+PEReturnExtention.PEToUint(m_BestScore).ToString("###,###,###,##0");
 		}
-		// The second argument is passed as 3, presumably the challenge length, and the result is
+		// The second argument is the challenge length in days (FriendManager.m_TimeEnd), and the result is
 		// the time still remaining from Start. Example: 1 day, 4 hours and 5 minutes gives "1d 04h
 		// 05"; the day part is left out when it is 0.
-		TimeSpan TimeChallengeLeft=FriendManager.Instance.TimeRemaining(currentFriend.Start,3);
+		TimeSpan TimeChallengeLeft=FriendManager.Instance.TimeRemaining(currentFriend.Start,FriendManager.m_TimeEnd);
 		m_TimeLeft=Language.Get("280003")+"\n";
 		if(TimeChallengeLeft.Days!=0)
 		{

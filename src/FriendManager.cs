@@ -157,7 +157,7 @@ public class FriendManager : AbstractManager
 	{	
 		m_FriendListInvitationsReceived.Clear();
 		Debug.Log("Retrieve invitations received...");
-		if(i_Result == 1 && i_Data != null)
+		if(i_Result == ServerRequestManager.SUCCESS && i_Data != null)
 		{
 			Hashtable i_Response = (Hashtable)i_Data;
 			if(i_Response != null)
@@ -507,7 +507,7 @@ public class FriendManager : AbstractManager
 		// Resets the scratch friend so fields left by an earlier request do not enter the first
 		// parsed entry.
 		m_FriendGarbage = new Friend();
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			if(i_Data != null)
 			{
@@ -575,7 +575,7 @@ public class FriendManager : AbstractManager
 
 	public void Callback_FetchFriendInPending(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			if(i_Data != null)
 			{
@@ -670,7 +670,7 @@ public class FriendManager : AbstractManager
 
 	public void Callback_AddInFriendListByMail(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			if(i_Data != null)
 			{
@@ -768,7 +768,7 @@ public class FriendManager : AbstractManager
 	public void Callback_AcceptFriendRequest(int i_Result, object i_Data)
 	{
 
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			Hashtable i_Response = (Hashtable)i_Data;
 			// The reply's user_a is taken as the new friend's id. The entry is then removed from
@@ -831,7 +831,7 @@ public class FriendManager : AbstractManager
 
 	public void Callback_DeleteFriendRequest(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			Hashtable i_Response = (Hashtable)i_Data;
 			// Removes the invitation by nickname, then drops the request id whose value matches
@@ -920,7 +920,7 @@ public class FriendManager : AbstractManager
 
 	public void Callback_DeleteInvitationSent(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			// Removes the sent invitation and its e-mail-keyed request id. 0 means nothing matched
 			// the scratch friend's e-mail.
@@ -1052,7 +1052,7 @@ public class FriendManager : AbstractManager
 	/// </summary>
 	public void Callback_UpdateFriendListByID(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			if(i_Data != null)
 			{
@@ -1141,7 +1141,7 @@ public class FriendManager : AbstractManager
 
 	public void Callback_SendChallengeLevel(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			// Counts down the local number of challenges left. Callback_FetchFriendChallenge
 			// overwrites it with the server value.
@@ -1223,7 +1223,7 @@ public class FriendManager : AbstractManager
 
 	private void Callback_FetchFriendChallenge(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			bool needCallback = false;
 			Hashtable table=(Hashtable)i_Data;
@@ -1401,7 +1401,7 @@ public class FriendManager : AbstractManager
 
 	public void Callback_SendIncrementChallengeTry(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			// On success the pending id is cleared and this session's play time is added to the
 			// total. On failure the time goes to TotalTimePlayedDiff and the offline fail count
@@ -1427,7 +1427,7 @@ public class FriendManager : AbstractManager
 	
 	public void Callback_FetchMyChallenge(int i_Result, object i_Data)
 	{
-		if(i_Result == 1)
+		if(i_Result == ServerRequestManager.SUCCESS)
 		{
 			bool needCallback = false;
 			Hashtable table=null;

@@ -68,16 +68,15 @@ public class MainMenuScreen : UIScreen
 			BackgroundAnimateScreen.Instance.PlayAnimBackground(BackgroundAnimateScreen.AnimationName.BlockIntro, BackgroundAnimateScreen.Background.Intro);
 		}
 		
-		// m_NameButton is sized from the prefab array but filled at fixed indices 0 to 5 that
-		// follow the ButtonScroll order, so fewer than six prefabs throws here. Reordering the
-		// prefabs needs the enum and these indices reordered too.
+		// m_NameButton is sized from the prefab array but filled at the six ButtonScroll indices,
+		// so fewer than six prefabs throws here. Reordering the prefabs needs the enum reordered too.
 		m_NameButton = new string[m_TabButtonGameObject.Length];
-		m_NameButton[0] = Language.Get("140007"); // Options
-		m_NameButton[1] = Language.Get("140009"); // Friends List
-		m_NameButton[2] = Language.Get("140003"); // Quick Play
-		m_NameButton[3] = Language.Get("140004"); // Play Center
-		m_NameButton[5] = Language.Get("140006"); // Shop Center
-		m_NameButton[4] = Language.Get("140005"); // Creation Center
+		m_NameButton[(int)ButtonScroll.options] = Language.Get("140007"); // Options
+		m_NameButton[(int)ButtonScroll.friends_List] = Language.Get("140009"); // Friends List
+		m_NameButton[(int)ButtonScroll.quick_Play] = Language.Get("140003"); // Quick Play
+		m_NameButton[(int)ButtonScroll.play_Center] = Language.Get("140004"); // Play Center
+		m_NameButton[(int)ButtonScroll.shop_Center] = Language.Get("140006"); // Shop Center
+		m_NameButton[(int)ButtonScroll.creation_Center] = Language.Get("140005"); // Creation Center
 
 		// Added once: HideScreen clears the list's items but not its snapped delegates.
 		m_ScrollList.AddItemSnappedDelegate(DisplayNameButton);
@@ -415,14 +414,14 @@ public class MainMenuScreen : UIScreen
 	
 	public void ShopCenterButton_OnClick()
 	{
-		FlurryManager.Instance.SendEvent("SHOP_OPENED");
+		FlurryManager.Instance.SendEvent(FlurryManager.shop_opened);
 		ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.ShopCenterScreen);
 		PlayButtonSfx();
 	}
 
 	public void CreationCenterButton_OnClick()
 	{
-		FlurryManager.Instance.SendEvent("LEVELEDITOR_OPENED");
+		FlurryManager.Instance.SendEvent(FlurryManager.LevelEditor_opened);
 		ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.CreationCenterScreen);
 		PlayButtonSfx();
 	}

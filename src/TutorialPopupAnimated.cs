@@ -22,7 +22,7 @@ public class TutorialPopupAnimated : AbstractPopup
 	protected override void ProcessIntro()
 	{
 		base.ProcessIntro();
-		m_PopupState.SetState(2);
+		m_PopupState.SetState(PopupState.OPEN);
 	}
 
 	protected override void ProcessOut()
@@ -44,11 +44,11 @@ public class TutorialPopupAnimated : AbstractPopup
 	public void ButtonConfirmOnTap()
 	{
 		PlayButtonSfx();
-		// The end callback runs before the popup moves to state 3, while the popup still exists.
+		// The end callback runs before the popup moves to CLOSE, while the popup still exists.
 		if (m_CallbackEnd != null)
 		{
 			m_CallbackEnd();
 		}
-		m_PopupState.SetState(3);
+		m_PopupState.SetState(PopupState.CLOSE);
 	}
 }

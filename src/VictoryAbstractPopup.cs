@@ -86,7 +86,7 @@ public class VictoryAbstractPopup : AbstractPopup
 
 	protected override void ProcessIntro()
 	{
-		m_PopupState.SetState(2);
+		m_PopupState.SetState(PopupState.OPEN);
 		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.SuccessPopUp);
 		m_AnimAudioDone = false;
 	}

@@ -66,7 +66,7 @@ public class VictoryDailyFailPopup : AbstractPopup
 
 	protected override void ProcessIntro()
 	{
-		m_PopupState.SetState(2);
+		m_PopupState.SetState(PopupState.OPEN);
 	}
 
 	protected override void ProcessOut()

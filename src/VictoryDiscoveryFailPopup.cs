@@ -90,7 +90,7 @@ public class VictoryDiscoveryFailPopup : AbstractPopup
 
 	protected override void ProcessIntro()
 	{
-		m_PopupState.SetState(2);
+		m_PopupState.SetState(PopupState.OPEN);
 	}
 
 	protected override void ProcessOut()

@@ -81,7 +81,7 @@ public class VictoryFriendFailPopup : AbstractPopup
 	
     protected override void ProcessIntro()
     {
-        this.m_PopupState.SetState(2);
+        this.m_PopupState.SetState(PopupState.OPEN);
     }
     protected override void ProcessOut()
     {

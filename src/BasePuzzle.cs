@@ -724,8 +724,8 @@ public class BasePuzzle : MonoBehaviour {
     }
 
     public void EndLink() {
-        ((Transform)m_TapTrail).GetComponent<SplineTrailRenderer>().clear();
-        PowerUpPool.Instance.PoolObject((m_TapTrail).gameObject);
+        m_TapTrail.GetComponent<SplineTrailRenderer>().clear();
+        PowerUpPool.Instance.PoolObject(m_TapTrail.gameObject);
         m_TapTrail = null;
         StopMusicPowerUp();
     }
@@ -744,7 +744,7 @@ public class BasePuzzle : MonoBehaviour {
             // When the finger re-enters the cylinder, the old trail is cleared and starts at the
             // touch, so no segment is drawn and no move is tested across the gap.
             if (!m_PlayerOnCylinder) {
-				((Transform)m_TapTrail).GetComponent<SplineTrailRenderer>().clear();
+				m_TapTrail.GetComponent<SplineTrailRenderer>().clear();
                 m_TapTrail.position = hit_inf.point;
             }
 
@@ -768,7 +768,7 @@ public class BasePuzzle : MonoBehaviour {
 
         
         Vector2 touchPos = Input.GetTouch(0).position;
-        Vector2 lastPlayerPos = (Vector2)m_refManager.m_Camera.WorldToScreenPoint(m_LastPlayerPos);
+        Vector2 lastPlayerPos = m_refManager.m_Camera.WorldToScreenPoint(m_LastPlayerPos);
 
         Vector2 neoDirection = touchPos - lastPlayerPos;
         float touchOldMagnitude = neoDirection.sqrMagnitude;

@@ -592,7 +592,7 @@ public class Block : MonoBehaviour
         
 		while (l_Time < i_TimeToWait)
 		{
-			yield return (object)0;
+			yield return 0;
 		
 			l_Time += Time.deltaTime;
 
@@ -607,7 +607,7 @@ public class Block : MonoBehaviour
 		// starts it with a string.
 		while (true)
 		{
-			yield return (object)0;
+			yield return 0;
 		
 			m_Transform.position = l_Direction + new Vector3(Random.value, Random.value, Random.value) * 0.5f;
 		}
@@ -641,7 +641,7 @@ public class Block : MonoBehaviour
         // units per second times a direction of length up to about 1.7.
         while (true)
         {
-            yield return (object)0;
+            yield return 0;
 
             m_Transform.position += i_Direction * Time.deltaTime * 20.0f;
             m_RotationTransform.Rotate(new Vector3(Random.value, Random.value, Random.value), Space.Self);

@@ -1264,9 +1264,7 @@ public class ColorBloxxScreen : UIScreen
     public bool InColorPaletteZone(Vector2 vPoint)
     {
         // Tests screen-pixel coordinates against the palette camera's viewport.
-        bool vIncludesX = m_ColorPaletteCamera.pixelRect.Contains(vPoint);
-        return
-            vIncludesX;
+        return m_ColorPaletteCamera.pixelRect.Contains(vPoint);
     }
 
     #endregion

@@ -161,7 +161,7 @@ public class CurrentUserManager : MonoBehaviour
 		Type vType = GetFieldType(i_Field);
 		if (i_Value == null)
 		{
-			return vType == typeof(string) ? (object)string.Empty : Activator.CreateInstance(vType);
+			return vType == typeof(string) ? string.Empty : Activator.CreateInstance(vType);
 		}
 		if (i_Value.GetType() == vType)
 		{

@@ -117,8 +117,7 @@ public class FacebookAPI : MonoBehaviour
 	
 	protected void OnDestroy()
 	{
-		string i_part3 = s_FacebookGameId + m_ImageLink + m_Link + m_LinkName + m_Caption;	
-		print(i_part3);		
+		print(s_FacebookGameId + m_ImageLink + m_Link + m_LinkName + m_Caption);		
 		FacebookManager.dialogCompletedEvent -= Callback_PostMessage;
 		FacebookManager.dialogFailedEvent -= Callback_PostMessageFailed;
 		FacebookManager.loggedOutEvent -= Callback_LoggedOutEvent;
@@ -658,8 +657,8 @@ public class FacebookAPI : MonoBehaviour
 
 		for (int i = 0; i < i_BlockLength; ++i)
 		{
-			i_OuterPad[i] = (byte)((int)i_OuterPad[i] ^ (int)i_Key[i]);
-			i_InnerPad[i] = (byte)((int)i_InnerPad[i] ^ (int)i_Key[i]);
+			i_OuterPad[i] = (byte)(i_OuterPad[i] ^ i_Key[i]);
+			i_InnerPad[i] = (byte)(i_InnerPad[i] ^ i_Key[i]);
 		}
 
 		byte[] i_bytes = i_Encoding.GetBytes(i_Data);

@@ -94,7 +94,7 @@ public class FlurryAmobeeBinding : MonoBehaviour
 	{
 		// bool.Parse accepts only "True" or "False" in any letter case; anything else throws
 		// before the callback runs. The parsed value does not decide whether the callback fires.
-		bool i_Data = bool.Parse(i_Success);
+		bool.Parse(i_Success);
 		
 		
 		if(m_WhenFullscreenDone != null)

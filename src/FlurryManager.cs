@@ -262,7 +262,7 @@ public class FlurryManager : MonoBehaviour
 
            foreach (Color color in LevelInfo.Colors)
            {
-               colorUsed += ((Color)color).ToString() + " / ";
+               colorUsed += color.ToString() + " / ";
            }
 
            // Strips the trailing " / " separator, e.g. "Animals / Food / " becomes "Animals /

@@ -1164,8 +1164,7 @@ public class FriendManager : AbstractManager
 				if(hashTable.ContainsKey("error_id") && hashTable.ContainsKey("error_info"))
 				{
 					PopupManager.MessageDisplay i_Popup = new PopupManager.MessageDisplay();
-					int msg = PEReturnExtention.PEToInt(hashTable["error_id"]);
-					switch(msg)
+					switch(PEReturnExtention.PEToInt(hashTable["error_id"]))
 					{
 					case 561:
 						i_Popup.m_Description = "Already in Pending challenge";
@@ -1585,8 +1584,7 @@ public class FriendManager : AbstractManager
 		DateTime iend = DateTime.Now;
 		TimeSpan idif = iend.Subtract(istart);
 		TimeSpan fin = new TimeSpan(end, 0,0,0);
-		TimeSpan remainging = fin.Subtract(idif);
-		return remainging;
+		return fin.Subtract(idif);
 	}
 
 	private void CallbackErreurServerChallengeScreen()

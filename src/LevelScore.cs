@@ -34,7 +34,7 @@ public class LevelScore : MonoBehaviour
 	
 	public float GetScore()
 	{
-		return (float)ScoreTotal;
+		return ScoreTotal;
 	}
 
 	public void AddPuzzleScore(uint i_Points)

@@ -1064,8 +1064,7 @@ public class LoginManager : AbstractManager
     {
         LogState();
         m_androidSessionValid = false;
-        System.Action callback = new Action(HandleFacebookAndroidManagerauthDidSucceedEvent);
-        FacebookManager.loginSucceededEvent += callback;
+        FacebookManager.loginSucceededEvent += HandleFacebookAndroidManagerauthDidSucceedEvent;
         m_Signals.RegisterSignal(TSignal.DoLogin);
         m_Signals.RegisterSignal(TSignal.GotoRegistrationGui);
         m_Signals.RegisterSignal(TSignal.GotoPwdRecovGui);
@@ -1530,7 +1529,7 @@ public class LoginManager : AbstractManager
         FriendManager.Instance.FetchInvitationsReceived(i_ResultCode, results);
         if (i_ResultCode == ServerRequestManager.SUCCESS)
         {
-            bool sessionValid = ((double)(results["valid"]) == 1 ? true : false);
+            bool sessionValid = (double)results["valid"] == 1;
             if (sessionValid)
             {
                 m_Signals.SetSignal(TSignal.SvrSessionValid);

@@ -161,7 +161,7 @@ public class VictoryFriendFailPopup : AbstractPopup
         while (i <= 1f)
         {
             yield return 0;
-            this.m_CurrentPercent = (int)Mathf.Lerp(100f, (float)this.m_PercentValue, i);
+            this.m_CurrentPercent = (int)Mathf.Lerp(100f, this.m_PercentValue, i);
             this.m_Percent.Text = this.m_CurrentPercent.ToString() + "%";
             t += Time.deltaTime;
             i = t / 0.6f;

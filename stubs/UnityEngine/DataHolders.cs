@@ -158,12 +158,6 @@ namespace UnityEngine
 			foreach (AnimationState s in m_States.Values)
 				s.time = 0f;
 		}
-
-		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
-		{
-			base.CopyFrom(src, map);
-			var a = (Animation)src;
-		}
 	}
 
 	public sealed class ParticleEmitter : Component

@@ -375,9 +375,9 @@ public class BasePuzzle : MonoBehaviour {
 
     // calculate stats for consitency
     void InitFinal() {
-        BloxxContainer temp = m_BloxxContainer.GetComponent<BloxxContainer>();
+        BloxxContainer container = m_BloxxContainer.GetComponent<BloxxContainer>();
 
-        m_BloxxList = temp.m_AllBloxx;
+        m_BloxxList = container.m_AllBloxx;
 
         m_BlockRemaining = m_BloxxList.Count;
         m_BlockInTrophy = m_BlockRemaining;
@@ -398,30 +398,30 @@ public class BasePuzzle : MonoBehaviour {
         }
 
 
-        m_LevelBottom = temp.m_BotLimit;
-        m_LevelTop = temp.m_TopLimit;
+        m_LevelBottom = container.m_BotLimit;
+        m_LevelTop = container.m_TopLimit;
 
-        m_LevelRight = temp.m_RealRight;
-        m_LevelLeft = temp.m_RealLeft;
-        m_LevelBack = temp.m_RealBack;
-        m_LevelFront = temp.m_RealFront;
-        Height = temp.m_Height;
-        Radius = temp.m_Radius;
-        CamZ = temp.m_CamDist;
+        m_LevelRight = container.m_RealRight;
+        m_LevelLeft = container.m_RealLeft;
+        m_LevelBack = container.m_RealBack;
+        m_LevelFront = container.m_RealFront;
+        Height = container.m_Height;
+        Radius = container.m_Radius;
+        CamZ = container.m_CamDist;
 
-        m_ScreenDist = temp.m_BaseLinkSize;
+        m_ScreenDist = container.m_BaseLinkSize;
 
-        m_refManager.m_CameraBackground.ChangeColor(temp.m_BackgroundColor);
+        m_refManager.m_CameraBackground.ChangeColor(container.m_BackgroundColor);
 
         Vector3 camPos = m_refManager.m_CameraTransform.position;
-        camPos.z = temp.m_CamDist;
+        camPos.z = container.m_CamDist;
         m_refManager.m_CameraTransform.position = camPos;
 
-        m_refManager.m_CameraTransform.GetComponent<Camera_Gameplay>().m_DistCam = temp.m_CamDist;
+        m_refManager.m_CameraTransform.GetComponent<Camera_Gameplay>().m_DistCam = container.m_CamDist;
         m_refManager.m_CameraTransform.GetComponent<Camera_Gameplay>().m_Radius = Radius;
         Transform bloxxTrophy = m_refManager.m_CameraTransform.FindChild("Trophy Bloxx").transform;
         Transform glowTrophy = m_refManager.m_CameraTransform.FindChild("Trophy Glow").transform;
-        float LimitAbs = Mathf.Max(Mathf.Abs(temp.m_MinLeft), Mathf.Abs(temp.m_MinRight));
+        float LimitAbs = Mathf.Max(Mathf.Abs(container.m_MinLeft), Mathf.Abs(container.m_MinRight));
         bloxxTrophy.localPosition = new Vector3(0f, 0f, -LimitAbs / 1.8f);
         glowTrophy.localPosition = new Vector3(0f, 0f, -LimitAbs / 1.8f);
        
@@ -586,7 +586,7 @@ public class BasePuzzle : MonoBehaviour {
         param.Add("P7", m_PowerUpUsed.ToString() + " PowerUp used");
         param.Add("P8", this.GetCoins + " Blocks Earned");
 
-        FlurryManager.Instance.SendEventWithPAram("Puzzle Completed", param);
+        FlurryManager.Instance.SendEventWithParam("Puzzle Completed", param);
     }
 
     public void FlurryEventPuzzleStart() {
@@ -598,7 +598,7 @@ public class BasePuzzle : MonoBehaviour {
         param.Add("P4", MyGameManager.Instance.m_GameplayMode.ToString());
        
 
-        FlurryManager.Instance.SendEventWithPAram("Puzzle Started", param);
+        FlurryManager.Instance.SendEventWithParam("Puzzle Started", param);
     }
 
     public void FlurryEventPuzzleFail() {
@@ -613,7 +613,7 @@ public class BasePuzzle : MonoBehaviour {
         param.Add("P7", this.GetPercent + " % Complete");
 
 
-        FlurryManager.Instance.SendEventWithPAram("Puzzle Failed", param);
+        FlurryManager.Instance.SendEventWithParam("Puzzle Failed", param);
     }
 
     public void PuzzleEnterFail() {
@@ -790,12 +790,12 @@ public class BasePuzzle : MonoBehaviour {
 
                 // The per-block affinity scales the base link size. Blocks raised by
                 // UpdateAffinity are easier to hit than others.
-                float sensitivityLengh = (cached.m_MultAffinity * m_ScreenDist);
+                float sensitivityLength = (cached.m_MultAffinity * m_ScreenDist);
 
                 // For a short move (within sensitivity of the last point), blocks are hit-tested
                 // by plain radius around that point.
-                if (touchOldMagnitude <= sensitivityLengh * sensitivityLengh) {
-                    if (distance.sqrMagnitude < sensitivityLengh * sensitivityLengh) {
+                if (touchOldMagnitude <= sensitivityLength * sensitivityLength) {
+                    if (distance.sqrMagnitude < sensitivityLength * sensitivityLength) {
                         CubeTouch(cached.m_Cube);
                         break;
                     }
@@ -804,10 +804,10 @@ public class BasePuzzle : MonoBehaviour {
                     // along the swipe. Its sideways offset must be under the sensitivity, and its
                     // forward projection must fall between 0 and the move length, compared as
                     // squares.
-                    float resultRight = Vector2.Dot(downDirection, distance);
-                    float resultLeft = Vector2.Dot(neoDirection, distance);
+                    float sideOffset = Vector2.Dot(downDirection, distance);
+                    float forwardOffset = Vector2.Dot(neoDirection, distance);
 
-                    if (Mathf.Abs(resultRight) < sensitivityLengh && resultLeft > 0 && resultLeft * resultLeft < touchOldMagnitude) {
+                    if (Mathf.Abs(sideOffset) < sensitivityLength && forwardOffset > 0 && forwardOffset * forwardOffset < touchOldMagnitude) {
                         CubeTouch(cached.m_Cube);
                         break;
                     }
@@ -961,20 +961,20 @@ public class BasePuzzle : MonoBehaviour {
         CameraGame.Pacing(i_Time);
         if (i_Time >= 1.5) {
             yield return new WaitForSeconds(0.25f);
-            ComboPopup m_Combo = PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.ComboPopup).
+            ComboPopup comboPopup = PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.ComboPopup).
             GetComponent<ComboPopup>();
      
-            m_Combo.SetInfos(Language.Get("600003"), 21.5f, 3, 1);
+            comboPopup.SetInfos(Language.Get("600003"), 21.5f, 3, 1);
         } else if (i_Time >= 1.2) {
             yield return new WaitForSeconds(0.1f);
-            ComboPopup m_Combo = PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.ComboPopup).
+            ComboPopup comboPopup = PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.ComboPopup).
             GetComponent<ComboPopup>();
-            m_Combo.SetInfos(Language.Get("600002"), 18f, 2, 0.8f);
+            comboPopup.SetInfos(Language.Get("600002"), 18f, 2, 0.8f);
         } else {
             yield return 0;
-            ComboPopup m_Combo = PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.ComboPopup).
+            ComboPopup comboPopup = PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.ComboPopup).
             GetComponent<ComboPopup>();
-            m_Combo.SetInfos(Language.Get("600001"), 15, 1, 0.6f);
+            comboPopup.SetInfos(Language.Get("600001"), 15, 1, 0.6f);
         }
 
     }
@@ -1148,12 +1148,12 @@ public class BasePuzzle : MonoBehaviour {
         int count = Tweaker.Instance.m_PowerUpBase.Length;
         for (int i = 0; i < count; i++) {
             if (Tweaker.Instance.m_PowerUpBase[i] == Block.BlockType.SurprisePower) {
-                float progress = UnityEngine.Random.value * 100;
+                float roll = UnityEngine.Random.value * 100;
                 // Needs the running totals built in Start. The first total above the roll wins,
                 // and index j maps to block type j + 1. If the roll exceeds every total, the slot
                 // stays SurprisePower.
                 for (int j = 0; j < Tweaker.Instance.m_SurpriseProbability.Length; j++) {
-                    if (Tweaker.Instance.m_SurpriseProbability[j] > progress) {
+                    if (Tweaker.Instance.m_SurpriseProbability[j] > roll) {
                         Tweaker.Instance.m_PowerUpBase[i] = (Block.BlockType)(j + 1);
                         if (Tweaker.Instance.m_PowerUpBase[i] == Block.BlockType.Rainbow)
                             AchievementsManager.Instance.ReportAchievement(AchievementsManager.RampageId, 100);
@@ -1171,20 +1171,20 @@ public class BasePuzzle : MonoBehaviour {
     private void Blocks_SelectSpecial() {
         int maxRdm = Tweaker.Instance.m_PowerUpBase.Length;
         int blocksQTY = m_BloxxList.Count;
-        int tmp;
+        int index;
         for (int i = 0; i < maxRdm; i++) {
-            tmp = UnityEngine.Random.Range(0, blocksQTY - i);
-            m_BloxxList[tmp].GoSpecial(Tweaker.Instance.m_PowerUpBase[i]);
-            m_BloxxPowerUP.Add(m_BloxxList[tmp]);
-            m_BloxxList.RemoveAt(tmp);
+            index = UnityEngine.Random.Range(0, blocksQTY - i);
+            m_BloxxList[index].GoSpecial(Tweaker.Instance.m_PowerUpBase[i]);
+            m_BloxxPowerUP.Add(m_BloxxList[index]);
+            m_BloxxList.RemoveAt(index);
         }
     }
-    private void Blocks_SelectSpecialOnLink(int bloxx) {
+    private void Blocks_SelectSpecialOnLink(int chainLength) {
         int maxPowerUp = Tweaker.Instance.m_ChainToAddPowerUp.Length;
         // Thresholds are scanned from last to first, and the first one met chooses the power-up at
         // the same index in m_PowerUpOrder.
         for (int i = maxPowerUp - 1; i >= 0; i--) {
-            if (bloxx >= Tweaker.Instance.m_ChainToAddPowerUp[i]) {
+            if (chainLength >= Tweaker.Instance.m_ChainToAddPowerUp[i]) {
                 Blocks_SpawnPowerUP(Tweaker.Instance.m_PowerUpOrder[i], false);
                 break;
             }
@@ -1199,14 +1199,14 @@ public class BasePuzzle : MonoBehaviour {
             blocksQTY <= 0 || (!force && m_BloxxPowerUP.Count == 10))
             return false;
 
-        int tmp = UnityEngine.Random.Range(0, blocksQTY);
+        int index = UnityEngine.Random.Range(0, blocksQTY);
 
-        Block blok = m_BloxxList[tmp];
-        blok.GoSpecial(i_PowerUP);
-        m_BloxxPowerUP.Add(blok);
-        m_BloxxList.RemoveAt(tmp);
+        Block block = m_BloxxList[index];
+        block.GoSpecial(i_PowerUP);
+        m_BloxxPowerUP.Add(block);
+        m_BloxxList.RemoveAt(index);
 
-        m_AudioManager.PlaySFX_3D(FabricManagerExt.SoundEvent.PwrSpawn, blok.gameObject);
+        m_AudioManager.PlaySFX_3D(FabricManagerExt.SoundEvent.PwrSpawn, block.gameObject);
 
         return true;
     }
@@ -1214,11 +1214,11 @@ public class BasePuzzle : MonoBehaviour {
         if (m_BloxxList.Count <= 0)
             return false;
 
-        int tmp = UnityEngine.Random.Range(0, m_BloxxList.Count);
+        int index = UnityEngine.Random.Range(0, m_BloxxList.Count);
 
-        m_BloxxList[tmp].GoSpecial(i_PowerUP);
-        m_BloxxPowerUP.Add(m_BloxxList[tmp]);
-        m_BloxxList.RemoveAt(tmp);
+        m_BloxxList[index].GoSpecial(i_PowerUP);
+        m_BloxxPowerUP.Add(m_BloxxList[index]);
+        m_BloxxList.RemoveAt(index);
         m_SpecialQTY++;
 
         return true;
@@ -1311,10 +1311,10 @@ public class BasePuzzle : MonoBehaviour {
         StartCoroutine("WaitGoldTimer");
         int total = m_BloxxList.Count;
         for(int i=0; i<total; i++){
-            Block tmp = m_BloxxList[i];
-            if (tmp.GetIsGoldMeshChanged) {
-                tmp.StopCoroutine("GoldTimer");
-                tmp.StartCoroutine("GoldTimer");         
+            Block block = m_BloxxList[i];
+            if (block.GetIsGoldMeshChanged) {
+                block.StopCoroutine("GoldTimer");
+                block.StartCoroutine("GoldTimer");         
             }   
         }
     }
@@ -1412,8 +1412,8 @@ public class BasePuzzle : MonoBehaviour {
             m_BloxxList.Add(m_BloxxTrophyList[i]); 
         }
 
-        foreach (TextUP tmp in m_TextUps) {
-            tmp.DestroyThat();
+        foreach (TextUP textUp in m_TextUps) {
+            textUp.DestroyThat();
         }
         m_TextUps = new List<TextUP>();
 
@@ -1438,8 +1438,8 @@ public class BasePuzzle : MonoBehaviour {
     IEnumerator ResetGameEffect() {
         // Blocks regroup into a rough cube with side ceil(cbrt(n / 2)). For example, 200 blocks
         // give cbrt(100) ≈ 4.64, rounded up to 5.
-        float m_BaseSize = Mathf.CeilToInt(Mathf.Pow(m_StatsMaxBloxx / 2f, 1 / 3f));
-        float m_posX = -m_BaseSize / 2f, m_posY = -m_BaseSize / 2f, m_posZ = -m_BaseSize / 2f;
+        float baseSize = Mathf.CeilToInt(Mathf.Pow(m_StatsMaxBloxx / 2f, 1 / 3f));
+        float posX = -baseSize / 2f, posY = -baseSize / 2f, posZ = -baseSize / 2f;
         int count = m_BloxxList.Count;
         for (int i = 0; i < count; i++){
             ((MoverScript)m_BloxxList[i].GetComponent(typeof(MoverScript))).DoShake(new Vector3(1.2f, 1.2f, 1.2f), 1.0f);
@@ -1447,14 +1447,14 @@ public class BasePuzzle : MonoBehaviour {
         yield return new WaitForSeconds(0.8f);
         for (int i = 0; i < count; i++) {
             m_BloxxList[i].Reset();
-            ((MoverScript)m_BloxxList[i].GetComponent(typeof(MoverScript))).DoElasticMove(new Vector3(m_posX, m_posY, m_posZ++), 0.8f);
-            if (m_posX >= m_BaseSize / 2f) {
-                m_posX = m_posZ = -m_BaseSize / 2f;
-                ++m_posY;
+            ((MoverScript)m_BloxxList[i].GetComponent(typeof(MoverScript))).DoElasticMove(new Vector3(posX, posY, posZ++), 0.8f);
+            if (posX >= baseSize / 2f) {
+                posX = posZ = -baseSize / 2f;
+                ++posY;
             }
-            if (m_posZ >= m_BaseSize / 2f) {
-                ++m_posX;
-                m_posZ = -m_BaseSize / 2f;
+            if (posZ >= baseSize / 2f) {
+                ++posX;
+                posZ = -baseSize / 2f;
             }
         }
         yield return new WaitForSeconds(0.8f);

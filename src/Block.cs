@@ -149,11 +149,11 @@ public class Block : MonoBehaviour
             m_MeshActions.m_BlockTrophy.transform.parent = m_MeshActions.transform;
             m_MeshActions.m_BlockTrophy.transform.localPosition = Vector3.zero;
 
-            MeshFilter[] mf1 = m_MeshActions.m_BlockFront.GetComponent<MeshInfos>().m_Meshs;
-            MeshFilter[] mf2 = m_MeshActions.m_BlockTrophy.GetComponent<MeshInfos>().m_Meshs;
+            MeshFilter[] frontMeshes = m_MeshActions.m_BlockFront.GetComponent<MeshInfos>().m_Meshs;
+            MeshFilter[] trophyMeshes = m_MeshActions.m_BlockTrophy.GetComponent<MeshInfos>().m_Meshs;
 
-            m_MeshActions.m_MeshQuality = mf1;
-            m_MeshActions.m_MeshQualityTrophy = mf2;
+            m_MeshActions.m_MeshQuality = frontMeshes;
+            m_MeshActions.m_MeshQualityTrophy = trophyMeshes;
         }
 
 		// Init the array of mesh.
@@ -690,15 +690,15 @@ public class Block : MonoBehaviour
 		m_MeshActions.m_BlockTrophy.transform.parent = m_MeshActions.transform;
 		m_MeshActions.m_BlockTrophy.transform.localPosition = Vector3.zero;
 
-		MeshFilter[] mf1 = m_MeshActions.m_BlockFront.GetComponent<MeshInfos>().m_Meshs;
-		MeshFilter[] mf2 = m_MeshActions.m_BlockTrophy.GetComponent<MeshInfos>().m_Meshs;
+		MeshFilter[] frontMeshes = m_MeshActions.m_BlockFront.GetComponent<MeshInfos>().m_Meshs;
+		MeshFilter[] trophyMeshes = m_MeshActions.m_BlockTrophy.GetComponent<MeshInfos>().m_Meshs;
 
 		// The quality array holds the front meshes first, then the trophy meshes. Start stores
 		// them as two separate arrays instead.
-		m_MeshActions.m_MeshQuality = new MeshFilter[mf1.Length + mf2.Length];
+		m_MeshActions.m_MeshQuality = new MeshFilter[frontMeshes.Length + trophyMeshes.Length];
 
-		mf1.CopyTo(m_MeshActions.m_MeshQuality, 0);
-		mf2.CopyTo(m_MeshActions.m_MeshQuality, mf1.Length);
+		frontMeshes.CopyTo(m_MeshActions.m_MeshQuality, 0);
+		trophyMeshes.CopyTo(m_MeshActions.m_MeshQuality, frontMeshes.Length);
 
 		m_MeshActions.EnableGameplayMesh(false);
 		m_OutlineSelected.enabled = false;
@@ -720,13 +720,13 @@ public class Block : MonoBehaviour
 		m_MeshActions.m_BlockTrophy.transform.parent = m_MeshActions.transform;
 		m_MeshActions.m_BlockTrophy.transform.localPosition = Vector3.zero;
 
-		MeshFilter[] mf1 = m_MeshActions.m_BlockFront.GetComponent<MeshInfos>().m_Meshs;
-		MeshFilter[] mf2 = m_MeshActions.m_BlockTrophy.GetComponent<MeshInfos>().m_Meshs;
+		MeshFilter[] frontMeshes = m_MeshActions.m_BlockFront.GetComponent<MeshInfos>().m_Meshs;
+		MeshFilter[] trophyMeshes = m_MeshActions.m_BlockTrophy.GetComponent<MeshInfos>().m_Meshs;
 
-		m_MeshActions.m_MeshQuality = new MeshFilter[mf1.Length + mf2.Length];
+		m_MeshActions.m_MeshQuality = new MeshFilter[frontMeshes.Length + trophyMeshes.Length];
 
-		mf1.CopyTo(m_MeshActions.m_MeshQuality, 0);
-		mf2.CopyTo(m_MeshActions.m_MeshQuality, mf1.Length);
+		frontMeshes.CopyTo(m_MeshActions.m_MeshQuality, 0);
+		trophyMeshes.CopyTo(m_MeshActions.m_MeshQuality, frontMeshes.Length);
 
 		m_MeshActions.EnableGameplayMesh(false);
         m_OutlineSelected.enabled = false;
@@ -895,23 +895,23 @@ public class Block : MonoBehaviour
         else { PuzzleManager.m_bombChain++; }
 
 
-        int l_layer = 1 << LayerMask.NameToLayer("LinkableBlock");
+        int l_LayerMask = 1 << LayerMask.NameToLayer("LinkableBlock");
         List<Block> l_BombBlocks = new List<Block>();
 
         // Radius is 4 by default, 6 above m_PowerUpMaxBoost and 8 above m_PowerUpMinBoost. The max
         // test is checked first.
-        float l_Factor = 4.0f;
+        float l_Radius = 4.0f;
         if (i_Size > Tweaker.Instance.m_PowerUpMaxBoost)
         {
-            l_Factor += 2.0f;
+            l_Radius += 2.0f;
         }
         else if (i_Size > Tweaker.Instance.m_PowerUpMinBoost)
         {
-            l_Factor += 4.0f;
+            l_Radius += 4.0f;
         }
 
 
-        Collider[] col = Physics.OverlapSphere(transform.position, l_Factor, l_layer);
+        Collider[] col = Physics.OverlapSphere(transform.position, l_Radius, l_LayerMask);
 
         int length = col.Length;
         for (int i = 0; i < length; ++i)
@@ -969,27 +969,27 @@ public class Block : MonoBehaviour
 
     private void ActionGoldZap(int i_Size)
     {
-        int l_layer = 1 << LayerMask.NameToLayer("LinkableBlock");
+        int l_LayerMask = 1 << LayerMask.NameToLayer("LinkableBlock");
         
         // Radius is 6 by default, 8 above m_PowerUpMaxBoost and 10 above m_PowerUpMinBoost. Every
         // existing gold block also gets the timer matching that tier.
-        float l_Factor = 6.0f;
+        float l_Radius = 6.0f;
         if (i_Size > Tweaker.Instance.m_PowerUpMaxBoost)
         {
             PuzzleManager.ResetAllGoldTimer(Tweaker.Instance.m_goldTimerBoostMax);
-            l_Factor += 2.0f;
+            l_Radius += 2.0f;
         }
         else if (i_Size > Tweaker.Instance.m_PowerUpMinBoost)
         {
             PuzzleManager.ResetAllGoldTimer(Tweaker.Instance.m_goldTimerBoostMin);
-            l_Factor += 4.0f;
+            l_Radius += 4.0f;
         }
         else
         {
             PuzzleManager.ResetAllGoldTimer(Tweaker.Instance.m_goldTimer);
         }
 
-        Collider[] col = Physics.OverlapSphere(transform.position, l_Factor, l_layer);
+        Collider[] col = Physics.OverlapSphere(transform.position, l_Radius, l_LayerMask);
         int length = col.Length;
 
         for (int i = 0; i < length; ++i)

@@ -52,12 +52,12 @@ public class BloxxContainer : MonoBehaviour
 	void Update()
 	{
 		// Count is taken before the loops because each pass removes the head of the list.
-		int tmp = m_BloxxToPlace.Count;
+		int toPlaceCount = m_BloxxToPlace.Count;
 
 		if (MyGameManager.Instance == null)
 		{
 			//Tweaker
-			for (int i = 0; i < tmp; i++)
+			for (int i = 0; i < toPlaceCount; i++)
 			{
 				PlaceBloxx(m_BloxxToPlace[0]);
 				m_BloxxToPlace.RemoveAt(0);
@@ -67,7 +67,7 @@ public class BloxxContainer : MonoBehaviour
 		else
 		{
 			//Jacky
-			for (int i = 0; (i < 15) && (i < tmp); i++)
+			for (int i = 0; (i < 15) && (i < toPlaceCount); i++)
 			{
 				PlaceBloxx(m_BloxxToPlace[0]);
 				m_BloxxToPlace.RemoveAt(0);
@@ -79,11 +79,11 @@ public class BloxxContainer : MonoBehaviour
 		// done.
 		if (m_BloxxQTY != 0 && m_Progress >= m_BloxxQTY)
 		{
-			int Count = m_AllBloxx.Count;
-			for (int cd = 0; cd < Count; cd++)
+			int blockCount = m_AllBloxx.Count;
+			for (int i = 0; i < blockCount; i++)
 			{
 				// Recube runs on every block only after all have been scattered.
-				m_AllBloxx[cd].Recube();
+				m_AllBloxx[i].Recube();
 			}
 			m_ReadyCallback();
 			// Disabling stops Update so the callback fires once.
@@ -96,34 +96,34 @@ public class BloxxContainer : MonoBehaviour
 		m_BloxxToPlace.Add(i_Bloxx);
 		m_AllBloxx.Add(i_Bloxx);
 
-		float tmp;
+		float coordinate;
 		
-		tmp = i_Bloxx.m_FinalPosition.y;
-		if (tmp > m_TopLimit)
-			m_TopLimit = tmp;
-		if (tmp < m_BotLimit)
-			m_BotLimit = tmp;
+		coordinate = i_Bloxx.m_FinalPosition.y;
+		if (coordinate > m_TopLimit)
+			m_TopLimit = coordinate;
+		if (coordinate < m_BotLimit)
+			m_BotLimit = coordinate;
 		
-		tmp = i_Bloxx.m_FinalPosition.z;
+		coordinate = i_Bloxx.m_FinalPosition.z;
 		// These bounds are shared by x and z, so they end up spanning both axes.
-		if (tmp > m_MinRight)
-			m_MinRight = tmp;
-		if (tmp < m_MinLeft)
-			m_MinLeft = tmp;
-		if (tmp > m_RealBack)
-			m_RealBack = tmp;
-		if (tmp < m_RealFront)
-			m_RealFront = tmp;
+		if (coordinate > m_MinRight)
+			m_MinRight = coordinate;
+		if (coordinate < m_MinLeft)
+			m_MinLeft = coordinate;
+		if (coordinate > m_RealBack)
+			m_RealBack = coordinate;
+		if (coordinate < m_RealFront)
+			m_RealFront = coordinate;
 		
-		tmp = i_Bloxx.m_FinalPosition.x;
-		if (tmp > m_MinRight)
-			m_MinRight = tmp;
-		if (tmp < m_MinLeft)
-			m_MinLeft = tmp;
-		if (tmp > m_RealRight)
-			m_RealRight = tmp;
-		if (tmp < m_RealLeft)
-			m_RealLeft = tmp;
+		coordinate = i_Bloxx.m_FinalPosition.x;
+		if (coordinate > m_MinRight)
+			m_MinRight = coordinate;
+		if (coordinate < m_MinLeft)
+			m_MinLeft = coordinate;
+		if (coordinate > m_RealRight)
+			m_RealRight = coordinate;
+		if (coordinate < m_RealLeft)
+			m_RealLeft = coordinate;
 	}
 
 	public void SetData(int i_BloxxQTY, Color i_BackgroundColor, Callback i_Ready)
@@ -132,7 +132,7 @@ public class BloxxContainer : MonoBehaviour
 		m_BackgroundColor = i_BackgroundColor;
 		m_ReadyCallback = i_Ready;
 		// Radius, height and camera distance must be set before the camera measurement uses them.
-		CalculLevelSize();
+		CalculateLevelSize();
 		CalculateCamera();
 	}
 
@@ -156,21 +156,21 @@ public class BloxxContainer : MonoBehaviour
 	void PlaceBloxx(Block i_Bloxx)
 	{
 		int counter = 0;
-		Vector3 tmpPos;
+		Vector3 spot;
 		do 
 		{										
 			counter++;
-			tmpPos = GetRandomPositionOnCylinder();
+			spot = GetRandomPositionOnCylinder();
 		}
-		while (counter < 2000 && CheckForFramePlaced(tmpPos));
+		while (counter < 2000 && CheckForFramePlaced(spot));
 
 		if (counter >= 2000)
 		{
 			Debug.Log("Echec");			
 		}
 			
-		m_FramePlaced.Add(tmpPos);
-		i_Bloxx.TemporaryDestruct(tmpPos);
+		m_FramePlaced.Add(spot);
+		i_Bloxx.TemporaryDestruct(spot);
 	}
 
 	bool CheckForFramePlaced(Vector3 i_Pos)
@@ -197,7 +197,7 @@ public class BloxxContainer : MonoBehaviour
 		return position;
 	}
 
-	void CalculLevelSize()
+	void CalculateLevelSize()
 	{
 		// Under 100 blocks uses index 0; each further 50 steps up one, capped at 6 from 350.
 		BasePuzzle.sizeType level = BasePuzzle.sizeType.Microscopic_50_to_100_blocks;

@@ -36,7 +36,7 @@ public class Camera_Gameplay : MonoBehaviour
 	private float m_Angle;
 	private float m_LapAngle;
 	private float m_Distance;
-	private float m_Straff;
+	private float m_Strafe;
 	private float m_FreezeTime;
 	private float m_PacingTime;
 	private bool m_Revolving;
@@ -102,7 +102,7 @@ public class Camera_Gameplay : MonoBehaviour
 		m_LapAngle = 0f;
 		m_Turn = 0;
 		m_Speed = 1f;
-		m_Straff = 0f;
+		m_Strafe = 0f;
 		m_Distance = m_DistCam;
 		Place();
 		RefManager.Instance.m_RedLineTransform.GetComponent<PackedSprite>().Color = Color.white;
@@ -169,28 +169,28 @@ public class Camera_Gameplay : MonoBehaviour
 	#endregion
 
 	#region Victory view
-	public void InstantStraff(float i_Distance)
+	public void InstantStrafe(float i_Distance)
 	{
 		StopAllCoroutines();
-		m_Straff = i_Distance;
+		m_Strafe = i_Distance;
 		Place();
 	}
 
 	/*! \brief Strafes the camera sideways (in percent of its distance) over a second, then calls i_OnDone. */
-	public void StraffMove(float i_Distance, Callback i_OnDone = null)
+	public void StrafeMove(float i_Distance, Callback i_OnDone = null)
 	{
 		StopAllCoroutines();
-		StartCoroutine(Straff(i_Distance, i_OnDone));
+		StartCoroutine(Strafe(i_Distance, i_OnDone));
 	}
 
-	private IEnumerator Straff(float i_Distance, Callback i_OnDone)
+	private IEnumerator Strafe(float i_Distance, Callback i_OnDone)
 	{
-		float vStart = m_Straff;
+		float vStart = m_Strafe;
 		for (float vTime = 0f; vTime < 1f; )
 		{
 			yield return null;
 			vTime += Time.deltaTime;
-			m_Straff = Mathf.Lerp(vStart, i_Distance, vTime);
+			m_Strafe = Mathf.Lerp(vStart, i_Distance, vTime);
 			Place();
 		}
 		if (i_OnDone != null)
@@ -239,7 +239,7 @@ public class Camera_Gameplay : MonoBehaviour
 	{
 		transform.position = Quaternion.Euler(0f, m_Angle, 0f) * new Vector3(0f, 0f, m_Distance);
 		transform.LookAt(Vector3.zero);
-		transform.position += transform.right * (m_Straff * Mathf.Abs(m_Distance) / 100f);
+		transform.position += transform.right * (m_Strafe * Mathf.Abs(m_Distance) / 100f);
 	}
 
 	private void ShowTurn()

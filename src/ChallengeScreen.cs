@@ -170,7 +170,7 @@ public class ChallengeScreen : UIScreen
 		GameObject currentChallengePanel=Instantiate(m_RefPanel) as GameObject;
 		ChallengePanel CurrentChallengePanelSc = currentChallengePanel.GetComponent<ChallengePanel>();
 		
-		CurrentChallengePanelSc.m_SSBackground.SetCameraRecursivly(mCamera);
+		CurrentChallengePanelSc.m_SSBackground.SetCameraRecursively(mCamera);
 		// The index is read before AddItem, so it equals this panel's future position in the list.
 		// It is also the string bound to the button.
 		int index = m_ScrollList.Count;
@@ -194,7 +194,7 @@ public class ChallengeScreen : UIScreen
 	{
 		GameObject currentChallengePanel=Instantiate(m_RefPanel) as GameObject;
 		ChallengePanel CurrentChallengePanelSc = currentChallengePanel.GetComponent<ChallengePanel>();
-		CurrentChallengePanelSc.m_SSBackground.SetCameraRecursivly(mCamera);
+		CurrentChallengePanelSc.m_SSBackground.SetCameraRecursively(mCamera);
 		int index = m_ScrollList.Count;
 		m_TabPanel[index]=CurrentChallengePanelSc;
 		// This writes the same panel a second time, at the scene-item count.
@@ -234,7 +234,7 @@ public class ChallengeScreen : UIScreen
 	{
 		GameObject currentChallengePanel=Instantiate(m_RefPanel) as GameObject;
 		ChallengePanel CurrentChallengePanelSc = currentChallengePanel.GetComponent<ChallengePanel>();
-		CurrentChallengePanelSc.m_SSBackground.SetCameraRecursivly(mCamera);
+		CurrentChallengePanelSc.m_SSBackground.SetCameraRecursively(mCamera);
 		int index = m_ScrollList.Count;
 		m_TabPanel[index]=CurrentChallengePanelSc;
 		

@@ -84,7 +84,7 @@ public class CoinShopScreen : UIScreen
 				CoinShopPanel CurrentCoinShopPanelSc = currentCoinShopPanel.GetComponent<CoinShopPanel>();
 				
 				StyleSheet background = currentCoinShopPanel.transform.FindChild("Background").gameObject.GetComponent<StyleSheet>();
-				background.SetCameraRecursivly(mCamera);
+				background.SetCameraRecursively(mCamera);
 			
 				UIButton CurrentBtn = CurrentCoinShopPanelSc.m_BtnGoAction;
 				// The item id is bound as the argument. Price and name are read later from the
@@ -131,7 +131,7 @@ public class CoinShopScreen : UIScreen
 			{
 				GameObject currentLevelShopPanel = Instantiate(m_RefPanel) as GameObject;
 				StyleSheet background = currentLevelShopPanel.transform.FindChild("Background").gameObject.GetComponent<StyleSheet>();
-				background.SetCameraRecursivly(mCamera);
+				background.SetCameraRecursively(mCamera);
 				CoinShopPanel CurrentLevelShopPanelSc = currentLevelShopPanel.GetComponent<CoinShopPanel>();
 				
 				UIButton CurrentBtn = CurrentLevelShopPanelSc.m_BtnGoAction;
@@ -185,7 +185,7 @@ public class CoinShopScreen : UIScreen
 			if (currentObj.m_CategoryID == ShopManager.Category.colors)
 			{
 				GameObject currentBloxxShopPanel = Instantiate(m_RefPanel) as GameObject;
-				currentBloxxShopPanel.transform.FindChild("Background").gameObject.GetComponent<StyleSheet>().SetCameraRecursivly(mCamera);
+				currentBloxxShopPanel.transform.FindChild("Background").gameObject.GetComponent<StyleSheet>().SetCameraRecursively(mCamera);
 				CoinShopPanel CurrentBloxxShopPanelSc = currentBloxxShopPanel.GetComponent<CoinShopPanel>();
 				UIManager.AddAction<CoinShopScreen>(CurrentBloxxShopPanelSc.m_BtnGoAction, this.gameObject, "BuyColorPack", POINTER_INFO.INPUT_EVENT.TAP, currentObj.m_ItemID);
 				CurrentBloxxShopPanelSc.SetInfos( currentObj.m_CategoryID.ToString()+"_"+currentObj.m_ItemID ,currentObj.m_ItemName,currentObj.m_Description,currentObj.m_Price, currentObj.CurrentSalePercent(), string.Empty, 1);
@@ -251,10 +251,10 @@ public class CoinShopScreen : UIScreen
 		// The old list is hidden before the references move, otherwise two lists would stay
 		// visible.
 		m_CurrentScroll.SetActiveRecursively(false);
-		int tempType=(int)i_TypeShop;
-		m_CurrentButton=m_TabRadioBtn[tempType];
-		m_CurrentScroll=m_TabScrollList[tempType].gameObject;
-		m_Tilte.Text=m_TabNameShop[tempType];
+		int tabIndex=(int)i_TypeShop;
+		m_CurrentButton=m_TabRadioBtn[tabIndex];
+		m_CurrentScroll=m_TabScrollList[tabIndex].gameObject;
+		m_Tilte.Text=m_TabNameShop[tabIndex];
 		m_CurrentScroll.active=true;
 		
 	}
@@ -263,10 +263,10 @@ public class CoinShopScreen : UIScreen
 	{
 		if(i_Shop != ShopManager.TypeShopRegular.None)
 		{
-			int tempType=(int)i_Shop;
-			m_CurrentButton = m_TabRadioBtn[tempType];
-			m_CurrentScroll = m_TabScrollList[tempType].gameObject;
-			m_Tilte.Text=m_TabNameShop[tempType];
+			int tabIndex=(int)i_Shop;
+			m_CurrentButton = m_TabRadioBtn[tabIndex];
+			m_CurrentScroll = m_TabScrollList[tabIndex].gameObject;
+			m_Tilte.Text=m_TabNameShop[tabIndex];
 
 			ShopManager.Instance.m_CurrentShopRegular = ShopManager.TypeShopRegular.None;
 		}

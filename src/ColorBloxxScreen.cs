@@ -164,10 +164,10 @@ public class ColorBloxxScreen : UIScreen
             vLockSprite.layer = vColorBlock.layer;
 
             var vBlockTransform = vColorBlock.transform;
-            var vLockSpriteTranform = vLockSprite.transform;
+            var vLockSpriteTransform = vLockSprite.transform;
             // set lock sprite in front of block (z = -3)
-            vLockSpriteTranform.position = vBlockTransform.position + new Vector3(0, 0, -3);
-            vLockSpriteTranform.parent = vColorBlock.transform;
+            vLockSpriteTransform.position = vBlockTransform.position + new Vector3(0, 0, -3);
+            vLockSpriteTransform.parent = vColorBlock.transform;
         }
     }
 
@@ -654,15 +654,15 @@ public class ColorBloxxScreen : UIScreen
 
         foreach (var vItem in BlockMeshesManager.Instance.Materials)
         {
-            var vEditorBlock = Instantiate(m_RefPanelTexture) as GameObject;
-            m_ScrollTextures.AddItem(vEditorBlock);
+            var vPanelGo = Instantiate(m_RefPanelTexture) as GameObject;
+            m_ScrollTextures.AddItem(vPanelGo);
 
-            var vPanel = vEditorBlock.GetComponent<ButtonTexturePanel>();
+            var vPanel = vPanelGo.GetComponent<ButtonTexturePanel>();
             m_TextureButtonPanels.Add(vPanel);
             m_TexturesRadioGroup.Add(vPanel.m_BtnTexture);
 
             var vButtonSs = vPanel.m_BtnTexture.GetComponent<StyleSheet>();
-            vButtonSs.SetCameraRecursivly(mCamera);
+            vButtonSs.SetCameraRecursively(mCamera);
 
             // -------------------------------------------------
             // PIXEL HUNT
@@ -1328,14 +1328,14 @@ public class ColorBloxxScreen : UIScreen
         {
             var vMarkerTr = transform.FindChild("Content/Panel_Styles/Button_Style" + i);
             // Each style is restored under its style button.
-            var vStyleGo = PersistenceManager.Instance.RetreiveObject(vStylesIds[i], vMarkerTr);
+            var vStyleGo = PersistenceManager.Instance.RetrieveObject(vStylesIds[i], vMarkerTr);
             m_PersistedStylesPalette.Add(vStyleGo);
             // Restored objects are activated again.
             vStyleGo.SetActiveRecursively(true);
         }
 
-        m_SelectedIndex = (int)PersistenceManager.Instance.RetreiveObject((int)PersistenceIds.CurrentBlockStyleIndex);
-        PersistenceManager.Instance.RetreiveObject((int)PersistenceIds.GotWip);
+        m_SelectedIndex = (int)PersistenceManager.Instance.RetrieveObject((int)PersistenceIds.CurrentBlockStyleIndex);
+        PersistenceManager.Instance.RetrieveObject((int)PersistenceIds.GotWip);
     }
     #endregion
 

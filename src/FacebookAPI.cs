@@ -178,10 +178,10 @@ public class FacebookAPI : MonoBehaviour
 			// handlers would take the same result.
 			FacebookManager.customRequestReceivedEvent += Callback_GetMyInfo;
 			FacebookManager.customRequestFailedEvent += Callback_GetMyInfoFailed;
-			Dictionary<string,string> paramters = new Dictionary<string, string>();
-			paramters.Add( "fields", "id,name,email" );
+			Dictionary<string,string> parameters = new Dictionary<string, string>();
+			parameters.Add( "fields", "id,name,email" );
 			
-			FacebookAndroid.graphRequest( "me", "GET", paramters ); 
+			FacebookAndroid.graphRequest( "me", "GET", parameters ); 
 		}
 	}
 	
@@ -192,9 +192,9 @@ public class FacebookAPI : MonoBehaviour
         {
 			FacebookManager.customRequestReceivedEvent += Callback_GetFriends;
 			FacebookManager.customRequestFailedEvent += Callback_GetFacebookFriendsFailed;
-			Dictionary<string,string> paramters = new Dictionary<string, string>();
-			paramters.Add( "access_token", m_accessToken );
-            FacebookAndroid.graphRequest( "me/friends", "GET", paramters);
+			Dictionary<string,string> parameters = new Dictionary<string, string>();
+			parameters.Add( "access_token", m_accessToken );
+            FacebookAndroid.graphRequest( "me/friends", "GET", parameters);
         }
     }
 
@@ -214,15 +214,15 @@ public class FacebookAPI : MonoBehaviour
 			return;
 		
 		m_PostFriend = true;
-        Dictionary<string,string> paramters = new Dictionary<string, string>();
-		paramters.Add("message", Language.Get("560001"));
-	    paramters.Add("picture", m_ImageLink);
-	    paramters.Add("link", m_Link);
-	    paramters.Add("name", Language.Get("560002"));
-        paramters.Add( "access_token", m_accessToken );
-		paramters.Add("caption", Language.Get("560003"));
+        Dictionary<string,string> parameters = new Dictionary<string, string>();
+		parameters.Add("message", Language.Get("560001"));
+	    parameters.Add("picture", m_ImageLink);
+	    parameters.Add("link", m_Link);
+	    parameters.Add("name", Language.Get("560002"));
+        parameters.Add( "access_token", m_accessToken );
+		parameters.Add("caption", Language.Get("560003"));
 		
-		FacebookAndroid.graphRequest(facebookID+"/feed", "POST", paramters);
+		FacebookAndroid.graphRequest(facebookID+"/feed", "POST", parameters);
 	}
 	
 	public void Autho()
@@ -495,13 +495,13 @@ public class FacebookAPI : MonoBehaviour
     /// </summary>
     public void Callback_LoggedOutEvent()
     {
-		if(LoginManager.Instance.FacebookloginMode)
+		if(LoginManager.Instance.FacebookLoginMode)
 			LoginManager.Instance.DoLogout(false);
     }
 	
 	public void Callback_FailExtendToken()
 	{
-		if(LoginManager.Instance.FacebookloginMode)
+		if(LoginManager.Instance.FacebookLoginMode)
 			LoginManager.Instance.DoLogout(false);
 	}
     public void Callback_SentFriends(int i_result, object i_Data)

@@ -132,7 +132,7 @@ public class FlurryManager : MonoBehaviour
     /// Same offline gate as SendEvent; the dictionary goes to logEvent as built, keys P1, P2 and so
     /// on.
     /// </summary>
-    public void SendEventWithPAram(string ev, Dictionary<string, string> dico)
+    public void SendEventWithParam(string ev, Dictionary<string, string> dico)
     {
         if (LoginManager.Instance.OnlineMode)
             FlurryAmobeeBinding.logEvent(ev, dico);
@@ -157,12 +157,12 @@ public class FlurryManager : MonoBehaviour
         StoreFirstPurchase.Add("P6", i_CurrencyType); // id of item type = currency type
         StoreFirstPurchase.Add("P7", i_Price); // price of item
 
-        Instance.SendEventWithPAram("Store Purchase <Transaction Initiated>", StoreFirstPurchase);
+        Instance.SendEventWithParam("Store Purchase <Transaction Initiated>", StoreFirstPurchase);
 
         // CoinSpent must be stored as a uint; because it is unsigned, <= 0 only holds for exactly
         // zero.
         if ((uint)CurrentUserManager.Instance[CurrentUserManager.TFieldName.CoinSpent] <= 0)
-            Instance.SendEventWithPAram("First Item Purchased", StoreFirstPurchase);
+            Instance.SendEventWithParam("First Item Purchased", StoreFirstPurchase);
     }
 
 
@@ -184,7 +184,7 @@ public class FlurryManager : MonoBehaviour
         StoreFirstPurchase.Add("P6", i_CurrencyType); // id of item type = currency type
         StoreFirstPurchase.Add("P7", i_Price); // price of item
 
-        Instance.SendEventWithPAram("Store Purchase <Transaction Initiated>", StoreFirstPurchase);
+        Instance.SendEventWithParam("Store Purchase <Transaction Initiated>", StoreFirstPurchase);
     }
 
 
@@ -199,7 +199,7 @@ public class FlurryManager : MonoBehaviour
         FNavigation.Add("P2", CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString()); // GUID user
         FNavigation.Add("P3", i_NameButton); //Button Name
 
-        Instance.SendEventWithPAram("User Navigation", FNavigation);
+        Instance.SendEventWithParam("User Navigation", FNavigation);
     }
 
 
@@ -212,7 +212,7 @@ public class FlurryManager : MonoBehaviour
         FCreationStart.Add("P1", DateTime.Now.ToString("MM/dd/yy HH:mm:ss"));      //timestamp
         FCreationStart.Add("P2", CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString()); // GUID user
 
-        Instance.SendEventWithPAram("Create Started", FCreationStart);
+        Instance.SendEventWithParam("Create Started", FCreationStart);
     }
 
 
@@ -225,7 +225,7 @@ public class FlurryManager : MonoBehaviour
         FCreationStart.Add("P3", LevelInfo.LevelName); // Level name
 
 
-        Instance.SendEventWithPAram("Edit Started", FCreationStart);
+        Instance.SendEventWithParam("Edit Started", FCreationStart);
     }
 
 
@@ -238,7 +238,7 @@ public class FlurryManager : MonoBehaviour
         FPuzzleSaved.Add("P3", LevelInfo.LevelName); // Level name
 
 
-        Instance.SendEventWithPAram("Puzzle Saved", FPuzzleSaved);
+        Instance.SendEventWithParam("Puzzle Saved", FPuzzleSaved);
     }
 
 
@@ -288,7 +288,7 @@ public class FlurryManager : MonoBehaviour
         PublishMy.Add("P9",  i_TypePublish + "  Shared / Challenge / Both"); // Shared / Challenge / Both
         PublishMy.Add("P10", i_score + " Benchmark Score"); // Benchmark Score
 
-        Instance.SendEventWithPAram("Puzzle Published", PublishMy);
+        Instance.SendEventWithParam("Puzzle Published", PublishMy);
     }
 
     public void ChallengeResultFlurryEvent( string i_IdChallenge , string i_Result , string i_PowerUp , string i_Name , string i_Score )
@@ -303,7 +303,7 @@ public class FlurryManager : MonoBehaviour
         PublishMy.Add("P6", i_Name + " Puzzle Name"); // Level name
         PublishMy.Add("P7", i_Score + " Score"); // Score of user
 
-        Instance.SendEventWithPAram("Challenge Results", PublishMy);
+        Instance.SendEventWithParam("Challenge Results", PublishMy);
     }
 
 
@@ -316,7 +316,7 @@ public class FlurryManager : MonoBehaviour
         PublishMy.Add("P3", i_IdChallenge + " Challenge Identifier"); // GUID challenge
 
 
-        Instance.SendEventWithPAram("Challenge Accepted", PublishMy);
+        Instance.SendEventWithParam("Challenge Accepted", PublishMy);
     }
 
     public void SharedFlurryEvent(string i_ShareType, string i_Name)
@@ -330,26 +330,26 @@ public class FlurryManager : MonoBehaviour
 
 
 
-        Instance.SendEventWithPAram("Level Shared with Community / Friends post create", PublishMy);
+        Instance.SendEventWithParam("Level Shared with Community / Friends post create", PublishMy);
     }
 
-    public void DailyFlurryEvent(string i_TimeSTart , string i_Score , string i_LonguestChain , string i_Rank , string i_CoinsEarned , string i_TimePlayed , string i_PuzzleName)
+    public void DailyFlurryEvent(string i_TimeStart , string i_Score , string i_LongestChain , string i_Rank , string i_CoinsEarned , string i_TimePlayed , string i_PuzzleName)
     {
         Dictionary<string, string> PublishMy = new Dictionary<string, string>();
 
         // P1 is the caller's start time as given, while P3 is formatted here at completion, so the
         // two may differ in format.
-        PublishMy.Add("P1", i_TimeSTart + " Time Start"); //start time of game
+        PublishMy.Add("P1", i_TimeStart + " Time Start"); //start time of game
         PublishMy.Add("P2", CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString() + " GUID Challengee"); // GUID user
         PublishMy.Add("P3",  DateTime.Now.ToString("MM/dd/yy HH:mm:ss") + " Time Completed"); // When they finished
         PublishMy.Add("P4" , i_Score + " Score"); // User score
-        PublishMy.Add("P5", i_LonguestChain +" LonguestChain"); // longest chain user did
+        PublishMy.Add("P5", i_LongestChain +" LonguestChain"); // longest chain user did
         PublishMy.Add("P6", i_Rank+ " Rank"); // user rank
         PublishMy.Add("P7", i_CoinsEarned + " Blocks Earned"); // block earned
         PublishMy.Add("P8", i_TimePlayed + " of times Played"); // Number of times user played daily
         PublishMy.Add("P9", i_PuzzleName + "  Puzzle Name"); // Daily level played
 
-        Instance.SendEventWithPAram("User Plays Daily Level", PublishMy);
+        Instance.SendEventWithParam("User Plays Daily Level", PublishMy);
     }
 
 
@@ -361,7 +361,7 @@ public class FlurryManager : MonoBehaviour
         PublishMy.Add("P2", CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString() + " GUID Challengee"); // GUID user
         PublishMy.Add("P3", i_Price + " Credit Package"); // Credit package
 
-        Instance.SendEventWithPAram("First Credit Purchase", PublishMy);
+        Instance.SendEventWithParam("First Credit Purchase", PublishMy);
     }
 
 
@@ -383,11 +383,11 @@ public class FlurryManager : MonoBehaviour
         StoreFirstPurchase.Add("P6", i_CurrencyType); // id of item type = currency type
         StoreFirstPurchase.Add("P7", i_Price); // price of item
 
-        Instance.SendEventWithPAram("Store Purchase <Transaction Initiated>", StoreFirstPurchase);
+        Instance.SendEventWithParam("Store Purchase <Transaction Initiated>", StoreFirstPurchase);
 
 
         if ((uint)CurrentUserManager.Instance[CurrentUserManager.TFieldName.CoinSpent] <= 0)
-            Instance.SendEventWithPAram("First Store Purchase", StoreFirstPurchase);
+            Instance.SendEventWithParam("First Store Purchase", StoreFirstPurchase);
 
     }
 

@@ -172,8 +172,8 @@ public class FriendManager : AbstractManager
 						// so later iterations do not change entries already added.
 						m_FriendGarbage.BloxxID = (string)hTable["to"];
 						m_FriendGarbage.Nickname = (string)hTable["username"];
-						int msg = StoreRequest(m_FriendGarbage.Nickname, (string)hTable["id"]);
-						if(msg == 1 || (string)m_RequestArray[m_FriendGarbage.Nickname] == (string)hTable["id"])
+						int storeResult = StoreRequest(m_FriendGarbage.Nickname, (string)hTable["id"]);
+						if(storeResult == 1 || (string)m_RequestArray[m_FriendGarbage.Nickname] == (string)hTable["id"])
 						{
 							m_FriendListInvitationsReceived.Add(m_FriendGarbage);
 							Debug.Log("Invitation received in pending : " + (string)hTable["username"] + " (Invitation ID: " + (string)hTable["id"] + ")"); 
@@ -681,8 +681,8 @@ public class FriendManager : AbstractManager
 				{
 					m_FriendGarbage.Nickname = (string)i_Response["to_username"];
 					m_FriendGarbage.BloxxID = (string)i_Response["to"];
-					int msg = StoreRequest(m_FriendGarbage.Email, (string)i_Response["request_id"]);
-					if(msg == 1)
+					int storeResult = StoreRequest(m_FriendGarbage.Email, (string)i_Response["request_id"]);
+					if(storeResult == 1)
 					{
 						m_FriendListPending.Add(m_FriendGarbage);
 						PopupManager.MessageDisplay i_Popup = new PopupManager.MessageDisplay();
@@ -1136,7 +1136,7 @@ public class FriendManager : AbstractManager
 		dic.Add("P1",DateTime.Now.ToString("MM/dd/yy HH:mm:ss"));
 		dic.Add("P2", CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString());
 		dic.Add("P3", i_IdFriend.ToString());
-		FlurryManager.Instance.SendEventWithPAram("Challenge Initiated", dic);
+		FlurryManager.Instance.SendEventWithParam("Challenge Initiated", dic);
 	}
 
 	public void Callback_SendChallengeLevel(int i_Result, object i_Data)

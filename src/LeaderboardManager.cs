@@ -126,9 +126,9 @@ public partial class LeaderboardManager : MonoBehaviour
 
 	#region Offline scores
 	/*! \brief Keeps a score made offline (VictoryDailyPopup: the daily challenge level id as i_LevelId). Only the
-	 *  level, score, time and coins are kept; the rank (always -1 offline) and the last three arguments, whose
-	 *  meaning the only caller does not show (it passes 0), are not. */
-	public void AddScoreOffline(uint i_LevelId, uint i_Score, int i_Rank, float i_TimePlayed, int i_Coins, int i_Arg6, uint i_Arg7, uint i_Arg8)
+	 *  level, score, time and coins are kept; the rank (always -1 offline), i_Arg6, the challenge id and the
+	 *  daily level id are not. */
+	public void AddScoreOffline(uint i_LevelId, uint i_Score, int i_Rank, float i_TimePlayed, int i_Coins, int i_Arg6, uint i_ChallengeId, uint i_DailyLevelId)
 	{
 		m_OfflineScores.Add(new OfflineScore()
 		{

@@ -52,12 +52,12 @@ public class LevelScore : MonoBehaviour
 			return;
 		
 		//particle color
-		Color[] tmpCol = new Color[m_Particule.colorAnimation.Length];
-		for (int i = 0; i < tmpCol.Length; i++)
+		Color[] colors = new Color[m_Particule.colorAnimation.Length];
+		for (int i = 0; i < colors.Length; i++)
 		{
-			tmpCol[i] = i_Color;
+			colors[i] = i_Color;
 		}
-		m_Particule.colorAnimation = tmpCol;
+		m_Particule.colorAnimation = colors;
 		
 		RefManager.Instance.m_ScoreText.Text = ScoreToShown.ToString("##,###,###,##0");
 		if (m_IsRunning)

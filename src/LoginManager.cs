@@ -57,7 +57,7 @@ public class LoginManager : AbstractManager
     {
         OnlineMode = aValue;
     }
-    public bool FacebookloginMode
+    public bool FacebookLoginMode
     {
         get
         {
@@ -79,7 +79,7 @@ public class LoginManager : AbstractManager
         get { return (TLoginState)m_LoginFsm.GetCurrentState(); }
     }
     bool m_FacebookLoginMode = false;
-    bool m_LogginIn;
+    bool m_LoggingIn;
     bool m_androidSessionValid = false;
     bool m_timerFacebookAndroid;
     public TLoginState m_flagBack = TLoginState.Start;
@@ -113,7 +113,7 @@ public class LoginManager : AbstractManager
     }
     public void SignalDoFacebookLogin()
     {
-        m_LogginIn = true;
+        m_LoggingIn = true;
         m_FacebookLoginMode = true;
         m_Signals.SetSignal(TSignal.DoLogin);
     }
@@ -148,7 +148,7 @@ public class LoginManager : AbstractManager
     }
     public void SignalDoFacebookRegistration()
     {
-        m_LogginIn = false;
+        m_LoggingIn = false;
         m_FacebookLoginMode = true;
         m_Signals.SetSignal(TSignal.DoRegistration);
     }
@@ -659,11 +659,11 @@ public class LoginManager : AbstractManager
         m_Signals.RegisterSignal(TSignal.DoLogout);
 
 
-        Dictionary<string, string> params1 = new Dictionary<string, string>();
-        params1.Add("P1", DateTime.Now.ToString("MM/dd/yy HH:mm:ss"));
-        params1.Add("P2", CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString());
-        params1.Add("P3", m_FacebookLoginMode ? "Facebook" : "Normal");
-        FlurryManager.Instance.SendEventWithPAram("User Login", params1);
+        Dictionary<string, string> eventParams = new Dictionary<string, string>();
+        eventParams.Add("P1", DateTime.Now.ToString("MM/dd/yy HH:mm:ss"));
+        eventParams.Add("P2", CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString());
+        eventParams.Add("P3", m_FacebookLoginMode ? "Facebook" : "Normal");
+        FlurryManager.Instance.SendEventWithParam("User Login", eventParams);
         if (LoginManager.Instance.m_flagBack == LoginManager.TLoginState.Start)
         {
             OnlineMode = true;
@@ -1064,7 +1064,7 @@ public class LoginManager : AbstractManager
     {
         LogState();
         m_androidSessionValid = false;
-        FacebookManager.loginSucceededEvent += HandleFacebookAndroidManagerauthDidSucceedEvent;
+        FacebookManager.loginSucceededEvent += HandleFacebookLoginSucceeded;
         m_Signals.RegisterSignal(TSignal.DoLogin);
         m_Signals.RegisterSignal(TSignal.GotoRegistrationGui);
         m_Signals.RegisterSignal(TSignal.GotoPwdRecovGui);
@@ -1128,11 +1128,11 @@ public class LoginManager : AbstractManager
     }
     void OnExit_DoingFacebookInfo()
     {
-        FacebookManager.loginSucceededEvent -= HandleFacebookAndroidManagerauthDidSucceedEvent;
+        FacebookManager.loginSucceededEvent -= HandleFacebookLoginSucceeded;
         m_Signals.UnregisterAllSignals();
     }
 
-    void HandleFacebookAndroidManagerauthDidSucceedEvent()
+    void HandleFacebookLoginSucceeded()
     {
         m_androidSessionValid = true;
     }
@@ -1162,7 +1162,7 @@ public class LoginManager : AbstractManager
     {
         if (m_Signals.ConsumeSignal(TSignal.SvrRequestSuccess))
         {
-            if (m_LogginIn)
+            if (m_LoggingIn)
             {
                 m_LoginFsm.SetState((int)TLoginState.DoingSvrLoginFacebook);
             }
@@ -1350,8 +1350,8 @@ public class LoginManager : AbstractManager
         hashTable.Add("fbid", fbid);
         hashTable.Add("key", this.FacebookKey);
 
-        string text = ServerRequestManager.Instance.DevideId + "-" + fbid + "-" + this.FacebookPad;
-        hashTable.Add("validation", FacebookAPI.Instance.CreateValidation(text));
+        string validationData = ServerRequestManager.Instance.DeviceId + "-" + fbid + "-" + this.FacebookPad;
+        hashTable.Add("validation", FacebookAPI.Instance.CreateValidation(validationData));
 
         this.LoginPassword = string.Empty;
         this.LoginEmail = string.Empty;
@@ -1372,7 +1372,7 @@ public class LoginManager : AbstractManager
     void SvrLoginClbk(int i_ResultCode, object i_Results)
     {
         Hashtable results = i_Results as Hashtable;
-        string userIdFB = CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString();
+        string previousUserId = CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString();
         LeaderboardManager.Instance.FetchRewardLeaderboard(i_ResultCode, results);
         FriendManager.Instance.ResetFriendLists();
         FriendManager.Instance.FetchInvitationsReceived(i_ResultCode, results);
@@ -1407,7 +1407,7 @@ public class LoginManager : AbstractManager
                 Debug.Log("SvrLoginClbk(): " + ex);
             }
 
-            if (userIdFB != CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString() && userIdFB != "0")
+            if (previousUserId != CurrentUserManager.Instance[CurrentUserManager.TFieldName.UserId].ToString() && previousUserId != "0")
             {
                 FacebookAPI.Instance.FacebookLogout();
             }
@@ -1452,8 +1452,8 @@ public class LoginManager : AbstractManager
         hashTable.Add("email", this.LoginEmail);
         hashTable.Add("key", this.FacebookKey);
 
-        string text = ServerRequestManager.Instance.DevideId + "-" + fbid + "-" + i_UserName + "-" + this.FacebookPad;
-        hashTable.Add("validation", FacebookAPI.Instance.CreateValidation(text));
+        string validationData = ServerRequestManager.Instance.DeviceId + "-" + fbid + "-" + i_UserName + "-" + this.FacebookPad;
+        hashTable.Add("validation", FacebookAPI.Instance.CreateValidation(validationData));
 
         this.LoginPassword = string.Empty;
         if (ApplicationManager.Instance.IsAmazonBuild)

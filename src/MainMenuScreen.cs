@@ -88,7 +88,7 @@ public class MainMenuScreen : UIScreen
 		
 		if (m_ScrollList.Count <= 0 && ApplicationManager.Instance.CurrentScreen == ApplicationConfig.SCREEN.MainMenuScreen)
 		{
-			StartCoroutine(InitiScrollList());
+			StartCoroutine(InitScrollList());
 
 			PlayerInfoScreen.Instance.UpdateInfoPlayerTop();
 		}
@@ -151,7 +151,7 @@ public class MainMenuScreen : UIScreen
 
 		if (m_StartFinished)
 		{
-			StartCoroutine(InitiScrollList());
+			StartCoroutine(InitScrollList());
 		}
 		
 		// The main menu is the root, so the screen path starts over from here.
@@ -172,7 +172,7 @@ public class MainMenuScreen : UIScreen
 		FriendManager.Instance.m_mainMenuCallback = UpdateVignette;
 		FriendManager.Instance.FetchFriends();
 		FriendManager.Instance.FetchFriendInPending();
-		if(FacebookAPI.Instance.IsLoggedIn && !LoginManager.Instance.areFacebookFriendsRetrieved && LoginManager.Instance.FacebookloginMode)
+		if(FacebookAPI.Instance.IsLoggedIn && !LoginManager.Instance.areFacebookFriendsRetrieved && LoginManager.Instance.FacebookLoginMode)
 		{
 			FacebookAPI.Instance.m_SendFriendsToServer = false;
 			FacebookAPI.Instance.GetFacebookFriends();
@@ -250,7 +250,7 @@ public class MainMenuScreen : UIScreen
 		StartCoroutine("TimerPushNotif");
 	}
 	
-	private IEnumerator InitiScrollList()
+	private IEnumerator InitScrollList()
 	{
 		m_TabButtonInstance = new UIListButton[m_TabButtonGameObject.Length];
 
@@ -259,7 +259,7 @@ public class MainMenuScreen : UIScreen
 			GameObject currentItem = Instantiate(m_TabButtonGameObject[i].gameObject) as GameObject;
 			// Waits one frame after instantiating before its components are read and wired.
 			yield return 0;
-			currentItem.GetComponent<StyleSheet>().SetCameraRecursivly(mCamera);
+			currentItem.GetComponent<StyleSheet>().SetCameraRecursively(mCamera);
 			ScriptButtonScroll scriptAction = currentItem.GetComponent<ScriptButtonScroll>();
 			UIButton btn = currentItem.GetComponent<UIButton>();
             btn.MethodDisableClick = "ButtonDisableClick_OnClick";

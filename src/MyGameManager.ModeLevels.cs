@@ -324,7 +324,7 @@ public partial class MyGameManager
 		vParams.Add("P3", CurrentLevel.m_NameLevel);
 		vParams.Add("P4", m_GameplayMode.ToString());
 		vParams.Add("P5", RefManager.Instance.m_BasePuzzle.GetPercent + " % Complete");
-		FlurryManager.Instance.SendEventWithPAram("Puzzle Quit", vParams);
+		FlurryManager.Instance.SendEventWithParam("Puzzle Quit", vParams);
 	}
 
 	// The victory and fail popups belong to the level played: they go when another scene loads.

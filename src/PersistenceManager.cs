@@ -9,7 +9,7 @@ using UnityEngine;
  *  \brief A stash keyed by int whose values survive a scene change.
  *
  * A GameObject put in the stash is detached from its parent (its local position, rotation and scale kept),
- * deactivated and marked DontDestroyOnLoad; RetreiveObject(key, parent) puts it back under a parent (local
+ * deactivated and marked DontDestroyOnLoad; RetrieveObject(key, parent) puts it back under a parent (local
  * values again as they were) and leaves the activation to the caller. Retrieving a value removes it.
  */
 public class PersistenceManager : MonoBehaviour
@@ -73,9 +73,9 @@ public class PersistenceManager : MonoBehaviour
 	}
 
 	/*! \brief The GameObject kept under the key, put under i_Parent and taken out of the stash (null if none). */
-	public GameObject RetreiveObject(int i_Key, Transform i_Parent)
+	public GameObject RetrieveObject(int i_Key, Transform i_Parent)
 	{
-		GameObject vGo = RetreiveObject(i_Key) as GameObject;
+		GameObject vGo = RetrieveObject(i_Key) as GameObject;
 		if (vGo != null)
 		{
 			vGo.transform.SetParent(i_Parent, false);
@@ -84,7 +84,7 @@ public class PersistenceManager : MonoBehaviour
 	}
 
 	/*! \brief The value kept under the key, taken out of the stash (null if none). */
-	public object RetreiveObject(int i_Key)
+	public object RetrieveObject(int i_Key)
 	{
 		object vValue;
 		if (!m_Objects.TryGetValue(i_Key, out vValue))

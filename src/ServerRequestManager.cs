@@ -25,7 +25,7 @@ using UnityEngine;
  *   uint CLT_ERROR_* in "error_id" and an English sentence in "error_info".
  *
  * Parameters added to the caller's (copied, never changed): "session_id" to every request once a session is
- * known, and to the secured ones "session_id" (possibly empty) and "device_id" (DevideId). The session id is
+ * known, and to the secured ones "session_id" (possibly empty) and "device_id" (DeviceId). The session id is
  * taken from any successful reply carrying "session_id" (login, registration, session check) or set through
  * SessionId.
  *
@@ -75,7 +75,7 @@ public class ServerRequestManager : MonoBehaviour
 		set { m_SessionId = value ?? string.Empty; }
 	}
 
-	public string DevideId
+	public string DeviceId
 	{
 		get { return SystemInfo.deviceUniqueIdentifier; }
 	}
@@ -125,7 +125,7 @@ public class ServerRequestManager : MonoBehaviour
 	{
 		Hashtable vParameters = Copy(i_Parameters);
 		vParameters["session_id"] = m_SessionId;
-		vParameters["device_id"] = DevideId;
+		vParameters["device_id"] = DeviceId;
 		StartCoroutine(DoRequest(i_Action, vParameters, i_Callback));
 	}
 

@@ -33,7 +33,7 @@ public class StyleSheet : MonoBehaviour
 	}
 
 	/*! \brief Gives the camera to this style sheet and to those below it. */
-	public void SetCameraRecursivly(Camera i_Camera)
+	public void SetCameraRecursively(Camera i_Camera)
 	{
 		foreach (StyleSheet vSheet in GetComponentsInChildren<StyleSheet>(true))
 		{

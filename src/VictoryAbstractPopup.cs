@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Base for the victory popups. m_zoom records whether the camera is zoomed out, and m_zoomReady
+/// Base for the victory popups. m_ZoomedOut records whether the camera is zoomed out, and m_zoomReady
 /// blocks a new toggle until the camera move finishes.
 /// </summary>
 public class VictoryAbstractPopup : AbstractPopup
@@ -29,7 +29,7 @@ public class VictoryAbstractPopup : AbstractPopup
 
 	protected bool m_NewRecordSound;
 
-	private bool m_zoom;
+	private bool m_ZoomedOut;
 
 	private bool m_zoomReady = true;
 
@@ -40,7 +40,7 @@ public class VictoryAbstractPopup : AbstractPopup
 		base.OnDestroy();
 		// A popup that goes while zoomed out takes the handlers of its zoom out with it. The camera
 		// kept from Awake is used, since a scene change may have destroyed it first.
-		if (m_zoom)
+		if (m_ZoomedOut)
 		{
 			FingerGestures.OnDragBegin -= m_ZoomCamera.FingerGestures_OnDragBegin;
 			FingerGestures.OnDragMove -= m_ZoomCamera.FingerGestures_OnDragMove;
@@ -78,7 +78,7 @@ public class VictoryAbstractPopup : AbstractPopup
 		}
 		// Hidden unless in Facebook login mode. The null check lets popups without a Facebook
 		// button share this code.
-		if (!LoginManager.Instance.FacebookloginMode && m_FacebookBtn != null)
+		if (!LoginManager.Instance.FacebookLoginMode && m_FacebookBtn != null)
 		{
 			m_FacebookBtn.SetActiveRecursively(false);
 		}
@@ -107,7 +107,7 @@ public class VictoryAbstractPopup : AbstractPopup
 	{
 		// Skipping jumps the camera straight to 20, the distance ZoomStructure moves to gradually,
 		// and sets VictoryOfficial to 4 seconds.
-		RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().InstantStraff(20f);
+		RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().InstantStrafe(20f);
 		RefManager.Instance.m_CameraBackground.ShowVictoryBackground();
 		RefManager.Instance.m_HUDGameScreen.HideScreen();
 		m_Animation["VictoryOfficial"].time = 4f;
@@ -131,7 +131,7 @@ public class VictoryAbstractPopup : AbstractPopup
 
 	public void ZoomStructure()
 	{
-		RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().StraffMove(20f);
+		RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().StrafeMove(20f);
 		RefManager.Instance.m_CameraBackground.ShowVictoryBackground();
 	}
 
@@ -145,13 +145,13 @@ public class VictoryAbstractPopup : AbstractPopup
 	}
 
 	/// <summary>
-	/// Passed to StraffMove as its completion callback. Pinch is hooked only once the zoom-out move
+	/// Passed to StrafeMove as its completion callback. Pinch is hooked only once the zoom-out move
 	/// has ended, so pinching cannot fight the move.
 	/// </summary>
 	public void ZoomIsReady()
 	{
 		m_zoomReady = true;
-		if (m_zoom)
+		if (m_ZoomedOut)
 		{
 			FingerGestures.OnPinchMove += RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().UpdateDistance;
 		}
@@ -180,30 +180,30 @@ public class VictoryAbstractPopup : AbstractPopup
 	{
 		// The toggle waits one frame before it runs.
 		yield return 0;
-		if (!m_zoom)
+		if (!m_ZoomedOut)
 		{
 			// Zooming out turns on drag and tap-to-return. Every handler added here is removed in
 			// the other branch, so the two lists must stay paired.
 			m_Animation.Play("ZoomOUT");
-			RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().StraffMove(0f, ZoomIsReady);
+			RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().StrafeMove(0f, ZoomIsReady);
 			RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().setZoom(false);
 			FingerGestures.OnDragBegin += RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().FingerGestures_OnDragBegin;
 			FingerGestures.OnDragMove += RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().FingerGestures_OnDragMove;
 			FingerGestures.OnDragEnd += RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().FingerGestures_OnDragEnd;
 			FingerGestures.OnTap += ZoomDelegate;
-			m_zoom = true;
+			m_ZoomedOut = true;
 		}
 		else
 		{
 			m_Animation.Play("ZoomIN");
-			RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().StraffMove(20f, ZoomIsReady);
+			RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().StrafeMove(20f, ZoomIsReady);
 			RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().setZoom(true);
 			FingerGestures.OnDragBegin -= RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().FingerGestures_OnDragBegin;
 			FingerGestures.OnDragMove -= RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().FingerGestures_OnDragMove;
 			FingerGestures.OnDragEnd -= RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().FingerGestures_OnDragEnd;
 			FingerGestures.OnTap -= ZoomDelegate;
 			FingerGestures.OnPinchMove -= RefManager.Instance.m_Camera.gameObject.GetComponent<Camera_Gameplay>().UpdateDistance;
-			m_zoom = false;
+			m_ZoomedOut = false;
 		}
 	}
 

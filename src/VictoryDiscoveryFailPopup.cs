@@ -122,12 +122,12 @@ public class VictoryDiscoveryFailPopup : AbstractPopup
 		}
 		// Of the three callbacks, only the first charges coins. The other two handle the error and
 		// offline cases.
-		MyGameManager.Instance.FetchLevelPlayList((ulong)MyGameManager.Instance.m_PlaylistSelect, Callback_DiscoveryError, Callback_ErrorDiscoveryLevel, Callback_ErrorDiscoveryLevelOffline);
+		MyGameManager.Instance.FetchLevelPlayList((ulong)MyGameManager.Instance.m_PlaylistSelect, Callback_Discovery, Callback_ErrorDiscoveryLevel, Callback_ErrorDiscoveryLevelOffline);
 		PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.WaitPopup);
 		PlayButtonSfx();
 	}
 
-	public void Callback_DiscoveryError()
+	public void Callback_Discovery()
 	{
 		// The cost is re-read from the playlist here instead of taken from m_Cost, and it is not
 		// charged with privilege 0.

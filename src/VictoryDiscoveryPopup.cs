@@ -108,10 +108,10 @@ public class VictoryDiscoveryPopup : VictoryAbstractPopup
         this.m_TextLongest.Text = Language.Get("371005");
         this.m_PlayerLongest.Text = RefManager.Instance.m_BasePuzzle.GetLongest.ToString() + " BLOCKS";
         this.m_TextElapsed.Text = Language.Get("371013");
-        float num = RefManager.Instance.m_BasePuzzle.GetTimePlayed;
+        float timePlayed = RefManager.Instance.m_BasePuzzle.GetTimePlayed;
         // Seconds become mm:ss with truncation, e.g. 125.7 -> "02:05". Minutes are not capped:
         // 3725 -> "62:05".
-        this.m_PlayerElapsed.Text = ((int)(num / 60f)).ToString("00") + ":" + ((int)(num % 60f)).ToString("00");
+        this.m_PlayerElapsed.Text = ((int)(timePlayed / 60f)).ToString("00") + ":" + ((int)(timePlayed % 60f)).ToString("00");
         this.m_TextEarned.Text = Language.Get("371008");
         this.m_PlayerEarned.Text = RefManager.Instance.m_BasePuzzle.GetCoins.ToString("###,###,##0");
         this.m_LevelSave = false;

@@ -153,18 +153,18 @@ public class VictoryFriendFailPopup : AbstractPopup
     }
     private IEnumerator PercentDown()
     {
-        float t = 0f;
-        float i = 0f;
+        float time = 0f;
+        float percent = 0f;
         // Runs over about 0.6 s; e.g. with a final 40%, the display reads 70% at 0.3 s. Casting to
         // int truncates the value. The last step can overshoot 1, so the final value is written
         // once more after the loop.
-        while (i <= 1f)
+        while (percent <= 1f)
         {
             yield return 0;
-            this.m_CurrentPercent = (int)Mathf.Lerp(100f, this.m_PercentValue, i);
+            this.m_CurrentPercent = (int)Mathf.Lerp(100f, this.m_PercentValue, percent);
             this.m_Percent.Text = this.m_CurrentPercent.ToString() + "%";
-            t += Time.deltaTime;
-            i = t / 0.6f;
+            time += Time.deltaTime;
+            percent = time / 0.6f;
         }
         this.m_Percent.Text = this.m_PercentValue.ToString() + "%";
         yield break;

@@ -76,14 +76,14 @@ public class VictoryFriendPopup : VictoryAbstractPopup
         this.m_Score = (uint)RefManager.Instance.m_BasePuzzle.GetScore;
         this.m_IndexLevel = MyGameManager.Instance.GetIndexLevel(MyGameManager.Instance.CurrentLevel.m_LevelID, MyGameManager.Instance.LevelsDiscovery);
         this.m_TextTitle.Text = Language.Get("374001");
-        string text = string.Empty;
+        string powerUps = string.Empty;
         // Builds the power-up list for analytics as "A / B / ", including the trailing separator.
         // It stays empty when the list is null or empty.
         if (RefManager.Instance.m_BasePuzzle.PowerUpList != null && RefManager.Instance.m_BasePuzzle.PowerUpList.Count > 0)
         {
-            foreach (string current in RefManager.Instance.m_BasePuzzle.PowerUpList)
+            foreach (string powerUp in RefManager.Instance.m_BasePuzzle.PowerUpList)
             {
-                text = text + current + " / ";
+                powerUps = powerUps + powerUp + " / ";
             }
         }
         // Only a score strictly below the target is a loss, so a tie wins. After a win m_CostLevel
@@ -93,14 +93,14 @@ public class VictoryFriendPopup : VictoryAbstractPopup
             this.m_TextTitle.Text = Language.Get("373001");
             this.m_CostLevel = (int)ShopManager.Instance.GetSavingChallengePrice(FriendManager.Instance.m_CurrentFriendChallenge.Tier);
 			
-			FlurryManager.Instance.ChallengeResultFlurryEvent(MyGameManager.Instance.m_IdLevelChallenge.ToString(), "Loss", text, MyGameManager.Instance.CurrentLevel.m_NameLevel, this.m_Score.ToString());
+			FlurryManager.Instance.ChallengeResultFlurryEvent(MyGameManager.Instance.m_IdLevelChallenge.ToString(), "Loss", powerUps, MyGameManager.Instance.CurrentLevel.m_NameLevel, this.m_Score.ToString());
             this.m_RewardsLevel = 0;
         }
         else
         {
             // Tier is 1-based here: Tier 1 reads element 0, and Tier 0 would index out of range.
             this.m_RewardsLevel = ShopManager.Instance.m_SavingChallengeRewards[FriendManager.Instance.m_CurrentFriendChallenge.Tier - 1];
-			FlurryManager.Instance.ChallengeResultFlurryEvent(MyGameManager.Instance.m_IdLevelChallenge.ToString(), "Win", text, MyGameManager.Instance.CurrentLevel.m_NameLevel, this.m_Score.ToString());
+			FlurryManager.Instance.ChallengeResultFlurryEvent(MyGameManager.Instance.m_IdLevelChallenge.ToString(), "Win", powerUps, MyGameManager.Instance.CurrentLevel.m_NameLevel, this.m_Score.ToString());
             AchievementsManager.Instance.ReportAchievement(AchievementsManager.ChallengeAcceptedId, 100f);
         }
         this.m_PlayerName.Text = (string)CurrentUserManager.Instance[CurrentUserManager.TFieldName.Username];
@@ -125,8 +125,8 @@ public class VictoryFriendPopup : VictoryAbstractPopup
         this.m_TextLongest.Text = Language.Get("374006");
         this.m_PlayerLongest.Text = RefManager.Instance.m_BasePuzzle.GetLongest.ToString() + " BLOCKS";
         this.m_TextElapsed.Text = Language.Get("371013");
-        float num = RefManager.Instance.m_BasePuzzle.GetTimePlayed;
-        this.m_PlayerElapsed.Text = ((int)(num / 60f)).ToString("00") + ":" + ((int)(num % 60f)).ToString("00");
+        float timePlayed = RefManager.Instance.m_BasePuzzle.GetTimePlayed;
+        this.m_PlayerElapsed.Text = ((int)(timePlayed / 60f)).ToString("00") + ":" + ((int)(timePlayed % 60f)).ToString("00");
         this.m_TextEarned.Text = Language.Get("374008");
         // The earned total includes the challenge reward, the same sum credited in
         // ChangeEnterStateIntro.

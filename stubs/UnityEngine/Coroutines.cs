@@ -215,7 +215,7 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public float due;
-			public bool cancelled;
+			public bool done;
 		}
 
 		static readonly List<Entry> s_Entries = new List<Entry>();
@@ -230,8 +230,8 @@ namespace UnityEngine
 		{
 			foreach (Entry e in s_Entries)
 				if (ReferenceEquals(e.owner, owner))
-					e.cancelled = true;
-			s_Entries.RemoveAll(e => e.cancelled);
+					e.done = true;
+			s_Entries.RemoveAll(e => e.done);
 		}
 
 		// Frame phase: the invokes that are due (scaled time). A missing method is reported like Unity.
@@ -239,28 +239,27 @@ namespace UnityEngine
 		{
 			foreach (Entry e in s_Entries.ToArray())
 			{
-				if (e.cancelled)
+				if (e.done)
 					continue;
 				if (e.owner.m_Destroyed)
 				{
-					e.cancelled = true;
+					e.done = true;
 					continue;
 				}
 				if (Time.time < e.due)
 					continue;
-				e.cancelled = true;
+				e.done = true;
 				MethodInfo m = Runtime.FindMethod(e.owner.GetType(), e.method, false, null);
 				if (m == null)
 				{
 					Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
-					e.cancelled = true;
 					continue;
 				}
 				object r = Runtime.Call(e.owner, m, null);
 				if (r is IEnumerator routine && !e.owner.m_Destroyed && e.owner.m_GameObject.ActiveInHierarchy)
 					e.owner.StartCoroutine(routine);
 			}
-			s_Entries.RemoveAll(x => x.cancelled);
+			s_Entries.RemoveAll(x => x.done);
 		}
 
 		internal static void Clear() { s_Entries.Clear(); }

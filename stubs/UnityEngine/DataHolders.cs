@@ -85,7 +85,7 @@ namespace UnityEngine
 		}
 
 		// Like Unity, the first read makes this renderer its own copies of its materials ("X (Instance)").
-		void Instance()
+		void InstanceMaterials()
 		{
 			if (m_Instanced)
 				return;
@@ -97,7 +97,7 @@ namespace UnityEngine
 
 		public Material material
 		{
-			get { Instance(); return sharedMaterial; }
+			get { InstanceMaterials(); return sharedMaterial; }
 			set { SetFirst(value); }
 		}
 

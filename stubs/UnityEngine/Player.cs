@@ -34,8 +34,8 @@ namespace UnityEngine
 		internal static void RequestLoad(string name) { s_PendingLevel = name; }
 
 		// Back to a blank player: every object destroyed (scripts get OnDisable/OnDestroy, their errors are only
-		// logged), coroutines/invokes/pending loads dropped, Time/Input/Screen/Application state to defaults,
-		// Random seeded with 0, Debug.Logged, AndroidJavaObject.Calls, Application.OpenedURLs cleared, prefab assets
+		// logged), coroutines/invokes/pending loads dropped, Time/Input/Application state to defaults,
+		// Random seeded with 0, Debug.Logged and AndroidJavaObject.Calls cleared, prefab assets
 		// built from Resources registrations dropped (rebuilt on the next Load). Registered scenes and prefabs stay.
 		public static void Reset()
 		{

@@ -85,7 +85,7 @@ public class FriendsTests : IDisposable
 		Account vEve = m_Server.State.FindByFacebookId("1005");
 		Assert.Equal("eve@example.com", vEve.Email);
 		Assert.Equal("eve", CurrentUserManager.Instance[CurrentUserManager.TFieldName.Username]);
-		Assert.True(Login.FacebookloginMode);
+		Assert.True(Login.FacebookLoginMode);
 		// The menu fetched the Facebook friends without sending them.
 		Assert.Equal(new[] { "Ann:", "Cid:" }, Names(Friends.m_FriendListFacebook));
 		Assert.Empty(m_Server.State.FacebookFriends);
